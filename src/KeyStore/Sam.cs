@@ -1,0 +1,247 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace BraviNor.KeyStore
+{
+    /// <summary>
+    /// Key store that hands keys to a hardware secure access module through a HAL instance.
+    /// </summary>
+    public class Sam : BraviNor.KeyStore.Generic
+    {
+        #region Vars
+        /// <summary>
+        /// Pack = 1 to match the native parameter block; field order must not change.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct DataParams_t
+        {
+            public ushort wId;
+            /// <summary>
+            /// Set by native init from the HAL parameters handed to Init.
+            /// </summary>
+            public IntPtr pHalDataParams;
+            public DataParams_t.SetBuffer aSet;
+            public DataParams_t.ExtSetBuffer aExtSet;
+            public DataParams_t.DFAidBuffer aDFAid;
+            public byte bDFKeyNo;
+            public byte bKeyNoCEK;
+            public byte bKeyVCEK;
+            public byte bRefNoKUC;
+            public byte bKeyNoAEK;
+            public byte bKeyVAEK;
+            public byte bKeyNoCKUC;
+            public byte bKeyVCKUC;
+            public byte b2K3DESOption;
+            public byte bIsLRPKey;
+
+            /// <summary>
+            /// Inline fixed buffers: Size reserves the full width while only the first byte is
+            /// declared.
+            /// </summary>
+            [StructLayout(LayoutKind.Sequential, Size = 3)]
+            [UnsafeValueType]
+            public struct DFAidBuffer
+            {
+                public byte FirstElement;
+            }
+
+            [StructLayout(LayoutKind.Sequential, Size = 2)]
+            [UnsafeValueType]
+            public struct ExtSetBuffer
+            {
+                public byte FirstElement;
+            }
+
+            [StructLayout(LayoutKind.Sequential, Size = 2)]
+            [UnsafeValueType]
+            public struct SetBuffer
+            {
+                public byte FirstElement;
+            }
+        }
+
+        /// <summary>
+        /// OFFLINE_CRYPTO is pinned to 4 and the members after it follow as 5 and 6, so value 3 is
+        /// unused.
+        /// </summary>
+        public enum KeyClass : byte
+        {
+            HOST,
+            PICC,
+            OFFLINE_CHANGE,
+            OFFLINE_CRYPTO = 4,
+            OFFLINE_UPLOAD,
+            OFFLINE_PERSO
+        }
+        public enum DesKeyOption : byte
+        {
+            DESFIRE4,
+            ISO_CRC16,
+            ISO_CRC32
+        }
+        #endregion
+
+        #region vars
+        private ushort m_wNumKeyVersionPairs_Int;
+        public override int m_wNumKeyVersionPairs
+        {
+            get { return m_wNumKeyVersionPairs_Int; }
+        }
+
+        /// <summary>
+        /// Getters and setters act directly on the pinned parameter block, so changes are seen by
+        /// native calls without reassigning DataParams.
+        /// </summary>
+        public ushort ID
+        {
+            get { return m_DataParamsInt[0].wId; }
+            set { m_DataParamsInt[0].wId = value; }
+        }
+
+        /// <summary>
+        /// Treats the native HAL pointer as a GCHandle and returns null if its target is not a Sam
+        /// HAL.
+        /// </summary>
+        public BraviNor.Hal.Generic HalSamDataParams
+        {
+            get { return GCHandle.FromIntPtr(m_DataParamsInt[0].pHalDataParams).Target as BraviNor.Hal.Sam; }
+        }
+
+        public byte DF_KeyNo
+        {
+            get { return m_DataParamsInt[0].bDFKeyNo; }
+            set { m_DataParamsInt[0].bDFKeyNo = value; }
+        }
+
+        public byte KeyNo_CEK
+        {
+            get { return m_DataParamsInt[0].bKeyNoCEK; }
+            set { m_DataParamsInt[0].bKeyNoCEK = value; }
+        }
+        public byte KeyV_CEK
+        {
+            get { return m_DataParamsInt[0].bKeyVCEK; }
+            set { m_DataParamsInt[0].bKeyVCEK = value; }
+        }
+
+
+        public byte RefNoKUC
+        {
+            get { return m_DataParamsInt[0].bRefNoKUC; }
+            set { m_DataParamsInt[0].bRefNoKUC = value; }
+        }
+
+        public byte KeyNo_AEK
+        {
+            get { return m_DataParamsInt[0].bKeyNoAEK; }
+            set { m_DataParamsInt[0].bKeyNoAEK = value; }
+        }
+        public byte KeyV_AEK
+        {
+            get { return m_DataParamsInt[0].bKeyVAEK; }
+            set { m_DataParamsInt[0].bKeyVAEK = value; }
+        }
+
+        public byte KeyNo_CKUC
+        {
+            get { return m_DataParamsInt[0].bKeyNoCKUC; }
+            set { m_DataParamsInt[0].bKeyNoCKUC = value; }
+        }
+        public byte KeyV_CKUC
+        {
+            get { return m_DataParamsInt[0].bKeyVCKUC; }
+            set { m_DataParamsInt[0].bKeyVCKUC = value; }
+        }
+
+        /// <summary>
+        /// Members take consecutive values from 0, so inserting or reordering them shifts every
+        /// later code.
+        /// </summary>
+        public enum Config : ushort
+        {
+            ALLOW_DUMP_SESSION_KEY,
+            KEEP_IV,
+            PL_KEY,
+            AUTH_KEY,
+            DISABLE_KEY_ENTRY,
+            LOCK_KEY,
+            DISABLE_CHANGE_KEY_PICC,
+            DISABLE_DECRYPTION,
+            DISABLE_ENCRYPTION,
+            DISABLE_VERIFY_MAC,
+            DISABLE_GENERATE_MAC,
+            KEY_CLASS,
+            ALLOW_DUMP_SECRET_KEY,
+            MANDATE_KEY_DIVERSIFICATION,
+            RESERVED_SAM_PERSONALIZATION,
+            KEY_USAGE_INTERNAL_HOST,
+            KEY_CHANGE_INTERNAL_HOST,
+            SESSION_KEY_USAGE_INTERNAL_HOST,
+            ALLOW_DUMP_SECRET_KEY_INTERNAL_HOST,
+            ALLOW_DUMP_SESSION_KEY_INTERNAL_HOST,
+            DF_AID,
+            DF_KEY_NO,
+            KEYNO_CEK,
+            KEYV_CEK,
+            REF_NO_KUC,
+            KEYNO_AEK,
+            KEYV_AEK,
+            KEYNO_CKUC,
+            KEYV_CKUC,
+            DES_KEY_OPTION,
+            ENABLE_LRP
+        }
+
+        private DataParams_t[] m_DataParamsInt;
+        #endregion
+
+        #region DLLImports
+
+        [DllImport("NxpRdLib.dll")]
+        private static extern ushort phKeyStore_Sam_Init(ref DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalDataParams);
+        #endregion
+
+        #region Functions
+        /// <summary>
+        /// Passes a caller-chosen size instead of the managed struct size.
+        /// </summary>
+        public BraviNor.Status_t Init(ushort wDataParamsSize, BraviNor.Hal.Sam oHal)
+        {
+            return (BraviNor.Status_t)phKeyStore_Sam_Init(ref m_DataParamsInt[0], wDataParamsSize, oHal.m_pDataParams);
+        }
+        public BraviNor.Status_t Init(BraviNor.Hal.Sam oHal)
+        {
+            return (BraviNor.Status_t)phKeyStore_Sam_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), oHal.m_pDataParams);
+        }
+        #endregion
+
+        #region functions
+        /// <summary>
+        /// Returns a copy; assign the whole struct back to change it.
+        /// </summary>
+        public DataParams_t DataParams
+        {
+            get { return m_DataParamsInt[0]; }
+            set { m_DataParamsInt[0] = value; }
+        }
+        public Sam()
+        {
+            m_DataParamsInt = new DataParams_t[1];
+            m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
+            // This store always reports three key versions per entry.
+            m_wNumKeyVersionPairs_Int = 3;
+        }
+        /// <summary>
+        /// Only the parameter block handle is owned here; the HAL is not freed.
+        /// </summary>
+        ~Sam()
+        {
+            if (m_pDataParamsInt.IsAllocated)
+            {
+                m_pDataParamsInt.Free();
+            }
+        }
+        #endregion
+    }
+}
