@@ -147,7 +147,7 @@ namespace BraviNor
                         // BUFFER_OVERFLOW and nothing is copied.
                         if (managed_RxBuffer.Length > m_RxBuffer.Length)
                         {
-                            return new Status_t(Error_CompCode.COMP, Error_Comm.BUFFER_OVERFLOW);
+                            return new Status_t(Error_CompCode.HAL, Error_Comm.BUFFER_OVERFLOW);
                         }
                         Array.Copy(managed_RxBuffer, m_RxBuffer, managed_RxBuffer.Length);
                         // Each call reuses the same buffer, so a reply is only valid until the

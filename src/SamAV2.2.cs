@@ -2070,7 +2070,7 @@ namespace BraviNor
                     return (Status_t)phhalHw_SamAV2_Cmd_SAM_SelectApplication(ref m_DataParamsInt[0], DF_Aid);
                 }
                 else {
-                    return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.INVALID_DATA_PARAMS);
+                    return new Status_t(Error_CompCode.HAL, Error_Param.INVALID_DATA_PARAMS);
                 }
             }
             public Status_t Cmd_SAM_LoadInitVector(byte[] InitVector)
@@ -2359,7 +2359,7 @@ namespace BraviNor
             /// </summary>
             public Status_t Cmd_PKI_ImportKey(PKI_ImportKey_Option Option, byte PKI_KeyNo, PKI_KeyEntry key)
             {
-                if ((key.N == null) || (key.e == null)) return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.PARAMETER_OVERFLOW);
+                if ((key.N == null) || (key.e == null)) return new Status_t(Error_CompCode.HAL, Error_Param.PARAMETER_OVERFLOW);
                 ushort lenN = (ushort)(key.N == null ? 0 : key.N.Length);
                 ushort lene = (ushort)(key.e == null ? 0 : key.e.Length);
                 // P and Q lengths are read only when PKISet marks a private key. For a public-only
@@ -2369,8 +2369,8 @@ namespace BraviNor
                 byte[] sDP = new byte[0], sDQ = new byte[0], sIPQ = new byte[0];
                 if (key.PKISet.privateKeyIncluded)
                 {
-                    if (!((key.P != null) && (key.Q != null) && (key.DP != null) && (key.DQ != null)) || (key.IPQ == null)) return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.PARAMETER_OVERFLOW);
-                    if ((sDP.Length > key.P.Length) || (sDQ.Length > key.Q.Length) || (sIPQ.Length > key.Q.Length)) return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.PARAMETER_OVERFLOW);
+                    if (!((key.P != null) && (key.Q != null) && (key.DP != null) && (key.DQ != null)) || (key.IPQ == null)) return new Status_t(Error_CompCode.HAL, Error_Param.PARAMETER_OVERFLOW);
+                    if ((sDP.Length > key.P.Length) || (sDQ.Length > key.Q.Length) || (sIPQ.Length > key.Q.Length)) return new Status_t(Error_CompCode.HAL, Error_Param.PARAMETER_OVERFLOW);
                     // The native call expects DP to be exactly as long as P, and DQ and IPQ as
                     // long as Q. Each is right-aligned into a zeroed buffer, so a stripped value
                     // such as 12 34 in a 4-byte Q becomes 00 00 12 34.
@@ -2749,7 +2749,7 @@ namespace BraviNor
             {
                 if (Uid.Length != 4)
                 {
-                    return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.INVALID_DATA_PARAMS);
+                    return new Status_t(Error_CompCode.HAL, Error_Param.INVALID_DATA_PARAMS);
                 }
                 return (Status_t)phhalHw_SamAV2_Cmd_MfAuthenticate(ref m_DataParamsInt[0], (byte)Option, Uid, KeyNoM, KeyVM, KeyType, AuthBlockNo, DivBlockNo);
             }
@@ -2799,7 +2799,7 @@ namespace BraviNor
                 // output.
                 if (Uid.Length != 4)
                 {
-                    return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.INVALID_DATA_PARAMS);
+                    return new Status_t(Error_CompCode.HAL, Error_Param.INVALID_DATA_PARAMS);
                 }
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
@@ -2811,7 +2811,7 @@ namespace BraviNor
             {
                 if (Uid.Length != 4)
                 {
-                    return new Status_t(Error_CompCode.PARAMETER_ERROR, Error_Param.INVALID_DATA_PARAMS);
+                    return new Status_t(Error_CompCode.HAL, Error_Param.INVALID_DATA_PARAMS);
                 }
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];

@@ -16,7 +16,7 @@ namespace BraviNor
             /// Native init. It stores the given SAM HAL, palMifare and TMI pointers in the struct
             /// passed by ref.
             /// </summary>
-            [DllImport(@"DorvaNo.dll")]
+            [DllImport("ObsariaRdLib.dll")]
             private static extern UInt16 phalMfdfLight_SamAV3_NonX_Init(ref
                 SamAV3_NonX.DataParams_t m_pDataParams,							
 							    /** [in] Size of this data parameter */

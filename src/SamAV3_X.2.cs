@@ -14,7 +14,7 @@ namespace BraviNor
             /// <summary>
             /// Native init. It stores only the SAM HAL and TMI pointers.
             /// </summary>
-            [DllImport(@"DorvaNo.dll")]
+            [DllImport("ObsariaRdLib.dll")]
             private static extern UInt16 phalMfdfLight_SamAV3_X_Init(ref
                 SamAV3_X.DataParams_t m_pDataParams,							
 							    /** [in] Size of this data parameter */

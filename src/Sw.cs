@@ -35,7 +35,7 @@ namespace BraviNor
             /// Native entry point. It fills the struct passed by ref and keeps the given pointers,
             /// so the struct must not move afterwards.
             /// </summary>
-            [DllImport(@"DorvaNo.dll")]
+            [DllImport("ObsariaRdLib.dll")]
             private static extern UInt16 phalMfdfLight_Sw_Init(ref
                 Sw.DataParams_t m_pDataParams,
                 /** [in] Size of this data parameter */

@@ -58,7 +58,7 @@ namespace BraviNor.Bal
         {
             // This check must come before the ushort cast. Without it, a 65536-byte array would be
             // sent with length 0. A null array throws here.
-            if (pTxBuffer.Length > 65535) return new Status_t(Error_CompCode.LIBRARY_ERR, Error_Param.PARAMETER_OVERFLOW);
+            if (pTxBuffer.Length > 65535) return new Status_t(Error_CompCode.BAL, Error_Param.PARAMETER_OVERFLOW);
             return phhalReg_Visa_Cmd_Transmit(m_pDataParams, (ushort)wOption, pTxBuffer, (ushort)pTxBuffer.Length);
         }
 

@@ -284,7 +284,7 @@ namespace BraviNor.CryptoSym
             // Only CCM and CCM* with the ProcessNull bit set append a tag, so only then is the tag
             // length read and added to the output size.
             if (((CipherMode == CipherMode.CCM) || (CipherMode == CipherMode.CCM_STAR)) &&
-                (((ushort)Flags & (ushort)OptionFlags.ProcessNull).Equals((ushort)OptionFlags.ProcessNull)))
+                (((ushort)Flags & (ushort)OptionFlags.AUTH_TAG_AVAILABLE).Equals((ushort)OptionFlags.AUTH_TAG_AVAILABLE)))
             {
                 // On failure the method returns early and pEncryptedBuffer stays null.
                 Status_t eStatus = GetConfig((ushort)ConfigParam.tag_len, out iTag_Len);
@@ -319,7 +319,7 @@ namespace BraviNor.CryptoSym
             // The tag is present only for CCM or CCM* with ProcessNull, so the trailing tag bytes
             // are dropped only in that case.
             if (((CipherMode == CipherMode.CCM) || (CipherMode == CipherMode.CCM_STAR)) &&
-               (((ushort)Flags & (ushort)OptionFlags.ProcessNull).Equals((ushort)OptionFlags.ProcessNull)))
+               (((ushort)Flags & (ushort)OptionFlags.AUTH_TAG_AVAILABLE).Equals((ushort)OptionFlags.AUTH_TAG_AVAILABLE)))
             {
                 eStatus = GetConfig((ushort)ConfigParam.tag_len, out iTag_Len);
                 if (!eStatus.Error.Equals(Error_Gen.SUCCESS))

@@ -624,7 +624,7 @@ namespace BraviNor.Hal
         {
             // The length goes to native code as a ushort, so arrays longer than 0xFFFF are
             // rejected instead of being silently truncated. A null array is sent with length zero.
-            if (aData != null && aData.Length > 0xFFFF) return new Status_t(Error_CompCode.PARAMETER_FAILED, Error_Param.PARAMETER_SIZE);
+            if (aData != null && aData.Length > 0xFFFF) return new Status_t(Error_CompCode.HAL, Error_Param.PARAMETER_SIZE);
             return new Status_t(phhalHw_DUT_Cmd_RdOps_Write_EEPROM(m_pDataParams, wOption, dwStartAddr, aData, (ushort)(aData == null ? 0 : aData.Length)));
         }
 

@@ -1346,7 +1346,7 @@ namespace BraviNor.Hal {
             // Only the success statuses (plain, chaining, PICC chaining active and incomplete
             // byte) with a positive length yield data. Every other status, a zero length or a zero
             // pointer returns null, so callers must check for null and not for an empty array.
-            if ((oStatus.Equals(Error_Gen.SUCCESS) || oStatus.Equals(Error_Gen.SUCCESS_CHAINING) || oStatus.Equals(new Status_t(Error_CompCode.PICC, Error.OK_CHAINING_ACTIVE)) || oStatus.Equals(Error_Gen.SUCCESS_INCOMPLETE_BYTE)) && dwLength > 0)
+            if ((oStatus.Equals(Error_Gen.SUCCESS) || oStatus.Equals(Error_Gen.SUCCESS_CHAINING) || oStatus.Equals(new Status_t(Error_CompCode.HAL, Error.OK_CHAINING_ACTIVE)) || oStatus.Equals(Error_Gen.SUCCESS_INCOMPLETE_BYTE)) && dwLength > 0)
             {
 
                 byte[] aBuffer = null;

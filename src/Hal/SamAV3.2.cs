@@ -23,7 +23,7 @@ namespace BraviNor.Hal
             // does not set it.
             bPiccReturnCode = 0;
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthSectorSwitchMFP_Part2(
+            return (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthSectorSwitchMFP_Part2(
                 ref m_DataParamsInt[0],
                 bPiccErrCode,
                 aPDResp,
@@ -37,11 +37,11 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_SAM_AuthenticatePDC_Part1(byte bOption, byte bKeyNo, byte bKeyVer, byte[] aPDChal, byte bPDchalLen, byte[] aUpgradeInfo, byte bLen, byte[] aDivInput, byte bDivInputLen, out byte[] aPCDChalResp)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticatePDC_Part1(ref m_DataParamsInt[0], bOption, bKeyNo, bKeyVer, aPDChal, bPDchalLen, aUpgradeInfo, bLen, aDivInput, bDivInputLen, ref RspPtr, ref Length);
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticatePDC_Part1(ref m_DataParamsInt[0], bOption, bKeyNo, bKeyVer, aPDChal, bPDchalLen, aUpgradeInfo, bLen, aDivInput, bDivInputLen, ref RspPtr, ref Length);
 
             aPCDChalResp = null;
             aPCDChalResp = MarshalCopy(status, RspPtr, Length);
@@ -55,7 +55,7 @@ namespace BraviNor.Hal
         {
             bPiccReturnCode = 0;
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticatePDC_Part2(
+            return (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticatePDC_Part2(
                 ref m_DataParamsInt[0],
                 bPiccErrCode,
                 aPDResp,
@@ -69,12 +69,12 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_SAM_CombinedReadMFP(byte bLFI, ushort wOption, byte[] aData, byte bDataLen, out byte[] aOutput, out byte bPiccReturnCode)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
             bPiccReturnCode = 0;
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_CombinedReadMFP(ref m_DataParamsInt[0], bLFI, wOption, aData, bDataLen, ref RspPtr, ref Length, ref bPiccReturnCode);
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_CombinedReadMFP(ref m_DataParamsInt[0], bLFI, wOption, aData, bDataLen, ref RspPtr, ref Length, ref bPiccReturnCode);
 
             aOutput = null;
             aOutput = MarshalCopy(status, RspPtr, Length);
@@ -83,12 +83,12 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_CombinedWriteMFP(ushort wOption, byte[] aData, byte bDataLen, out byte[] aOutput, out byte bPiccReturnCode)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
             bPiccReturnCode = 0;
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_CombinedWriteMFP(ref m_DataParamsInt[0], wOption, aData, bDataLen, ref RspPtr, ref Length, ref bPiccReturnCode);
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_CombinedWriteMFP(ref m_DataParamsInt[0], wOption, aData, bDataLen, ref RspPtr, ref Length, ref bPiccReturnCode);
 
             aOutput = null;
             aOutput = MarshalCopy(status, RspPtr, Length);
@@ -97,12 +97,12 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_ChangeKeyMFP(byte bOption, byte[] aData, byte bDataLen, out byte[] aProtectedData, out byte bPiccReturnCode)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
             bPiccReturnCode = 0;
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_ChangeKeyMFP(ref m_DataParamsInt[0], bOption, aData, bDataLen, ref RspPtr, ref Length, ref bPiccReturnCode);
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_ChangeKeyMFP(ref m_DataParamsInt[0], bOption, aData, bDataLen, ref RspPtr, ref Length, ref bPiccReturnCode);
 
             aProtectedData = null;
             aProtectedData = MarshalCopy(status, RspPtr, Length);
@@ -124,7 +124,7 @@ namespace BraviNor.Hal
 
             // Input lengths are cast to byte, so an array longer than 255 bytes passes a truncated
             // length.
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MFP_Authenticate(
+            return (Status_t)phhalHw_SamAV3_Cmd_MFP_Authenticate(
                 ref pDataParams,
                 bOption,
                 bKeyNo,
@@ -149,7 +149,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MFP_AuthSectorSwitch(
+            return (Status_t)phhalHw_SamAV3_Cmd_MFP_AuthSectorSwitch(
                 ref pDataParams,
                 wOption,
                 wSSKeyBNr,
@@ -171,7 +171,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_PDC_Authenticate(
+            return (Status_t)phhalHw_SamAV3_Cmd_PDC_Authenticate(
                 ref pDataParams,
                 bOption,
                 bKeyNo,
@@ -190,14 +190,14 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_MFP_CombinedRead(ushort wOption, byte[] aReadCmd, out byte[] aData, out byte bPiccReturnCode)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
             bPiccReturnCode = 0;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MFP_CombinedRead(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MFP_CombinedRead(
                 ref pDataParams,
                 wOption,
                 aReadCmd,
@@ -227,7 +227,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MFP_CombinedWrite(
+            return (Status_t)phhalHw_SamAV3_Cmd_MFP_CombinedWrite(
                 ref pDataParams,
                 wOption,
                 aData,
@@ -243,7 +243,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MFP_ChangeKey(
+            return (Status_t)phhalHw_SamAV3_Cmd_MFP_ChangeKey(
                 ref pDataParams,
                 bOption,
                 bCmdCode,
@@ -264,7 +264,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MFP_WritePerso(
+            return (Status_t)phhalHw_SamAV3_Cmd_MFP_WritePerso(
                 ref pDataParams,
                 wOption,
                 aBlocks,
@@ -274,13 +274,13 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_AuthenticateMIFARE_Part1(byte bOption, byte[] aMFUID, byte bKeyNo, byte bKeyVer, byte bKeyType, byte bMFBlockNo, byte bDivBlockNo, byte[] aNumberRB, out byte[] aEncToken)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMIFARE_Part1(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMIFARE_Part1(
                 ref pDataParams,
                 bOption,
                 aMFUID,
@@ -309,7 +309,7 @@ namespace BraviNor.Hal
         {
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMIFARE_Part2(
+            return (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMIFARE_Part2(
                 ref pDataParams,
                 aEncToken,
                 (byte)(aEncToken == null ? 0 : aEncToken.Length));
@@ -320,11 +320,11 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_SAM_ChangeKeyMIFARE(byte bOption, byte bKeyNo, byte bKeyVerA, byte bKeyVerB, byte[] aAccCond, byte[] aMFUID, byte bDivBlockNo, out byte[] aProtData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_ChangeKeyMIFARE(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_ChangeKeyMIFARE(
                 ref m_DataParamsInt[0],
                 bOption,
                 bKeyNo,
@@ -347,11 +347,11 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_SAM_ChangeKeyMIFAREDump(byte bOption, byte bKeyNo, byte bKeyVer, byte bKeyType, byte[] aMFUID, byte bDivBlockNo, out byte[] aSecretKey)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_ChangeKeyMIFAREDump(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_ChangeKeyMIFAREDump(
                 ref m_DataParamsInt[0],
                 bOption,
                 bKeyNo,
@@ -370,7 +370,7 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_Authenticate(byte bOption, byte[] aMFUID, byte bKeyNo, byte bKeyVer, byte bKeyType, byte bMFBlockNo, byte bDivBlockNo)
         {
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_Authenticate(
+            return (Status_t)phhalHw_SamAV3_Cmd_MF_Authenticate(
                 ref m_DataParamsInt[0],
                 bOption,
                 aMFUID,
@@ -383,13 +383,13 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_Read(byte[] aBlocks, out byte[] aData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_Read(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_Read(
                 ref pDataParams,
                 aBlocks,
                 (aBlocks == null ? (byte)0 : (byte)aBlocks.Length),
@@ -410,14 +410,14 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_Write(byte bOption, byte[] aData, out byte[] aTMData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aTMData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_Write(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_Write(
                 ref pDataParams,
                 bOption,
                 aData,
@@ -437,14 +437,14 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_ValueWrite(byte bOption, byte[] aBlocks, out byte[] aTMData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aTMData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_ValueWrite(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_ValueWrite(
                 ref pDataParams,
                 bOption,
                 aBlocks,
@@ -462,14 +462,14 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_Increment(byte bOption, byte[] aBlocks, out byte[] aTMData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aTMData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_Increment(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_Increment(
                 ref pDataParams,
                 bOption,
                 aBlocks,
@@ -487,14 +487,14 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_Decrement(byte bOption, byte[] aBlocks, out byte[] aTMData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aTMData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_Decrement(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_Decrement(
                 ref pDataParams,
                 bOption,
                 aBlocks,
@@ -512,14 +512,14 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_Restore(byte bOption, byte[] aBlocks, out byte[] aTMData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aTMData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_Restore(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_Restore(
                 ref pDataParams,
                 bOption,
                 aBlocks,
@@ -537,13 +537,13 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_AuthenticatedRead(ushort wOption, byte[] aMFUid, byte bCmdSettings, byte bKeyNo, byte bKeyVer, byte bKeyType, byte bAuthBlockNo, byte bDivBlockNo, byte[] aBlocks, out byte[] aData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_AuthenticatedRead(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_AuthenticatedRead(
                 ref pDataParams,
                 wOption,
                 aMFUid,
@@ -569,14 +569,14 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_AuthenticatedWrite(ushort wOption, byte[] aMFUid, byte bCmdSettings, byte bKeyNo, byte bKeyVer, byte bKeyType, byte bAuthBlockNo, byte bDivBlockNo, byte[] aBlocks, out byte[] aTMData)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             aTMData = null;
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_AuthenticatedWrite(
+            status = (Status_t)phhalHw_SamAV3_Cmd_MF_AuthenticatedWrite(
                 ref pDataParams,
                 wOption,
                 aMFUid,
@@ -601,7 +601,7 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_MF_ChangeKey(byte bOption, byte bKeyNo, byte bKeyVerA, byte bKeyVerB, byte bMFBlockNo, byte[] aAccCond, byte[] aMFUID, byte bDivBlockNo)
         {
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_MF_ChangeKey(
+            return (Status_t)phhalHw_SamAV3_Cmd_MF_ChangeKey(
                 ref m_DataParamsInt[0],
                 bOption,
                 bKeyNo,
@@ -618,12 +618,12 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_SAM_PwdAuthUL_Part1(byte bKeyNo, byte bKeyVer, byte[] aDivInput, byte bDivInputLen, out byte[] aPwd)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = new IntPtr();
             ushort Length = 0;
 
             aPwd = null;
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_PwdAuthUL_Part1(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_PwdAuthUL_Part1(
                 ref m_DataParamsInt[0],
                 bKeyNo,
                 bKeyVer,
@@ -643,7 +643,7 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_PwdAuthUL_Part2(ushort wPack)
         {
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_PwdAuthUL_Part2(
+            return (Status_t)phhalHw_SamAV3_Cmd_SAM_PwdAuthUL_Part2(
                 ref m_DataParamsInt[0],
                 wPack);
         }
@@ -655,7 +655,7 @@ namespace BraviNor.Hal
         public Status_t Cmd_UL_PwdAuthUL(byte bKeyNo, byte bKeyVer, byte[] aDivInput, byte bDivInputLen, out byte bStatusCode)
         {
             bStatusCode = 0;
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_UL_PwdAuthUL(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_UL_PwdAuthUL(
                 ref m_DataParamsInt[0],
                 bKeyNo,
                 bKeyVer,
@@ -673,7 +673,7 @@ namespace BraviNor.Hal
         public Status_t Cmd_ULC_AuthenticatePICC(byte bOption, byte bKeyNo, byte bKeyVer, byte[] aDivInput, byte bDivInputLen, out byte bStatusCode)
         {
             bStatusCode = 0;
-            SamAV3.Status_t status = (SamAV3.Status_t)this.phhalHw_SamAV3_Cmd_ULC_AuthenticatePICC(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_ULC_AuthenticatePICC(
                 ref m_DataParamsInt[0],
                 bOption,
                 bKeyNo,
@@ -695,7 +695,7 @@ namespace BraviNor.Hal
             ushort Length = 0;
 
             aResponse = null;
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_CommitReaderID_Part1(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_SAM_CommitReaderID_Part1(
                 ref m_DataParamsInt[0],
                 bState,
                 wBlockNr,
@@ -713,7 +713,7 @@ namespace BraviNor.Hal
         {
             bPiccRetCode = 0;
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_CommitReaderID_Part2(
+            return (Status_t)phhalHw_SamAV3_Cmd_SAM_CommitReaderID_Part2(
                 ref m_DataParamsInt[0],
                 bPiccErrCode,
                 aData,
@@ -733,7 +733,7 @@ namespace BraviNor.Hal
             bPiccRetCode = 0;
 
             aEncTMRI = null;
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_TMRI_CommitReaderID(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_TMRI_CommitReaderID(
                 ref m_DataParamsInt[0],
                 bISOMode,
                 bState,
@@ -748,13 +748,13 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_AuthenticateTAM1(byte bOption, byte bKeyNo, byte bKeyVer, byte[] aData, out byte[] aIChallange)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateTAM1(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateTAM1(
                 ref pDataParams,
                 bOption,
                 bKeyNo,
@@ -770,12 +770,12 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_AV3_AuthenticateTAM2(byte bOption, ushort wKeyNo, ushort wKeyVer, byte[] aData, byte bBlockSize, byte bBlockCount, byte bProtMode, out byte[] aResponse)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
 
             // aData.Length is read without a null check here, unlike the other commands.
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateTAM2(ref m_DataParamsInt[0],
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateTAM2(ref m_DataParamsInt[0],
                 bOption,
                 wKeyNo,
                 wKeyVer,
@@ -804,13 +804,13 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_AuthenticateMAM1(byte bKeyNo, byte bKeyVer, byte[] aData, byte bPurposeMAM2, out byte[] aIChallange)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMAM1(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMAM1(
                 ref pDataParams,
                 bKeyNo,
                 bKeyVer,
@@ -826,13 +826,13 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_AuthenticateMAM2(byte[] aData, out byte[] aIResponse)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             ushort Length = 0;
             IntPtr RspPtr = IntPtr.Zero;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMAM2(
+            status = (Status_t)phhalHw_SamAV3_Cmd_SAM_AuthenticateMAM2(
                 ref pDataParams,
                 aData,
                 (aData == null ? (byte)0 : (byte)aData.Length),
@@ -854,7 +854,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_EMVCo_RecoverStaticData(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_EMVCo_RecoverStaticData(
                 ref pDataParams,
                 wOption,
                 aSignedStaticAppData,
@@ -877,7 +877,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_EMVCo_RecoverDynamicData(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_EMVCo_RecoverDynamicData(
                 ref pDataParams,
                 wOption,
                 aSignedDynamicAppData,
@@ -899,7 +899,7 @@ namespace BraviNor.Hal
             IntPtr Result = IntPtr.Zero;
             byte Length = 0;
 
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_EMVCo_EncipherPin(
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_EMVCo_EncipherPin(
                  ref m_DataParamsInt[0],
                  bPinBlock,
                  bIccNumber,
@@ -917,7 +917,7 @@ namespace BraviNor.Hal
             ushort Length = 0;
 
             aPLResp = null;
-            SamAV3.Status_t status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_PLExec(ref m_DataParamsInt[0], bLFI, aPLData, bPLDataLen, ref RspPtr, ref Length);
+            Status_t status = (Status_t)phhalHw_SamAV3_Cmd_SAM_PLExec(ref m_DataParamsInt[0], bLFI, aPLData, bPLDataLen, ref RspPtr, ref Length);
 
             // PL response bytes are copied only when a length is reported. Otherwise aPLResp stays
             // null.
@@ -939,7 +939,7 @@ namespace BraviNor.Hal
             byte[] bFullLoad = new byte[wPLCodeLen];
             aPLCode.CopyTo(bFullLoad, 0);
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_SAM_PLUpload(
+            return (Status_t)phhalHw_SamAV3_Cmd_SAM_PLUpload(
                 ref m_DataParamsInt[0],
                 bIsFirstFrame,
                 bIsFinalFrame,
@@ -962,7 +962,7 @@ namespace BraviNor.Hal
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_RC_ReadRegister(
+            return (Status_t)phhalHw_SamAV3_Cmd_RC_ReadRegister(
                 ref pDataParams,
                 bRegAddr,
                 (byte)(bRegAddr == null ? 0 : bRegAddr.Length),
@@ -977,7 +977,7 @@ namespace BraviNor.Hal
         {
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_RC_WriteRegister(
+            return (Status_t)phhalHw_SamAV3_Cmd_RC_WriteRegister(
                 ref pDataParams,
                 aData,
                 (byte)(aData == null ? 0 : aData.Length));
@@ -988,14 +988,14 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_RC_RFControl(int dwTime)
         {
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_RC_RFControl(
+            return (Status_t)phhalHw_SamAV3_Cmd_RC_RFControl(
                 ref m_DataParamsInt[0],
                 (ushort)dwTime);
         }
 
         public Status_t Cmd_RC_Init(byte bLoadReg)
         {
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_RC_Init(ref m_DataParamsInt[0], bLoadReg);
+            return (Status_t)phhalHw_SamAV3_Cmd_RC_Init(ref m_DataParamsInt[0], bLoadReg);
         }
 
         /// <summary>
@@ -1006,7 +1006,7 @@ namespace BraviNor.Hal
         {
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_RC_LoadRegisterValueSet(
+            return (Status_t)phhalHw_SamAV3_Cmd_RC_LoadRegisterValueSet(
                 ref pDataParams,
                 bStoreReg,
                 aData,
@@ -1020,7 +1020,7 @@ namespace BraviNor.Hal
         {
             aAtqa = new byte[2];
 
-            return (SamAV3.Status_t)phhalHw_SamAV3_Cmd_X_ISO14443_3_RequestA_Wakeup(
+            return (Status_t)phhalHw_SamAV3_Cmd_X_ISO14443_3_RequestA_Wakeup(
                 ref m_DataParamsInt[0],
                 bCmdCode,
                 aAtqa);
@@ -1032,13 +1032,13 @@ namespace BraviNor.Hal
         public Status_t Cmd_X_ISO14443_3_AnticollisionSelect(byte[] aSelCodes, out byte bSak, out byte[] aUid)
         {
             aUid = new byte[10];
-            SamAV3.Status_t status;
+            Status_t status;
             byte Length = 0;
             bSak = 0;
 
             ref SamAV3.DataParams_t pDataParams = ref m_DataParamsInt[0];
 
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_X_ISO14443_3_AnticollisionSelect(
+            status = (Status_t)phhalHw_SamAV3_Cmd_X_ISO14443_3_AnticollisionSelect(
                 ref pDataParams,
                 aSelCodes,
                 (aSelCodes == null ? (byte)0 : (byte)aSelCodes.Length),
@@ -1061,12 +1061,12 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_X_ISO14443_3_ActivateIdle(byte bOption, byte bNumCards, int dwTime, byte[] aAtqaIn, byte[] aSakIn, out BraviNor.Hal.SamAV3.ActivateIdleParams[] stCardInfo)
         {
-            SamAV3.Status_t status;
+            Status_t status;
             IntPtr RspPtr = IntPtr.Zero;
             ushort Length = 0;
 
             // dwTime is narrowed to ushort here, with the same wrapping as in Cmd_RC_RFControl.
-            status = (SamAV3.Status_t)phhalHw_SamAV3_Cmd_X_ISO14443_3_ActivateIdle(
+            status = (Status_t)phhalHw_SamAV3_Cmd_X_ISO14443_3_ActivateIdle(
                 ref m_DataParamsInt[0],
                 bOption,
                 bNumCards,

@@ -1044,7 +1044,7 @@ namespace BraviNor.Hal
                 {
                     // The low nibble is cleared before the new number is ORed in, so an old key
                     // number cannot leak into the new one.
-                    this.dwOption &= (byte)(~Bits._4Bits);
+                    this.dwOption &= unchecked((byte)(~Bits._4Bits));
                     this.dwOption |= (byte)(value & (byte)Bits._4Bits);
                 }
             }
@@ -1130,7 +1130,7 @@ namespace BraviNor.Hal
                 }
                 set
                 {
-                    this.dwOption &= (byte)(~Bits._4Bits);
+                    this.dwOption &= unchecked((byte)(~Bits._4Bits));
                     this.dwOption |= (byte)(value & (byte)Bits._4Bits);
                 }
             }
@@ -1209,7 +1209,7 @@ namespace BraviNor.Hal
                 {
                     // Clearing bits 3 and 2 before the OR keeps an old KDF value from mixing with
                     // the new one.
-                    this.Option &= (byte)~(Bits.Bit_3 | Bits.Bit_2);
+                    this.Option &= unchecked((byte)~(Bits.Bit_3 | Bits.Bit_2));
                     this.Option |= (byte)((((byte)value) << 2));
                 }
             }

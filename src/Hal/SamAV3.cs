@@ -606,7 +606,7 @@ namespace BraviNor.Hal
             // The card error code is kept only for the DESFIRE_GEN status. In that case, bISOMode
             // 0x00 trims it to 1 byte, while other modes keep both bytes. For every other status
             // the code is null.
-            if (wStatus.Equals(new Status_t(Error_CompCode.PH_COMP_HAL, Error.DESFIRE_GEN)))
+            if (wStatus.Equals(new Status_t(Error_CompCode.HAL, Error.DESFIRE_GEN)))
             {
                 if (bISOMode.Equals(0x00))
                     Array.Resize(ref aPiccErrorCode, 1);
@@ -638,7 +638,7 @@ namespace BraviNor.Hal
 
             // As in authentication, a DESFIRE_GEN status keeps the card error code, which is cut
             // to 1 byte when bConfig is 0x00. Other statuses null it.
-            if (wStatus.Equals(new Status_t(Error_CompCode.PH_COMP_HAL, Error.DESFIRE_GEN)))
+            if (wStatus.Equals(new Status_t(Error_CompCode.HAL, Error.DESFIRE_GEN)))
             {
                 if (bConfig.Equals(0x00))
                     Array.Resize(ref aPiccErrorCode, 1);
@@ -665,7 +665,7 @@ namespace BraviNor.Hal
 
             // On DESFIRE_GEN the error array is cut to the length the native side reports in
             // bErrorLen, for example 1 or 2. Otherwise it is null.
-            if (wStatus.Equals(new Status_t(Error_CompCode.PH_COMP_HAL, Error.DESFIRE_GEN)))
+            if (wStatus.Equals(new Status_t(Error_CompCode.HAL, Error.DESFIRE_GEN)))
             {
                 Array.Resize(ref aPiccErrorCode, bErrorLen);
             }
@@ -697,7 +697,7 @@ namespace BraviNor.Hal
 
             // A card error returns only the error bytes, sized by bErrorLen. In that case
             // aResponse stays null.
-            if (wStatus.Equals(new Status_t(Error_CompCode.PH_COMP_HAL, Error.DESFIRE_GEN)))
+            if (wStatus.Equals(new Status_t(Error_CompCode.HAL, Error.DESFIRE_GEN)))
             {
                 Array.Resize(ref aPiccErrorCode, bErrorLen);
             }
@@ -725,7 +725,7 @@ namespace BraviNor.Hal
 
             // Same error-code rule as authentication: DESFIRE_GEN with bISOMode 0x00 gives 1 byte,
             // other modes give 2, and any other status gives null.
-            if (wStatus.Equals(new Status_t(Error_CompCode.PH_COMP_HAL, Error.DESFIRE_GEN)))
+            if (wStatus.Equals(new Status_t(Error_CompCode.HAL, Error.DESFIRE_GEN)))
             {
                 if (bISOMode.Equals(0x00))
                     Array.Resize(ref aPiccErrorCode, 1);

@@ -113,16 +113,16 @@ namespace BraviNor.Hal
             /// versus non-first authentication is carried by bit 1 while diversification uses bit
             /// 0.
             /// </summary>
-            DIVERSIFY_OFF = (0x00U << 1), /*!< The key will not be diversified. */
+            DIVERSIFY_OFF = (0x00 << 1), /*!< The key will not be diversified. */
             DIVERSIFY_ON = 0x01, /*!< The key will be diversified with the UID. */
-            NONFIRST_AUTH = (0x01U << 1), /*!< Said authentication is not the first authentication. */
-            FIRST_AUTH = (0x00U << 1), /*!< Said authentication is the first authentication for this application. KdfInputLength and KdfInput may not be emtpy. */
+            NONFIRST_AUTH = (0x01 << 1), /*!< Said authentication is not the first authentication. */
+            FIRST_AUTH = (0x00 << 1), /*!< Said authentication is the first authentication for this application. KdfInputLength and KdfInput may not be emtpy. */
             /// <summary>
             /// SL3_KDF is 0x0C, so the KDF selection uses bits 2 and 3; SL1_NO_KDF leaves both
             /// clear.
             /// </summary>
-            SL1_NO_KDF   = (0x00U << 2), /*!< The authentication is not used as basis for the KDF feature. KdfInputLength shall be set to 0. */
-            SL3_KDF      = (0x03U << 2) /*!< The authentication is used as basis for the KDF feature. KdfInput and KdfInputLength may be used.	 */
+            SL1_NO_KDF   = (0x00 << 2), /*!< The authentication is not used as basis for the KDF feature. KdfInputLength shall be set to 0. */
+            SL3_KDF      = (0x03 << 2) /*!< The authentication is used as basis for the KDF feature. KdfInput and KdfInputLength may be used.	 */
         }
 
         /// <summary>
@@ -163,9 +163,9 @@ namespace BraviNor.Hal
             /// Both OFF values and PLAIN are zero; a value with no flags set therefore means no
             /// diversification and a plaintext key.
             /// </summary>
-            DIVERSIFICATION_OFF = (0x00U << 1), /*!< Key diversification will be disabled. */
-            DIVERSIFICATION_ON = (0x01U << 1), /*!< Key diversification will be activated. */
-            PLAIN = (0x00U << 2), /*!< The key will be returned as plaintext. */
+            DIVERSIFICATION_OFF = (0x00 << 1), /*!< Key diversification will be disabled. */
+            DIVERSIFICATION_ON = (0x01 << 1), /*!< Key diversification will be activated. */
+            PLAIN = (0x00 << 2), /*!< The key will be returned as plaintext. */
             /// <summary>
             /// ENCIPHERED sits in bit 0 and DIVERSIFICATION_ON in bit 1, so the two can be ORed
             /// together, for example 0x01 | 0x02 = 0x03.
@@ -177,9 +177,9 @@ namespace BraviNor.Hal
         /*! Option Byte For phhalHwSamAV3_Cmd_EncipherKeyEntry() */
         public enum EncipherKeyEntry : byte
         {
-            DIV_OFF = (0x00U << 1), /*!< Key Diversification Inactive. The specified key is enciphered and encoded as specified by the other parameters. */
+            DIV_OFF = (0x00 << 1), /*!< Key Diversification Inactive. The specified key is enciphered and encoded as specified by the other parameters. */
             DIV_ON = 0x01, /*!< Key diversification is active for the specified key. The key is diversified, enciphered and encoded usind the parameters given. */
-            SAM_UID_OFF = (0x00U << 2), /*!< The SAM UID is not included in the diversification. */
+            SAM_UID_OFF = (0x00 << 2), /*!< The SAM UID is not included in the diversification. */
             /// <summary>
             /// SAM_UID_ON is 0x02 and DIV_ON is 0x01; combining them gives 0x03.
             /// </summary>
@@ -329,9 +329,9 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_GenMacCryptoAlgo() etc */
         public enum MFULOption : byte
         {
-            ULC_AUTHENTICATE_DIV_OFF = (0x00U << 1), /*!< Key diversification disabled. */
+            ULC_AUTHENTICATE_DIV_OFF = (0x00 << 1), /*!< Key diversification disabled. */
             ULC_AUTHENTICATE_DIV_ON = 0x01, /*!< Key derivation enabled. */
-            ULC_AUTHENTICATE_EXCLUDE_LE = (0x00U << 2), /*!< Do not append the "Le" field in the APDU data layer. */
+            ULC_AUTHENTICATE_EXCLUDE_LE = (0x00 << 2), /*!< Do not append the "Le" field in the APDU data layer. */
             /// <summary>
             /// INCLUDE_LE is 0x02 and DIV_ON is 0x01; with both set the option byte is 0x03.
             /// </summary>
@@ -341,22 +341,22 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_CpMIFARELicense */
         public enum MFCLicMAC : byte
         {
-            DIV_OFF = (0x00U << 1), /*!< Key diversification disabled. */
+            DIV_OFF = (0x00 << 1), /*!< Key diversification disabled. */
             DIV_ON = 0x01 /*!< Key diversification enabled. */
         }
 
         /*! Option For phhalHwSamAV3_Cmd_MIFARE_Encrypt() etc */
         public enum MFC_Authenticate : byte
         {
-            DIV_OFF = (0x00U << 1), /*!< Key diversification disabled. */
+            DIV_OFF = (0x00 << 1), /*!< Key diversification disabled. */
             DIV_ON = 0x01 /*!< Key diversification enabled. */
         }
 
         /*! Option For phhalHwSamAV3_Cmd_ISOSetKeyDiversificationInput() etc */
         public enum MFC_CmdSetting : byte
         {
-            AUTH_RW_CMD_SET_DIV_OFF = (0x00U << 1), /*!< Key diversification disabled. */
-            AUTH_RW_CMD_SET_DIV_ON = (0x01U << 1), /*!< Key diversification enabled. */
+            AUTH_RW_CMD_SET_DIV_OFF = (0x00 << 1), /*!< Key diversification disabled. */
+            AUTH_RW_CMD_SET_DIV_ON = (0x01 << 1), /*!< Key diversification enabled. */
             AUTH_RW_KEY_INFO_AVAILABLE = 0x00, /*!< Key Info is not overruled.. */
             AUTH_RW_KEY_INFO_NOT_AVAILABLE = 0x01, /*!< Key Info of the key entry is overruled.. */
         }
@@ -364,13 +364,13 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_ChangeKeyMIFARE */
         public enum MFC_ChangeKey : byte
         {
-            CHANGE_KEY_MIFARE_DIV_OFF = (0x00U << 1), /*!< Key diversification is disabled. */
+            CHANGE_KEY_MIFARE_DIV_OFF = (0x00 << 1), /*!< Key diversification is disabled. */
             /// <summary>
             /// The diversification flags for key A and key B are separate bits, 0x02 and 0x04, so
             /// both keys can be diversified with 0x06. ENCRYPT uses bit 0.
             /// </summary>
-            CHANGE_KEY_MIFARE_DIV_A_ON = (0x01U << 1), /*!< Key A is diversified. */
-            CHANGE_KEY_MIFARE_DIV_B_ON = (0x02U << 1), /*!< Key B is diversified. */
+            CHANGE_KEY_MIFARE_DIV_A_ON = (0x01 << 1), /*!< Key A is diversified. */
+            CHANGE_KEY_MIFARE_DIV_B_ON = (0x02 << 1), /*!< Key B is diversified. */
             CHANGE_KEY_MIFARE_PLAIN = 0x00, /*!< Old and new key are transmitted plain. */
             CHANGE_KEY_MIFARE_ENCRYPT = 0x01 /*!< Old and new key are transmitted encrypted. */
         }
@@ -385,8 +385,8 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_ISOSetKeyDiversificationInput() etc */
         public enum MFC_TMData : byte
         {
-            RETURNED = (0x01U << 7), /*!< Truncated MAC will be returned. */
-            NOT_RETURNED = (0x00U << 7) /*!< Truncated will NOT be returned. */
+            RETURNED = (0x01 << 7), /*!< Truncated MAC will be returned. */
+            NOT_RETURNED = (0x00 << 7) /*!< Truncated will NOT be returned. */
         }
 
         /*! Option Byte For phhalHwSamAV3_Cmd_MIFARE_Exchange() */
@@ -448,60 +448,60 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_MifareCaSetSwitchBlock() */
         public enum MFP_SectorSwitchAuth : ushort
         {
-            SECTOR_SWITCH_DIV_OFF = (0x00U << 0), /*!< Overall Diversification is disabled */
-            SECTOR_SWITCH_DIV_ON  = (0x01U << 0), /*!< Overall Diversification is enabled */
-            SECTOR_DIV_OFF = (0x00U << 1), /*!< Diversification of Sector Key is disabled */
-            SECTOR_DIV_ON = (0x01U << 1), /*!< Diversification of Sector Key is enabled */
-            MASTER_SECTOR_DIV_OFF= (0x00U << 2), /*!< Diversification of Master Sector Key is disabled */
-            MASTER_SECTOR_DIV_ON = (0x01U << 2), /*!< Diversification of Master Sector Key is enabled */
+            SECTOR_SWITCH_DIV_OFF = (0x00 << 0), /*!< Overall Diversification is disabled */
+            SECTOR_SWITCH_DIV_ON  = (0x01 << 0), /*!< Overall Diversification is enabled */
+            SECTOR_DIV_OFF = (0x00 << 1), /*!< Diversification of Sector Key is disabled */
+            SECTOR_DIV_ON = (0x01 << 1), /*!< Diversification of Sector Key is enabled */
+            MASTER_SECTOR_DIV_OFF= (0x00 << 2), /*!< Diversification of Master Sector Key is disabled */
+            MASTER_SECTOR_DIV_ON = (0x01 << 2), /*!< Diversification of Master Sector Key is enabled */
             /// <summary>
             /// BUFFER_KEY_BLOCKS is 0x10 and BUFFER_DIV_INPUT is 0x20, above the three
             /// diversification bits 0x01, 0x02 and 0x04.
             /// </summary>
-            BUFFER_KEY_BLOCKS = (0x01U << 4), /*!< Overall Diversification is enabled */
-            BUFFER_DIV_INPUT = (0x01U << 5) /*!< Diversification of Sector Key is enabled */
+            BUFFER_KEY_BLOCKS = (0x01 << 4), /*!< Overall Diversification is enabled */
+            BUFFER_DIV_INPUT = (0x01 << 5) /*!< Diversification of Sector Key is enabled */
         }
 
         /*! Option For phhalHwSamAV3_Cmd_MFPRev20DisableCrypto() etc */
         public enum DisableCrypto : ushort
         {
-            NO_CHANGE = (0x00U << 0),
+            NO_CHANGE = (0x00 << 0),
             /// <summary>
             /// The flags occupy bits 11 to 15 of a 16-bit value, for example DES_PICC_CHANGE_KEY is
             /// 0x0800 and MAC_GENERATION is 0x8000.
             /// </summary>
-            DES_PICC_CHANGE_KEY = (0x01U << 11),
-            DECRYPTION = (0x01U << 12),
-            ENCRYPTION = (0x01U << 13),
-            MAC_VERIFICATION = (0x01U << 14),
-            MAC_GENERATION = (0x01U << 15)
+            DES_PICC_CHANGE_KEY = (0x01 << 11),
+            DECRYPTION = (0x01 << 12),
+            ENCRYPTION = (0x01 << 13),
+            MAC_VERIFICATION = (0x01 << 14),
+            MAC_GENERATION = (0x01 << 15)
         }
 
         public enum TMData : ushort
         {
-            RETURNED = (0x01U << 7),
-            NOT_RETURNED = (0x00U << 7)
+            RETURNED = (0x01 << 7),
+            NOT_RETURNED = (0x00 << 7)
         }
 
         /*! Option For phhalHwSamAV3_Cmd_MFPRev20MAC() etc */
         public enum TruncationMode : byte
         {
-            STANDARD = (0x00U << 7), /*!< Standard truncation used. */
-            MFP = (0x01U << 7) /*!< MFP2 Rev 2.0 truncation used. */
+            STANDARD = (0x00 << 7), /*!< Standard truncation used. */
+            MFP = (0x01 << 7) /*!< MFP2 Rev 2.0 truncation used. */
         }
 
         /*! Option For phhalHwSamAV3_Cmd_MFPRev20MAC() etc */
         public enum Length : byte
         {
-            INCLUDE = (0x01U << 7), /*!< Length field is included. */
-            EXCLUDE = (0x00U << 7) /*!< Length field is excluded. */
+            INCLUDE = (0x01 << 7), /*!< Length field is included. */
+            EXCLUDE = (0x00 << 7) /*!< Length field is excluded. */
         }
 
         /*! Option For phhalHwSamAV3_Cmd_MFPRev20MAC() etc */
         public enum Offset : byte
         {
-            INCLUDE = (0x01U << 7), /*!< Offset field is included. */
-            EXCLUDE = (0x00U << 7) /*!< Ooffset field is excluded. */
+            INCLUDE = (0x01 << 7), /*!< Offset field is included. */
+            EXCLUDE = (0x00 << 7) /*!< Ooffset field is excluded. */
         }
 
         /*! Available Configurations For phhalHwSamAV3_Cmd_Config() */
@@ -575,7 +575,7 @@ namespace BraviNor.Hal
             /// <summary>
             /// FULL is zero and PARTIAL is 0x01.
             /// </summary>
-            FULL = (0x00U << 4), /*!< Full Kill authentication. */
+            FULL = (0x00 << 4), /*!< Full Kill authentication. */
             PARTIAL = 0x01 /*!< Partial Kill authentication. */
         }
 
@@ -591,10 +591,10 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_ActivateIdle() */
         public enum ActivateIdle : byte
         {
-            DEFAULT = 0x00U,
-            APPLY_ATQA = 0x01U,   /*!< Only cards with ATQA as provided in ActivateIdleParams() are selected. */
-            APPLY_SAK  = 0x02U,   /*!< Only cards with SAK as provided in ActivateIdleParams() are selected. */
-            APPLY_TIME = 0x04U    /*!< Conventional time slot method parameters are used. */
+            DEFAULT = 0x00,
+            APPLY_ATQA = 0x01,   /*!< Only cards with ATQA as provided in ActivateIdleParams() are selected. */
+            APPLY_SAK  = 0x02,   /*!< Only cards with SAK as provided in ActivateIdleParams() are selected. */
+            APPLY_TIME = 0x04    /*!< Conventional time slot method parameters are used. */
         }
         /// <summary>
         /// Each filter is a separate bit: ATQA 0x01, SAK 0x02 and time 0x04; setting all three
@@ -655,19 +655,19 @@ namespace BraviNor.Hal
         /*! Option For phhalHwSamAV3_Cmd_DataParams_t::bLogicalChannel and phhalHwSamAV3_Cmd_LogicalChannelSelect() */
         public enum LogicalChannel : byte
         {
-            LC0 = 0x00U,   /*!< Select Logical Channel 0 on the SAM. */
-            LC1 = 0x01U,   /*!< Select Logical Channel 1 on the SAM. */
-            LC2 = 0x02U,   /*!< Select Logical Channel 2 on the SAM. */
-            LC3 = 0x03U    /*!< Select Logical Channel 3 on the SAM. */
+            LC0 = 0x00,   /*!< Select Logical Channel 0 on the SAM. */
+            LC1 = 0x01,   /*!< Select Logical Channel 1 on the SAM. */
+            LC2 = 0x02,   /*!< Select Logical Channel 2 on the SAM. */
+            LC3 = 0x03    /*!< Select Logical Channel 3 on the SAM. */
         }
 
         public enum TMRI_IsoMode : byte
         {
-            NATIVE = 0x00U,   
+            NATIVE = 0x00,   
             /// <summary>
             /// 0x40 is the same bit as DF_ISOMode.ISO7816_4.
             /// </summary>
-            ISO7816_4 = 0x40U
+            ISO7816_4 = 0x40
         }
 
         public enum PKI_HashAlgo : int

@@ -198,7 +198,7 @@ namespace BraviNor.KeyStore
 
         #region DLLImports
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern ushort phKeyStore_Sam_Init(ref DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalDataParams);
         #endregion
 

@@ -121,7 +121,7 @@ namespace BraviNor.KeyStore
         #endregion
         #region DLLImports
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern ushort phKeyStore_SamAV2_Init(ref DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalDataParams);
         #endregion
 

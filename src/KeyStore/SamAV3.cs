@@ -223,7 +223,7 @@ namespace BraviNor.KeyStore
 
         #region DLLImports
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern ushort phKeyStore_SamAV3_Init(ref DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalDataParams);
         #endregion
 

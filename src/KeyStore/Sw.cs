@@ -84,7 +84,7 @@ namespace BraviNor.KeyStore
         #endregion
 
         #region DLLImports
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern ushort phKeyStore_Sw_Init(ref DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pKeyEntries, ushort wNumKeyEntries, IntPtr pKeyVersionPairs, ushort wNumKeyVersionPairs, IntPtr pKUCEntries, ushort wNumKUCEntries);
         #endregion
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using BraviNor.ObsariaRdLib;
 
 namespace BraviNor.alMfp{
 
@@ -16,18 +15,18 @@ namespace BraviNor.alMfp{
         /// the native side can check it against its own layout. A null HAL or PAL object is passed
         /// as IntPtr.Zero rather than throwing.
         /// </summary>
-        public BraviNor.ObsariaRdLib.Status_t Init(BraviNor.Hal.SamAV2 pHal, BraviNor.palMifare.SamAV2_X pPalMifare)
+        public Status_t Init(BraviNor.Hal.SamAV2 pHal, BraviNor.palMifare.SamAV2_X pPalMifare)
         {
-            return (ObsariaRdLib.Status_t)phalMfp_SamAV2_X_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)),(pHal == null)? IntPtr.Zero:pHal.m_pDataParams, (pPalMifare == null)? IntPtr.Zero:pPalMifare.m_pDataParams);    
+            return (Status_t)phalMfp_SamAV2_X_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)),(pHal == null)? IntPtr.Zero:pHal.m_pDataParams, (pPalMifare == null)? IntPtr.Zero:pPalMifare.m_pDataParams);    
         }
 
         /// <summary>
         /// Same as the other overload, but the caller supplies the size value. The Int32 is cast to
         /// UInt16, so only the low 16 bits reach the native call.
         /// </summary>
-        public BraviNor.ObsariaRdLib.Status_t Init(Int32 wDataParamSize, BraviNor.Hal.SamAV2 pHal, BraviNor.palMifare.SamAV2_X pPalMifare)
+        public Status_t Init(Int32 wDataParamSize, BraviNor.Hal.SamAV2 pHal, BraviNor.palMifare.SamAV2_X pPalMifare)
         {
-            return (ObsariaRdLib.Status_t)phalMfp_SamAV2_X_Init(ref m_DataParamsInt[0],(UInt16)wDataParamSize,(pHal == null)? IntPtr.Zero:pHal.m_pDataParams, (pPalMifare == null)? IntPtr.Zero:pPalMifare.m_pDataParams);
+            return (Status_t)phalMfp_SamAV2_X_Init(ref m_DataParamsInt[0],(UInt16)wDataParamSize,(pHal == null)? IntPtr.Zero:pHal.m_pDataParams, (pPalMifare == null)? IntPtr.Zero:pPalMifare.m_pDataParams);
         }
 
         /// <summary>

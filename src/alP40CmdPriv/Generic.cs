@@ -7,7 +7,7 @@ namespace BraviNor.alP40CmdPriv
     {
         public abstract IntPtr m_pDataParams { get; }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_GetVersionP(IntPtr pDataParams, ref VersionInfo.VersionInfo_t pData);
 
         public Status_t GetVersionP(out VersionInfo Ver)
@@ -20,7 +20,7 @@ namespace BraviNor.alP40CmdPriv
             return Status;
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_WriteMemoryP(IntPtr pDataParams, UInt16 wStartAddr, byte bUseRandom, byte bDataLength, byte[] pData);
 
         public Status_t WriteMemoryP(int wStart, Random eRandom, int bLength, byte[] bData)
@@ -28,7 +28,7 @@ namespace BraviNor.alP40CmdPriv
             return (Status_t)phalP40CmdPriv_WriteMemoryP(m_pDataParams, (UInt16)wStart, (byte)eRandom, (byte)bLength, bData);
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_ReadMemoryP(IntPtr pDataParams, UInt16 wStartAddr, byte bDataLength, byte[] pData, ref UInt16 pReadLength);
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace BraviNor.alP40CmdPriv
             return Status;
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_CalculateChecksumP(IntPtr pDataParams, UInt16 wStartAddr, UInt16 wLength, byte bCksumType, UInt16 wDestAddr, ref byte[] pCrc);
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace BraviNor.alP40CmdPriv
 
                 default:
                     pCrc = new byte[0];
-                    return new Status_t(Error_CompCode.CC_ILLEGAL_PARAM, Error_Param.INVALID_PARAMETER);
+                    return new Status_t(Error_CompCode.AL_P40CMDPRIV, Error_Param.INVALID_PARAMETER);
             }
 
             Status_t Status = (Status_t)phalP40CmdPriv_CalculateChecksumP(m_pDataParams, (UInt16)wStart, (UInt16)wLength, (byte)eType, (UInt16)wDest, ref pCrc);
@@ -95,7 +95,7 @@ namespace BraviNor.alP40CmdPriv
             return Status;
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_ExecuteP(IntPtr pDataParams, UInt16 wExeAddr, byte bMagic, byte bParamLength, byte[] pParamBuffer, byte bRespSize, byte[] pRespBuffer, ref UInt16 pRespLength);
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace BraviNor.alP40CmdPriv
             return Status;
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_AuthenticateP(IntPtr pDataParams, byte bKeyId, UInt16 wKeyNo, UInt16 wKeyVersion);
 
         public Status_t AuthenticateP(int bKeyId, int wKeyNo, int wKeyVersion)
@@ -145,7 +145,7 @@ namespace BraviNor.alP40CmdPriv
             return (Status_t)phalP40CmdPriv_AuthenticateP(m_pDataParams, (byte)bKeyId, (UInt16)wKeyNo, (UInt16)wKeyVersion);
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_FastTestP(IntPtr pDataParams, byte bTestCode);
 
         public Status_t FastTestP(int bTestCode)
@@ -153,7 +153,7 @@ namespace BraviNor.alP40CmdPriv
             return (Status_t)phalP40CmdPriv_FastTestP(m_pDataParams, (byte)bTestCode);
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_SwitchLifeCycleP(IntPtr pDataParams, byte bLifeCycle);
 
         public Status_t SwitchLifeCycleP(int bLifeCycle)

@@ -19,7 +19,7 @@ namespace BraviNor.alP40CmdPriv
         private DataParams_t[] m_DataParamsInt;
         private GCHandle m_pDataParamsInt;
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalP40CmdPriv_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHal, IntPtr pKeyStoreDataParams);
 
         /// <summary>

@@ -196,7 +196,7 @@ namespace BraviNor.dlISO3
             }
             catch (System.Exception)
             {
-                ret = new Status_t((BraviNor.Error_CompCode)Error_CompCode.EXTREFERROR, Error_Param.INVALID_PARAMETER);
+                ret = new Status_t((BraviNor.Error_CompCode)Error_CompCode.DL_ISO3, Error_Param.INVALID_PARAMETER);
             }
 
             return ret;

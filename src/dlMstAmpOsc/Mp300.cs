@@ -517,11 +517,11 @@ public class Mp300 : Generic
         // Unlike the other overloads, this one rejects null arrays with INVALID_PARAMETER before
         // allocating anything, so a failure here leaves the earlier spline storage in place.
         if(pGainValues == null || pFieldstrengthValues == null)
-            return new Status_t(Error_CompCode.DLOSCI, Error_Param.INVALID_PARAMETER);
+            return new Status_t(Error_CompCode.DL_OSCI, Error_Param.INVALID_PARAMETER);
         // Both arrays describe the same points, so their lengths must match; the single count
         // passed to the native side comes from pGainValues.Length.
         if(pGainValues.Length != pFieldstrengthValues.Length)
-            return new Status_t(Error_CompCode.DLOSCI, Error_Param.INVALID_PARAMETER);
+            return new Status_t(Error_CompCode.DL_OSCI, Error_Param.INVALID_PARAMETER);
 
         if(m_pSplineParameterStorage.IsAllocated) m_pSplineParameterStorage.Free();
         m_bSplineParameterStorage = new double[18 * pGainValues.Length];

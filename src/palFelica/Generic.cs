@@ -6,12 +6,12 @@ namespace BraviNor.palFelica {
   /// Felica Pal layer that supports all the card based operations.
   /// </summary>
   public abstract class Generic {
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalFelica_ReqC")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalFelica_ReqC")]
     static extern ushort phpalFelica_ReqC(IntPtr pDataParams,
                                        [In] byte[] pSystemCode,
                                        byte bTimeSlot,
                                        [Out] byte[] pRxBuffer);
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalFelica_ActivateCard")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalFelica_ActivateCard")]
     static extern ushort phpalFelica_ActivateCard(IntPtr pDataParams,
                                        [In] byte[] pIDmPMm,
                                        byte bIDmPMmLen,
@@ -20,7 +20,7 @@ namespace BraviNor.palFelica {
                                        [Out] byte[] pRxBuffer,
                                        ref byte pRxLength,
                                        ref byte pMoreCardsAvailable);
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalFelica_Exchange")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalFelica_Exchange")]
     static extern ushort phpalFelica_Exchange(IntPtr pDataParams,
                                         UInt16 wOption,
                                        UInt16 wN,
@@ -28,7 +28,7 @@ namespace BraviNor.palFelica {
                                        UInt16 wTxLength,
                                         ref IntPtr ppRxBuffer,
                                         ref UInt16 pRxLength);
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalFelica_GetSerialNo")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalFelica_GetSerialNo")]
     static extern ushort phpalFelica_GetSerialNo(IntPtr pDataParams,
                                       [Out] byte[] pIDmPMmOut,
                                       ref byte pLenIDmPMmOut);

@@ -6,7 +6,7 @@ namespace BraviNor.palFelica {
   /// Software FElica layer.
   /// </summary>
   public class Sw : Generic {
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalFelica_Sw_Init")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalFelica_Sw_Init")]
     static extern UInt16 phpalFelica_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
     /// <summary>
     /// Initializes the datastructures with the HAL layer pointer

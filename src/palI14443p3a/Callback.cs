@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using BraviNor.Type;
 
 namespace BraviNor.palI14443p3a
 {
@@ -109,15 +108,15 @@ namespace BraviNor.palI14443p3a
         private delegate ushort SetConfigDelegate(ushort wConfig, ushort wValue, System.IntPtr pContext);
         private ushort cbRequestA(System.IntPtr pAtqa, System.IntPtr pContext)
         {
-            if (pAtqa == System.IntPtr.Zero) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.INVALID_PARAMETER);
+            if (pAtqa == System.IntPtr.Zero) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.INVALID_PARAMETER);
 
             byte[] abAtqa;
-            Type.Status_t retVal = m_ExtPal.RequestA(out abAtqa);
+            Status_t retVal = m_ExtPal.RequestA(out abAtqa);
             if (abAtqa != null)
             {
                 if (abAtqa.Length > 0)
                 {
-                    if (abAtqa.Length > 2) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abAtqa.Length > 2) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     for (int i = 0;i < abAtqa.Length;i++)
                         Marshal.WriteByte(pAtqa, i, abAtqa[i]);
                 }
@@ -126,15 +125,15 @@ namespace BraviNor.palI14443p3a
         }
         private ushort cbRequestS(System.IntPtr pAtqs, System.IntPtr pContext)
         {
-            if (pAtqs == System.IntPtr.Zero) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.INVALID_PARAMETER);
+            if (pAtqs == System.IntPtr.Zero) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.INVALID_PARAMETER);
 
             byte[] abAtqs;
-            Type.Status_t retVal = m_ExtPal.RequestS(out abAtqs);
+            Status_t retVal = m_ExtPal.RequestS(out abAtqs);
             if (abAtqs != null)
             {
                 if (abAtqs.Length > 0)
                 {
-                    if (abAtqs.Length > 2) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abAtqs.Length > 2) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     for (int i = 0; i < abAtqs.Length; i++)
                         Marshal.WriteByte(pAtqs, i, abAtqs[i]);
                 }
@@ -143,15 +142,15 @@ namespace BraviNor.palI14443p3a
         }
         private ushort cbWakeUpA(System.IntPtr pAtqa, System.IntPtr pContext)
         {
-            if (pAtqa == System.IntPtr.Zero) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.INVALID_PARAMETER);
+            if (pAtqa == System.IntPtr.Zero) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.INVALID_PARAMETER);
 
             byte[] abAtqa;
-            Type.Status_t retVal = m_ExtPal.WakeUpA(out abAtqa);
+            Status_t retVal = m_ExtPal.WakeUpA(out abAtqa);
             if (abAtqa != null)
             {
                 if (abAtqa.Length > 0)
                 {
-                    if (abAtqa.Length > 2) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abAtqa.Length > 2) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     for (int i = 0; i < abAtqa.Length; i++)
                         Marshal.WriteByte(pAtqa, i, abAtqa[i]);
                 }
@@ -160,15 +159,15 @@ namespace BraviNor.palI14443p3a
         }
         private ushort cbWakeUpS(System.IntPtr pAtqs, System.IntPtr pContext)
         {
-            if (pAtqs == System.IntPtr.Zero) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.INVALID_PARAMETER);
+            if (pAtqs == System.IntPtr.Zero) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.INVALID_PARAMETER);
 
             byte[] abAtqs;
-            Type.Status_t retVal = m_ExtPal.WakeUpS(out abAtqs);
+            Status_t retVal = m_ExtPal.WakeUpS(out abAtqs);
             if (abAtqs != null)
             {
                 if (abAtqs.Length > 0)
                 {
-                    if (abAtqs.Length > 2) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abAtqs.Length > 2) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     for (int i = 0; i < abAtqs.Length; i++)
                         Marshal.WriteByte(pAtqs, i, abAtqs[i]);
                 }
@@ -181,7 +180,7 @@ namespace BraviNor.palI14443p3a
         }
         private ushort cbAnticollision(byte bCascadeLevel, System.IntPtr pUidIn, byte bNvbUidIn, System.IntPtr pUidOut, ref byte pNvbUidOut, System.IntPtr pContext)
         {
-            Type.Status_t retVal;
+            Status_t retVal;
             byte[] abUid = null;
             if (pUidIn != System.IntPtr.Zero)
             {
@@ -196,7 +195,7 @@ namespace BraviNor.palI14443p3a
             {
                 if (abUidOut.Length > 0)
                 {
-                    if (abUidOut.Length > 4) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abUidOut.Length > 4) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     for (int i = 0; i < abUidOut.Length; i++)
                         Marshal.WriteByte(pUidOut, i, abUidOut[i]);
                 }
@@ -216,7 +215,7 @@ namespace BraviNor.palI14443p3a
         }
         private ushort cbActivateCard(System.IntPtr pUidIn, byte bLenUidIn, System.IntPtr pUidOut, ref byte pLenUidOut, ref byte pSak, ref byte pMoreCardsAvailable, System.IntPtr pContext)
         {
-            Type.Status_t retVal;
+            Status_t retVal;
             byte[] abUid = null;
             if (pUidIn != System.IntPtr.Zero)
             {
@@ -231,7 +230,7 @@ namespace BraviNor.palI14443p3a
             {
                 if (abUidOut.Length > 0)
                 {
-                    if (abUidOut.Length > 10) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abUidOut.Length > 10) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     pLenUidOut = (byte)abUidOut.Length;
                     for (int i = 0; i < abUidOut.Length; i++)
                         Marshal.WriteByte(pUidOut, i, abUidOut[i]);
@@ -243,7 +242,7 @@ namespace BraviNor.palI14443p3a
         private IPalI14443p3a m_ExtPal;
         private ushort cbExchange(ushort wOption, System.IntPtr pTxBuffer, ushort wTxLength, ref System.IntPtr ppRxBuffer, ref ushort pRxLength, System.IntPtr pContext)
         {
-            Type.Status_t retVal;
+            Status_t retVal;
             byte[] abTxBuffer = new byte[wTxLength];
             for (int i = 0; i < wTxLength; i++)
                 abTxBuffer[i] = Marshal.ReadByte(pTxBuffer, i);
@@ -256,7 +255,7 @@ namespace BraviNor.palI14443p3a
             {
                 if (abRxBuffer.Length > 0)
                 {
-                    if (abRxBuffer.Length > m_RxBuffer.Length) return (ushort)new Type.Status_t(Error_CompCode.COMP_HAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abRxBuffer.Length > m_RxBuffer.Length) return (ushort)new Status_t(Error_CompCode.HAL, Error_Comm.BUFFER_OVERFLOW);
                     int iOffSet = 0;
                     Array.Copy(abRxBuffer, iOffSet, m_RxBuffer, iOffSet, abRxBuffer.Length-iOffSet);
                     ppRxBuffer = m_pRxBuffer.AddrOfPinnedObject();
@@ -270,14 +269,14 @@ namespace BraviNor.palI14443p3a
 
         private ushort cbGetSerialNo(System.IntPtr pUidOut, ref byte pLenUidOut, System.IntPtr pContext)
         {
-            Type.Status_t retVal;
+            Status_t retVal;
             byte[] abUidOut;
             retVal = m_ExtPal.GetSerialNo(out abUidOut);
             if (abUidOut != null)
             {
                 if (abUidOut.Length > 0)
                 {
-                    if (abUidOut.Length > 10) return (ushort)new Type.Status_t(Error_CompCode.COMP_PAL, Error_Comm.BUFFER_OVERFLOW);
+                    if (abUidOut.Length > 10) return (ushort)new Status_t(Error_CompCode.PAL_ISO14443P3A, Error_Comm.BUFFER_OVERFLOW);
                     pLenUidOut = (byte)abUidOut.Length;
                     for (int i = 0; i < abUidOut.Length; i++)
                         Marshal.WriteByte(pUidOut, i, abUidOut[i]);
@@ -299,8 +298,8 @@ namespace BraviNor.palI14443p3a
         /// </summary>
         /// <param name="ExtPal">Implementation that handles the callbacks.</param>  
         /// <param name="RxBufferSize">Size of the receive buffer used by the exchange callback.</param>  
-        /// <returns>Status code (\ref BraviNor.Type.Status_t).</returns>
-        public Type.Status_t Init(IPalI14443p3a ExtPal, int RxBufferSize)
+        /// <returns>Status code (\ref BraviNor.Status_t).</returns>
+        public Status_t Init(IPalI14443p3a ExtPal, int RxBufferSize)
         {
             return Init(ExtPal, RxBufferSize, System.IntPtr.Zero);
         }
@@ -310,8 +309,8 @@ namespace BraviNor.palI14443p3a
         /// <param name="ExtPal">Implementation that handles the callbacks.</param>  
         /// <param name="RxBufferSize">Size of the receive buffer used by the exchange callback.</param>  
         /// <param name="cbContext">User defined obejct pointer (handle) to host e.g. a class object (Default: zero).</param>  
-        /// <returns>Status code (\ref BraviNor.Type.Status_t).</returns>
-        public Type.Status_t Init(IPalI14443p3a ExtPal, int RxBufferSize, System.IntPtr cbContext)
+        /// <returns>Status code (\ref BraviNor.Status_t).</returns>
+        public Status_t Init(IPalI14443p3a ExtPal, int RxBufferSize, System.IntPtr cbContext)
         {
             m_Callbacks = new List<Delegate>();
             m_Callbacks.Add(new RequestADelegate(cbRequestA));
@@ -332,7 +331,7 @@ namespace BraviNor.palI14443p3a
             m_RxBuffer = new byte[RxBufferSize];
             m_pRxBuffer = GCHandle.Alloc(m_RxBuffer, GCHandleType.Pinned);
 
-            return (Type.Status_t) phpalI14443p3a_Callback_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), Marshal.GetFunctionPointerForDelegate(m_Callbacks[0]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[1]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[2]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[3]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[4]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[5]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[6]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[7]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[8]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[9]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[10]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[11]), cbContext);
+            return (Status_t) phpalI14443p3a_Callback_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), Marshal.GetFunctionPointerForDelegate(m_Callbacks[0]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[1]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[2]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[3]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[4]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[5]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[6]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[7]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[8]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[9]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[10]), Marshal.GetFunctionPointerForDelegate(m_Callbacks[11]), cbContext);
         }
 
         /// <summary>

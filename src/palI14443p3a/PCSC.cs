@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using BraviNor.Type;
 
 namespace BraviNor.palI14443p3a
 {
@@ -43,7 +42,7 @@ namespace BraviNor.palI14443p3a
         /// Sets a pointer to dataparams of hal (\ref BraviNor.Hal.Generic) and to Pcsc Hal specific dataparams (\ref BraviNor.Hal.Pcsc).\n
         /// </summary>
         /// <param name="pHal">Dataparams of HAL. (\ref BraviNor.Hal.Pcsc).</param>  
-        /// <returns>Status code (\ref BraviNor.Type.Status_t).</returns>
+        /// <returns>Status code (\ref BraviNor.Status_t).</returns>
         public Status_t Init(BraviNor.Hal.Generic pHal)
         {
             return (Status_t) phpalI14443p3a_Pcsc_Init(ref m_DataParamsInt[0], (ushort) Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams);
@@ -54,7 +53,7 @@ namespace BraviNor.palI14443p3a
         /// </summary>
         /// <param name="wDataParamSize">Size of dataparams of API operating in HV.</param>  
         /// <param name="pHal">Dataparams of HAL. (\ref BraviNor.Hal.Rd710).</param>  
-        /// <returns>Status code (\ref BraviNor.Type.Status_t).</returns>
+        /// <returns>Status code (\ref BraviNor.Status_t).</returns>
         public Status_t Init(int wDataParamSize, BraviNor.Hal.Rd710 pHal)
         {
             return (Status_t)phpalI14443p3a_Pcsc_Init(ref m_DataParamsInt[0], (ushort)wDataParamSize, pHal.m_pDataParams);

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using BraviNor.Type;
 using BraviNor.Hal;
 
 namespace BraviNor.palI14443p3a
@@ -48,7 +47,7 @@ namespace BraviNor.palI14443p3a
         /// Sets a pointer to dataparams of hal (\ref BraviNor.Hal.Generic) and to Sam PN7462AU I2C Hal specific dataparams (\ref BraviNor.Hal.Sam).\n
         /// </summary>
         /// <param name="oHal">Dataparams of HAL. (\ref BraviNor.Hal.Sam).</param>  
-        /// <returns>Status code (\ref BraviNor.Type.Status_t).</returns>
+        /// <returns>Status code (\ref BraviNor.Status_t).</returns>
         public Status_t Init(BraviNor.Hal.Sam oHal)
         {
             return (Status_t)phpalI14443p3a_Sam_X_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), oHal.m_pDataParams);

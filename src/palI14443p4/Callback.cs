@@ -131,7 +131,7 @@ namespace BraviNor.palI14443p4
                 // A response longer than the buffer fixed at Init is rejected with a buffer
                 // overflow, without copying any of it.
                 if (pRxBuffer.Length > m_RxBuffer.Length)
-                    return (UInt16)(new Status_t(Error_CompCode.COMM, Error_Comm.BUFFER_OVERFLOW));
+                    return (UInt16)(new Status_t(Error_CompCode.PAL_ISO14443P4, Error_Comm.BUFFER_OVERFLOW));
 
                 int i = 0;
                 System.Array.Copy(pRxBuffer, i, m_RxBuffer, i, pRxBuffer.Length - i);

@@ -56,7 +56,7 @@ namespace BraviNor.palI14443p4a
             // A null buffer is rejected before calling the managed side, so Rats is never invoked
             // without a place to write.
             if (pAts == IntPtr.Zero)
-                return (UInt16)new Status_t(Error_CompCode.PAL_I14443P4A, Error_Comm.INVALID_PARAMETER);
+                return (UInt16)new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.INVALID_PARAMETER);
             else
             {
                 Status_t oStatus;
@@ -69,7 +69,7 @@ namespace BraviNor.palI14443p4a
                     // the native buffer is never partly filled.
                     if (AtsBytes.Length > 255)
                     {
-                        return (UInt16)new Status_t(Error_CompCode.PAL_I14443P4A, Error_Comm.BUFFER_OVERFLOW);
+                        return (UInt16)new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.BUFFER_OVERFLOW);
                     }
                     for (int i = 0; i < AtsBytes.Length; i++)
                     {
@@ -101,7 +101,7 @@ namespace BraviNor.palI14443p4a
         private UInt16 cbActivateCard(Byte bFsdi, Byte bCid, Byte bDri, Byte bDsi, IntPtr pAts, IntPtr pContext)
         {
             if (pAts == IntPtr.Zero)
-                return (UInt16)new Status_t(Error_CompCode.PAL_I14443P4A, Error_Comm.INVALID_PARAMETER);
+                return (UInt16)new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.INVALID_PARAMETER);
             else
             {
                 Status_t oStatus;
@@ -112,7 +112,7 @@ namespace BraviNor.palI14443p4a
                 {
                     if (AtsBytes.Length > 255)
                     {
-                        return (UInt16)new Status_t(Error_CompCode.PAL_I14443P4A, Error_Comm.BUFFER_OVERFLOW);
+                        return (UInt16)new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.BUFFER_OVERFLOW);
                     }
                     for (int i = 0; i < AtsBytes.Length; i++)
                     {

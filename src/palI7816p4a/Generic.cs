@@ -7,16 +7,16 @@ namespace BraviNor.palI7816p4a {
   /// ISO7816_4A PAL layer instance
   /// </summary>
   public abstract class Generic {
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalI7816p4a_IfsRequest")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalI7816p4a_IfsRequest")]
     static extern UInt16 phpalI7816p4a_IfsRequest(IntPtr pDataParams, byte bIfsd);
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalI7816p4a_Pps")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalI7816p4a_Pps")]
     static extern UInt16 phpalI7816p4a_Pps(IntPtr pDataParams, byte bProtocol, byte bFValue, byte bDValue);
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalI7816p4a_ActivateCard")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalI7816p4a_ActivateCard")]
     static extern UInt16 phpalI7816p4a_ActivateCard(IntPtr pDataParams, byte bProtocol, byte bIfsd, byte bFValue, byte bDValue, byte[] pAtr, ref UInt16 pwATRLength);
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalI7816p4a_GetConfig")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalI7816p4a_GetConfig")]
     static extern UInt16 phpalI7816p4a_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
 
     /// <summary>

@@ -15,7 +15,7 @@ namespace BraviNor.palMifare {
     /// Writes (Tx) and reads (Rx) raw L3 data by transmitting the data pointed to by pTxBuffer
     /// and the number of bytes specified by wTxLength give in bytes.
     /// </summary>
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_ExchangeL3")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_ExchangeL3")]
     static extern UInt16 phpalMifare_ExchangeL3(
         IntPtr pDataParams,
         UInt16 wOption,
@@ -29,7 +29,7 @@ namespace BraviNor.palMifare {
     /// and the number of bytes specified by wTxLength given in bytes.
     /// </summary>
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_ExchangeL4")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_ExchangeL4")]
     static extern UInt16 phpalMifare_ExchangeL4(
         IntPtr pDataParams,
         UInt16 wOption,
@@ -42,7 +42,7 @@ namespace BraviNor.palMifare {
     /// Writes (Tx) and reads (Rx) synchronous raw data by transmitting the data pointed to by pTxBuffer
     /// and the number of bytes specified by wTxLength give in bytes.
     /// </summary>
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_ExchangePc")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_ExchangePc")]
     static extern UInt16 phpalMifare_ExchangePc(
         IntPtr pDataParams,
         UInt16 wOption,
@@ -55,7 +55,7 @@ namespace BraviNor.palMifare {
     /// Writes (Tx) and reads (Rx) raw data by transmitting the data pointed to by pTxBuffer
     /// and the number of bytes specified by wTxLength give in bytes.
     /// </summary>
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_ExchangeRaw")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_ExchangeRaw")]
     static extern UInt16 phpalMifare_ExchangeRaw(
         IntPtr pDataParams,
         UInt16 wOption,
@@ -67,13 +67,13 @@ namespace BraviNor.palMifare {
     /// <summary>
     /// Performs a MIFARE authentication using the Mifare Key Container crypto scheme.
     /// </summary>
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_MfcAuthenticateKeyNo")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_MfcAuthenticateKeyNo")]
     static extern UInt16 phpalMifare_MfcAuthenticateKeyNo(IntPtr pDataParams, Byte bBlockNo, Byte bKeyType, UInt16 wKeyNo, UInt16 wKeyVersion, Byte[] pUid);
 
     /// <summary>
     /// Perform MIFARE authentication. Not preferred as it needs key.
     /// </summary>
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_MfcAuthenticate")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_MfcAuthenticate")]
     static extern UInt16 phpalMifare_MfcAuthenticate(IntPtr pDataParams, Byte bBlockNo, Byte bKeyType, Byte[] pKey, Byte[] pUid);
 
 
@@ -82,7 +82,7 @@ namespace BraviNor.palMifare {
     /// wConfig is a UInt16 in the native call, so a larger value passed as int is silently
     /// truncated.
     /// </summary>
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_SetConfig")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_SetConfig")]
     static extern UInt16 phpalMifare_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
 
 

@@ -75,7 +75,7 @@ namespace BraviNor.palMifare {
       return (Status_t)phpalMifare_Pcsc_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams, pI14443p4.m_pDataParams);
     }
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_Pcsc_Init")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_Pcsc_Init")]
     static extern UInt16 phpalMifare_Pcsc_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams, IntPtr pPalI14443p4DataParams);
 
     /// <summary>

@@ -60,7 +60,7 @@ namespace BraviNor.palMifare {
       return (Status_t)phpalMifare_Rd710_Init(ref m_DataParamsInt[0], (UInt16)wDataParamSize, pHal.m_pDataParams);
     }
 
-		[DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_Rd710_Init")]
+		[DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_Rd710_Init")]
 		static extern UInt16 phpalMifare_Rd710_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
 
     /// <summary>

@@ -55,7 +55,7 @@ namespace BraviNor.palMifare {
       return (Status_t)phpalMifare_SamAV2_X_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams, pI14443p4DataParams);
     }
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_SamAV2_X_Init")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_SamAV2_X_Init")]
     static extern UInt16 phpalMifare_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams, IntPtr phHalI14443p4DataParams);
 
     /// <summary>

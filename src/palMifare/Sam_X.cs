@@ -41,7 +41,7 @@ namespace BraviNor.palMifare {
 
     DataParams_t[] m_DataParamsInt;
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_Sam_X_Init")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_Sam_X_Init")]
     static extern UInt16 phpalMifare_Sam_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams, IntPtr pI14443p4DataParams);
 
     /// <summary>

@@ -22,7 +22,7 @@ namespace BraviNor.palMifare {
       return (Status_t)phpalMifare_Sw_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams, pI14443p4DataParams);
     }
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_Sw_Init")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_Sw_Init")]
     static extern UInt16 phpalMifare_Sw_Init(ref DataParams_t m_pDataParams,
                                             UInt16 wSizeOfDataParams,
                                             IntPtr pHalDataParams,

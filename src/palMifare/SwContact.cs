@@ -35,7 +35,7 @@ namespace BraviNor.palMifare {
       return (Status_t)phpalMifare_SwContact_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHalContact.m_pDataParams, pI7816p4DataParams, m_pRxBuffer.AddrOfPinnedObject(), (UInt16)wRxBufferSize);
     }
 
-    [DllImport("NxpRdLib.dll", EntryPoint = "phpalMifare_SwContact_Init")]
+    [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalMifare_SwContact_Init")]
     static extern UInt16 phpalMifare_SwContact_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalContactDataParams, IntPtr pI7816p4DataParams, IntPtr pRxBuffer, UInt16 wRxBufSize);
 
     /// <summary>
