@@ -375,7 +375,7 @@ namespace BraviNor.CryptoSym
         ON  = 1
     }
 
-    public enum KeyType : int
+    public enum KeyType : ushort
     {
         AES128    = 0,      //!< The key is of the AES-128 type
         AES192    = 1,      //!< The key is of the AES-192 type
@@ -1003,7 +1003,7 @@ namespace BraviNor.CryptoASym
         SHA512 =     6
     }
 
-    public enum Key : int
+    public enum Key : ushort
     {
         /// <summary>
         /// PRIVATE_KEY, PUBLIC_KEY and KeyType.ECC (0x0200) use different bits, for example ECC |

@@ -287,7 +287,7 @@ namespace BraviNor.CryptoSym
                 (((ushort)Flags & (ushort)OptionFlags.AUTH_TAG_AVAILABLE).Equals((ushort)OptionFlags.AUTH_TAG_AVAILABLE)))
             {
                 // On failure the method returns early and pEncryptedBuffer stays null.
-                Status_t eStatus = GetConfig((ushort)ConfigParam.tag_len, out iTag_Len);
+                Status_t eStatus = GetConfig((ushort)Config.CCM_TAG_LENGTH, out iTag_Len);
                 if (!eStatus.Error.Equals(Error_Gen.SUCCESS))
                     return eStatus;
             }
@@ -321,7 +321,7 @@ namespace BraviNor.CryptoSym
             if (((CipherMode == CipherMode.CCM) || (CipherMode == CipherMode.CCM_STAR)) &&
                (((ushort)Flags & (ushort)OptionFlags.AUTH_TAG_AVAILABLE).Equals((ushort)OptionFlags.AUTH_TAG_AVAILABLE)))
             {
-                eStatus = GetConfig((ushort)ConfigParam.tag_len, out iTag_Len);
+                eStatus = GetConfig((ushort)Config.CCM_TAG_LENGTH, out iTag_Len);
                 if (!eStatus.Error.Equals(Error_Gen.SUCCESS))
                     return eStatus;
             }
@@ -448,7 +448,7 @@ namespace BraviNor.CryptoSym
 
                 // The derived key size is read from the keylength config rather than returned by
                 // the call, so it reflects the component state after diversification.
-                Status_t eStatus1 = (Status_t)phCryptoSym_GetConfig(m_pDataParams, (ushort)ConfigParam.keylength, ref wKeylength);
+                Status_t eStatus1 = (Status_t)phCryptoSym_GetConfig(m_pDataParams, (ushort)Config.KEY_SIZE, ref wKeylength);
                 // If reading the length fails, the full 32-byte buffer is returned even though
                 // diversification succeeded.
                 if (eStatus1.Equals(new Status_t()))
@@ -480,7 +480,7 @@ namespace BraviNor.CryptoSym
                 ushort wKeylength = 0;
 
                 // The output length comes from the keylength config after the call.
-                Status_t eStatus1 = (Status_t)phCryptoSym_GetConfig(m_pDataParams, (ushort)ConfigParam.keylength, ref wKeylength);
+                Status_t eStatus1 = (Status_t)phCryptoSym_GetConfig(m_pDataParams, (ushort)Config.KEY_SIZE, ref wKeylength);
                 if (eStatus1.Equals(new Status_t()))
                     Array.Resize(ref pDiversifiedKey, wKeylength);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using BraviNor;
-using BraviNor.Utility;
 
 namespace BraviNor.Hal
 {

@@ -1,6 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using BraviNor;
+using KeyType = BraviNor.CryptoSym.KeyType;
+using CurveID = BraviNor.CryptoASym.CurveID;
+using KeyPair = BraviNor.CryptoASym.Key;
 
 namespace BraviNor.KeyStore
 {

@@ -231,7 +231,7 @@ namespace BraviNor.alMfNtag42XDna
          BraviNor.CryptoSym.Generic pCryptoEnc,
          BraviNor.CryptoSym.Generic pCryptoMAC,
          BraviNor.CryptoRng.Generic pCryptoRng,
-         BraviNor.alMfNtag42XDna.TMIUtils pTMIUtils, //* [IN] TMI utility parameter */
+         BraviNor.TMIUtils pTMIUtils, //* [IN] TMI utility parameter */
          BraviNor.Hal.Generic pHalparams //* [IN]  HAl layer parameter */
       )
       {
@@ -319,7 +319,7 @@ namespace BraviNor.alMfNtag42XDna
          BraviNor.CryptoSym.Generic pCryptoEnc,
          BraviNor.CryptoSym.Generic pCryptoMAC,
          BraviNor.CryptoRng.Generic pCryptoRng,
-         BraviNor.alMfNtag42XDna.TMIUtils pTMIUtils, //* [IN] TMI utility parameter */
+         BraviNor.TMIUtils pTMIUtils, //* [IN] TMI utility parameter */
          BraviNor.Hal.Generic pHalparams //* [IN]  HAl layer parameter */
       )
       {

@@ -3,7 +3,6 @@ using System;
 
 namespace BraviNor.alMfdfEVx
 {
-    using alMfd;
 
 
     /// <summary>

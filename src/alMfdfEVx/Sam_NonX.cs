@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System;
-using BraviNor.alMfd;
 
 namespace BraviNor.alMfdfEVx
 {

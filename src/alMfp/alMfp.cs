@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using BraviNor.CryptoRng;
 using BraviNor.CryptoSym;
-using BraviNor.DesFire;
-using BraviNor.Global;
 using BraviNor.Hal;
 using BraviNor.KeyStore;
 using BraviNor.palMifare;
