@@ -288,7 +288,8 @@ namespace BraviNor.KeyStore
             if (retCode.Equals(Error_Gen.SUCCESS))
             {
                 pBuffer = new byte[blength];
-                Marshal.Copy(ptrToArray, pBuffer, 0, blength);
+                if (blength > 0)
+                    Marshal.Copy(ptrToArray, pBuffer, 0, blength);
             }
 
             return retCode;
