@@ -9,16 +9,14 @@ namespace BraviNor.CidManager
         /// One ID followed by a fixed table of LAST_CID bytes, packed to match native.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct DataParams_t
+        public unsafe struct DataParams_t
         {
             public UInt16 wId;
 
             /// <summary>
-            /// Marshalled as exactly LAST_CID bytes; an array of another length will not marshal
-            /// into this layout.
+            /// Exactly LAST_CID bytes held inline, so the struct stays blittable and can be pinned.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = LAST_CID)]
-            public byte[] bCidList;										/**< CID list */
+            public fixed byte bCidList[LAST_CID];										/**< CID list */
         }
 
         private DataParams_t[] m_DataParamsInt;
@@ -49,7 +47,7 @@ namespace BraviNor.CidManager
         public Sw() :
             base()
         {
-            // The table array is left null and native Init fills it in.
+            // The CID table is held inline and native Init fills it in.
             m_DataParamsInt = new DataParams_t[1];
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
