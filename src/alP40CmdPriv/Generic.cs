@@ -51,7 +51,7 @@ namespace BraviNor.alP40CmdPriv
             else
             {
                 bData = new byte[TempReadLen];
-                TempData.CopyTo(bData, 0);
+                Array.Copy(TempData, bData, TempReadLen);
             }
 
             return Status;

@@ -37,7 +37,7 @@ namespace BraviNor.alP40CmdPub
         /// fills it.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct DataParams_t
+        public unsafe struct DataParams_t
         {
             private UInt16 wId;
 
@@ -57,12 +57,10 @@ namespace BraviNor.alP40CmdPub
             private IntPtr pCryptoRng;
 
             /// uint8_t[24]
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 24)]
-            private byte[] bSessionKey;
+            private fixed byte bSessionKey[24];
 
             /// uint8_t[16]
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
-            private byte[] bIv;
+            private fixed byte bIv[16];
 
             /// int16_t
             private Int16 wCrc;								/**< Defines the CRC type for Le. Allowed types: NO_CRC,CRC16,CRC32. */
