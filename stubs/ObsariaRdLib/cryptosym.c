@@ -115,7 +115,8 @@ static int mac(uint16_t t, const uint8_t *key, int cmac, const uint8_t *d, size_
     if (!final)
         return 1;
     size_t tail = len - head;
-    memcpy(last, d + head, tail);
+    if (tail)
+        memcpy(last, d + head, tail);
     if (cmac) {
         uint8_t k[16] = { 0 };
         if (!ecb(t, key, 1, k, k, bs))
