@@ -296,7 +296,7 @@ namespace BraviNor.Tests
             Assert.Equal(new byte[] { 0x7F, 0x21, 0x82, 0x00, 0x00 }, (byte[])oEncode.Invoke(oAl, new object[] { (byte)0, new byte[0] }));
         }
 
-        [Fact(Skip = "Fault left open: phalP40CmdPriv_CalculateChecksumP takes `ref byte[] pCrc`, so the CRC comes back 1 byte long for every CrcType")]
+        [Fact]
         public void P40CmdPriv_ChecksumIsSizedByCrcType()
         {
             alP40CmdPriv.Sw oAl = new alP40CmdPriv.Sw();

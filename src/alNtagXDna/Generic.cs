@@ -2158,7 +2158,7 @@ namespace BraviNor.alNtagXDna
             // DF_7816_GEN_ERROR is accepted alongside the success codes, so response data is still
             // handed back when the card reports that error.
             if ((oStatus.Equals(Error_Gen.SUCCESS) || oStatus.Equals(Error_Gen.SUCCESS_CHAINING)
-                      || (oStatus.Error.Equals(Error.DF_7816_GEN_ERROR))) && (dwLength > 0))
+                      || (oStatus.Equals(Error.DF_7816_GEN_ERROR))) && (dwLength > 0))
             {
                 Byte[] aBuffer = null;
                 // A zero pointer with a positive length also yields null instead of copying from

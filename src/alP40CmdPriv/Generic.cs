@@ -58,7 +58,7 @@ namespace BraviNor.alP40CmdPriv
         }
 
         [DllImport("ObsariaRdLib.dll")]
-        private static extern UInt16 phalP40CmdPriv_CalculateChecksumP(IntPtr pDataParams, UInt16 wStartAddr, UInt16 wLength, byte bCksumType, UInt16 wDestAddr, ref byte[] pCrc);
+        private static extern UInt16 phalP40CmdPriv_CalculateChecksumP(IntPtr pDataParams, UInt16 wStartAddr, UInt16 wLength, byte bCksumType, UInt16 wDestAddr, byte[] pCrc);
 
         /// <summary>
         /// The checksum buffer is sized from the type: 1 byte for Crc8, 2 for Crc16, 4 for Crc32.
@@ -85,7 +85,7 @@ namespace BraviNor.alP40CmdPriv
                     return new Status_t(Error_CompCode.AL_P40CMDPRIV, Error_Param.INVALID_PARAMETER);
             }
 
-            Status_t Status = (Status_t)phalP40CmdPriv_CalculateChecksumP(m_pDataParams, (UInt16)wStart, (UInt16)wLength, (byte)eType, (UInt16)wDest, ref pCrc);
+            Status_t Status = (Status_t)phalP40CmdPriv_CalculateChecksumP(m_pDataParams, (UInt16)wStart, (UInt16)wLength, (byte)eType, (UInt16)wDest, pCrc);
             // A failed call replaces the checksum with an empty array, so callers can test the
             // length as well as the status.
             if (!Status.Equals(Error_Gen.SUCCESS))
