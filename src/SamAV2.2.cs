@@ -892,10 +892,10 @@ namespace BraviNor
                     if (Kuc == null) return;
                     if (Kuc.Length < 10) return;
                     // Example: bytes 10 27 00 00 give a Limit of 0x2710, which is 10000.
-                    Limit = Kuc[3] << 24 | Kuc[2] << 16 | Kuc[1] << 8 | Kuc[0];
+                    Limit = (uint)(Kuc[3] << 24 | Kuc[2] << 16 | Kuc[1] << 8 | Kuc[0]);
                     KeyNoCKUC = Kuc[4];
                     KeyVCKUC = Kuc[5];
-                    Value = Kuc[9] << 24 | Kuc[8] << 16 | Kuc[7] << 8 | Kuc[6];
+                    Value = (uint)(Kuc[9] << 24 | Kuc[8] << 16 | Kuc[7] << 8 | Kuc[6]);
                 }
 
 				/// <summary>
@@ -922,7 +922,7 @@ namespace BraviNor
                 public bool useMFPTruncation
                 {
                     get { if (0x80 == (Num & 0x80)) return true; else return false; }
-                    set { if (value) { Num = 0x80; } else { Num &= ~0x80; } }
+                    set { if (value) { Num |= 0x80; } else { Num &= ~0x80; } }
                 }
                 /**< 128: For modes PH_HAL_SAMAV2_BUFFERED_LAST, PH_HAL_SAMAV2_NON_BUFFERED, PH_HAL_SAMAV2_IMMEDIATE
                                                use MFP truncation (MAC verification), for modes PH_HAL_SAMAV2_BUFFERED_FIRST, PH_HAL_SAMAV2_BUFFERED_CONT
@@ -946,13 +946,13 @@ namespace BraviNor
                 public bool encryptedDump
                 {
                     get { if (0x01 == (crypto & 0x01)) return true; else return false; }
-                    set { if (value) { crypto = 0x01; } else { crypto &= ~0x01; } }
+                    set { if (value) { crypto |= 0x01; } else { crypto &= ~0x01; } }
                 }
                 /**< 0.0: If selected, encrypted dump */
                 public bool diversifiedDump
                 {
                     get { if (0x02 == (crypto & 0x02)) return true; else return false; }
-                    set { if (value) { crypto = 0x02; } else { crypto &= ~0x02; } }
+                    set { if (value) { crypto |= 0x02; } else { crypto &= ~0x02; } }
                 }
                 /**< 0.1: If selected, dump diversified key */
             }

@@ -257,7 +257,7 @@ namespace BraviNor.Tests
             Assert.Equal(aAV2Entry, (byte[])oAV2);
         }
 
-        [Fact(Skip = "Reported fault: Sam/SamAV3.PKI_RSA_KeyEntry.ToByteArray drop RefNoKUC; SamAV2.KucEntry sign-extends Limit and Value")]
+        [Fact]
         public void RsaAndKucEntriesKeepRefNoKucAndUnsignedCounters()
         {
             Assert.Equal(RSA_ENTRY, new Sam.PKI_RSA_KeyEntry(RSA_ENTRY, true).ToByteArray(true));
@@ -267,5 +267,23 @@ namespace BraviNor.Tests
             Assert.Equal(0xFFFFFFFFL, oAV2.Limit);
             Assert.Equal(0x80002710L, oAV2.Value);
         }
-    }
+    
+        [Fact]
+        public void OptionBitsSetOneFlagWithoutClearingTheOthers()
+        {
+            Sam.VerifyGenerateMAC_Num oNum = (byte)0x08;
+            oNum.UseMFPTruncation = true;
+            Assert.True(oNum.UseMFPTruncation);
+            Assert.Equal(0x88, (byte)oNum);
+
+            SamAV2.VerifyGenerateMAC_Num oNumAV2 = (byte)0x08;
+            oNumAV2.useMFPTruncation = true;
+            Assert.Equal(0x88, (byte)oNumAV2);
+
+            SamAV2.DumpSecretKey_Crypto oCrypto = (byte)0;
+            oCrypto.encryptedDump = true;
+            oCrypto.diversifiedDump = true;
+            Assert.Equal(0x03, (byte)oCrypto);
+        }
+}
 }

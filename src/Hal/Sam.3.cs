@@ -1040,13 +1040,13 @@ namespace BraviNor.Hal {
             {
                 get
                 {
-                    return (0x80 != (dwNum & 0x80));
+                    return (0x80 == (dwNum & 0x80));
                 }
                 set
                 {
                     if (value)
                     {
-                        dwNum = 0x80;
+                        dwNum |= 0x80;
                     }
                     else
                     {

@@ -115,6 +115,7 @@ namespace BraviNor.Hal {
 				aKeyEntry.Add((byte)(ushort)SET);
 				aKeyEntry.Add(KeyNoCEK);
 				aKeyEntry.Add(KeyVCEK);
+				aKeyEntry.Add(RefNoKUC);
 
 				if (boAEK_Available) {
 					aKeyEntry.Add(KeyNoAEK);

@@ -143,6 +143,7 @@ namespace BraviNor.Hal
                 lst.Add((byte)((ushort)SET));
                 lst.Add(KeyNoCEK);
                 lst.Add(KeyVCEK);
+                lst.Add(RefNoKUC);
                 if (true == boAEK_Available)
                 {
                     lst.Add(KeyNoAEK);
