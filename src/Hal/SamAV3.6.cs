@@ -13,8 +13,8 @@ namespace BraviNor.Hal
         #region Data parameters and buffers
 
         /// <summary>
-        /// Size of the internal buffer that Init creates when the caller gives no Tx and Rx
-        /// buffers. It is the same for Tx and Rx, because one array serves as both.
+        /// Size of the internal buffer that Init creates. It is the same for Tx and Rx, because
+        /// one array serves as both.
         /// </summary>
         private const UInt16 DEFAULT_HAL_BUFFER_SIZE = 261;
 
@@ -26,20 +26,14 @@ namespace BraviNor.Hal
         private DataParams_t[] m_DataParamsInt;
 
         /// <summary>
-        /// Internal HAL buffer, created by the Init overload that takes no Tx and Rx buffers.
+        /// Internal HAL buffer, created by Init.
         /// </summary>
         private byte[] m_bHalBuffer;
 
         /// <summary>
-        /// Pin of the Tx buffer. When Init uses the internal buffer, this one pin holds it and the
-        /// same address is given for Rx.
+        /// Pin of the internal HAL buffer; its address is given for Tx and for Rx.
         /// </summary>
         private GCHandle m_pTxBuffer;
-
-        /// <summary>
-        /// Pin of the Rx buffer; not allocated when Tx and Rx share the internal buffer.
-        /// </summary>
-        private GCHandle m_pRxBuffer;
 
         /// <summary>
         /// Pin of the program-upload buffer; not allocated when Init was given none.
@@ -92,9 +86,6 @@ namespace BraviNor.Hal
             if (m_pTxBuffer.IsAllocated)
                 m_pTxBuffer.Free();
 
-            if (m_pRxBuffer.IsAllocated)
-                m_pRxBuffer.Free();
-
             if (m_pPLUploadBuffer.IsAllocated)
                 m_pPLUploadBuffer.Free();
         }
@@ -117,58 +108,6 @@ namespace BraviNor.Hal
             IntPtr pKeyStoreDataParams, IntPtr pCryptoENCDataParams, IntPtr pCryptoMACDataParams, IntPtr pCryptoRngDataParams, IntPtr pPLUpload_CryptoENCDataParams,
             IntPtr pPLUpload_CryptoMACDataParams, byte bOpMode, byte bLogicalChannel, IntPtr pTxBuffer, ushort wTxBufSize, IntPtr pRxBuffer, ushort wRxBufSize,
             IntPtr pPLUploadBuf);
-
-        /// <summary>
-        /// initializes the class
-        /// </summary>
-        /// <param name="oBal">Bus Abstraction Layer the SAM is connected to</param>
-        /// <param name="oReaderHal">interface to an initialized reader Hal (used in non-X mode; may be null in X mode)</param>
-        /// <param name="oKeyStore">interface to a KeyStore</param>
-        /// <param name="oENCCrypto">interface to a Crypto iface used for SAM ENC Commands</param>
-        /// <param name="oMACCrypto">interface to a Crypto iface used for SAM MAC Commands</param>
-        /// <param name="oCryptoRng">interface to a Random iface</param>
-        /// <param name="oPLUpload_ENCCrypto">interface to a Crypto iface used for the ENC part of Cmd_SAM_PLUpload; may be null</param>
-        /// <param name="oPLUpload_MACCrypto">interface to a Crypto iface used for the MAC part of Cmd_SAM_PLUpload; may be null</param>
-        /// <param name="eMode">SAM Operation Mode: NON_X, or X_RC523 / X_RC663 when the SAM drives the reader chip</param>
-        /// <param name="eLc">Logical Channel of the SAM to use for all the single SAM commands</param>
-        /// <param name="aTxBuffer">H-ALs internal Tx-Buffer (its whole length is given to the native layer)</param>
-        /// <param name="aRxBuffer">H-ALs internal Rx-Buffer (its whole length is given to the native layer)</param>
-        /// <param name="aPLUploadBuf">buffer used by the program-upload command; null if it is not used</param>
-        public Status_t Init(Bal.Generic oBal,
-                             Generic oReaderHal,
-                             KeyStore.Generic oKeyStore,
-                             CryptoSym.Generic oENCCrypto,
-                             CryptoSym.Generic oMACCrypto,
-                             CryptoRng.Generic oCryptoRng,
-                             CryptoSym.Generic oPLUpload_ENCCrypto,
-                             CryptoSym.Generic oPLUpload_MACCrypto,
-                             OpMode eMode,
-                             LogicalChannel eLc,
-                             byte[] aTxBuffer,
-                             byte[] aRxBuffer,
-                             byte[] aPLUploadBuf)
-        {
-            if (aTxBuffer == null)
-                throw new ArgumentNullException(nameof(aTxBuffer));
-            if (aRxBuffer == null)
-                throw new ArgumentNullException(nameof(aRxBuffer));
-
-            // The sizes are checked before any pin is touched, so a failing call leaves the state
-            // of an earlier Init as it was. Convert.ToUInt16 throws OverflowException above 65535.
-            ushort wTxBufSize = Convert.ToUInt16(aTxBuffer.Length);
-            ushort wRxBufSize = Convert.ToUInt16(aRxBuffer.Length);
-
-            ReleaseBuffers();
-
-            // The caller's arrays are pinned and their addresses handed to the native layer. The
-            // caller must not swap or resize these arrays while the HAL is in use.
-            m_bHalBuffer = null;
-            m_pTxBuffer = GCHandle.Alloc(aTxBuffer, GCHandleType.Pinned);
-            m_pRxBuffer = GCHandle.Alloc(aRxBuffer, GCHandleType.Pinned);
-
-            return InitNative(oBal, oReaderHal, oKeyStore, oENCCrypto, oMACCrypto, oCryptoRng, oPLUpload_ENCCrypto, oPLUpload_MACCrypto, eMode, eLc,
-                m_pTxBuffer.AddrOfPinnedObject(), wTxBufSize, m_pRxBuffer.AddrOfPinnedObject(), wRxBufSize, aPLUploadBuf);
-        }
 
         /// <summary>
         /// initializes the class with an internal 261-byte buffer
@@ -206,19 +145,6 @@ namespace BraviNor.Hal
             m_bHalBuffer = new byte[DEFAULT_HAL_BUFFER_SIZE];
             m_pTxBuffer = GCHandle.Alloc(m_bHalBuffer, GCHandleType.Pinned);
 
-            return InitNative(oBal, oReaderHal, oKeyStore, oENCCrypto, oMACCrypto, oCryptoRng, oPLUpload_ENCCrypto, oPLUpload_MACCrypto, eMode, eLc,
-                m_pTxBuffer.AddrOfPinnedObject(), DEFAULT_HAL_BUFFER_SIZE, m_pTxBuffer.AddrOfPinnedObject(), DEFAULT_HAL_BUFFER_SIZE, aPLUploadBuf);
-        }
-
-        /// <summary>
-        /// Common tail of the Init overloads: pins the program-upload buffer, turns the components
-        /// into data-parameter pointers and calls the native init. The Tx and Rx buffers must
-        /// already be pinned.
-        /// </summary>
-        private Status_t InitNative(Bal.Generic oBal, Generic oReaderHal, KeyStore.Generic oKeyStore, CryptoSym.Generic oENCCrypto, CryptoSym.Generic oMACCrypto,
-            CryptoRng.Generic oCryptoRng, CryptoSym.Generic oPLUpload_ENCCrypto, CryptoSym.Generic oPLUpload_MACCrypto, OpMode eMode, LogicalChannel eLc,
-            IntPtr pTxBuffer, ushort wTxBufSize, IntPtr pRxBuffer, ushort wRxBufSize, byte[] aPLUploadBuf)
-        {
             IntPtr pPLUploadBuf = IntPtr.Zero;
             if (aPLUploadBuf != null)
             {
@@ -240,12 +166,13 @@ namespace BraviNor.Hal
                                        oPLUpload_MACCrypto == null ? IntPtr.Zero : oPLUpload_MACCrypto.m_pDataParams,
                                        (byte)eMode,
                                        (byte)eLc,
-                                       pTxBuffer,
-                                       wTxBufSize,
-                                       pRxBuffer,
-                                       wRxBufSize,
+                                       m_pTxBuffer.AddrOfPinnedObject(),
+                                       DEFAULT_HAL_BUFFER_SIZE,
+                                       m_pTxBuffer.AddrOfPinnedObject(),
+                                       DEFAULT_HAL_BUFFER_SIZE,
                                        pPLUploadBuf);
         }
+
 
         #endregion
 
