@@ -84,7 +84,7 @@ namespace BraviNor.Tests
         [Fact]
         public void SoftScope_CaptureOnIso3()
         {
-            dlOsci.ISO3SoftScope oScope = SoftScope(Iso3());
+            dlOsci.ISO3SoftScope oScope = SoftScope(HalTests.Iso3());
 
             Assert.Equal(new Status_t(), oScope.Cmd_Reset());
             uint dwRise, dwFall;
@@ -115,7 +115,7 @@ namespace BraviNor.Tests
             Assert.Equal(new Status_t(), oAr.Init(oAmp, oScope, 1));
             Assert.Equal(new Status_t(), oIsoSetup.Init(oAmp, oScope, oFpga, 1, 1000, 7500, 1));
             Assert.Equal(new Status_t(), oMp300.Init(oAmp, oScope, oFpga, 1));
-            Assert.Equal(new Status_t(), oIso3.Init(Iso3()));
+            Assert.Equal(new Status_t(), oIso3.Init(HalTests.Iso3()));
             foreach (dlMstAmpOsc.Generic oLoop in new dlMstAmpOsc.Generic[] { oAr, oIsoSetup, oMp300, oIso3 })
             {
                 Assert.Equal(new Status_t(), oLoop.Cal());
@@ -255,7 +255,7 @@ namespace BraviNor.Tests
         [Fact]
         public void FilterCalibration_CoefficientsAndBuffers()
         {
-            Hal.ISO3 oHal = Iso3();
+            Hal.ISO3 oHal = HalTests.Iso3();
             dlISO3.FilterCalibration oCal = new dlISO3.FilterCalibration();
             Assert.Equal(new Status_t(), oCal.Init(oHal, SoftScope(oHal)));
 
@@ -303,17 +303,6 @@ namespace BraviNor.Tests
 
         private class Ar75Variant : dlAmp.AR75A250
         {
-        }
-
-        private static Hal.ISO3 Iso3()
-        {
-            Bal.MultiSocket oDirect = new Bal.MultiSocket();
-            Bal.MultiSocket oDispatch = new Bal.MultiSocket();
-            oDirect.Init();
-            oDispatch.Init();
-            Hal.ISO3 oIso3 = new Hal.ISO3();
-            Assert.Equal(new Status_t(), oIso3.Init(oDirect, oDispatch, 256, 256));
-            return oIso3;
         }
 
         private static dlOsci.ISO3SoftScope SoftScope(Hal.ISO3 oHal)

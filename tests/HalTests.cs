@@ -317,7 +317,7 @@ namespace BraviNor.Tests
             return oDut;
         }
 
-        private static Hal.ISO3 Iso3()
+        internal static Hal.ISO3 Iso3()
         {
             Bal.MultiSocket oDirect = new Bal.MultiSocket();
             Bal.MultiSocket oDispatch = new Bal.MultiSocket();

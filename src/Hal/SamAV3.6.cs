@@ -173,7 +173,6 @@ namespace BraviNor.Hal
                                        pPLUploadBuf);
         }
 
-
         #endregion
 
         #region Native imports: SAM mode and ISO 7816 exchange
