@@ -70,7 +70,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al2_ICode_ReadsBlocksAndSystemInformation()
+        public void Al2_ICode_InventoriesAndReadsBlocksAndSystemInformation()
         {
             Stack oStack = new Stack();
             palSli15693.Sw oPal = new palSli15693.Sw();
@@ -78,7 +78,12 @@ namespace BraviNor.Tests
             alICode.Sw oAl = new alICode.Sw();
             Assert.Equal(Ok, oAl.Init(oPal, oStack.Enc, oStack.Rng, oStack.KeyStore));
 
-            byte[] aData;
+            byte bDsfid;
+            byte[] aUid, aData;
+            Assert.Equal(Ok, oAl.Inventory(0x26, 0, null, 0, out bDsfid, out aUid));
+            Assert.Equal(new byte[8], aUid);
+            Assert.Equal(Ok, oAl.InventoryRead(0x26, 0, null, 0, 0, 2, out aUid, out aData));
+            Assert.Equal(new byte[8], aUid);
             Assert.Equal(Ok, oAl.ReadSingleBlock(0, 4, out aData));
             Assert.Null(aData);
             Assert.Equal(Ok, oAl.ReadMultipleBlocks(1, 0, 3, out aData));

@@ -61,7 +61,7 @@ namespace BraviNor.Tests
             Assert.Equal(new Status_t(), oCallback.Exchange(2, new byte[] { 0x00, 0xB0 }, out aRx));
             Assert.Equal(new byte[] { 0x90, 0x00 }, aRx);
             Assert.Equal(new byte[] { 0x00, 0xB0 }, oFake.Tx);
-            Assert.Equal(new Status_t(), oCallback.ApplyProtocolSettings((Protocol)1, new byte[] { 0x3B, 0x00 }));
+            Assert.Equal(new Status_t(), oCallback.ApplyProtocolSettings(Protocol.T1, new byte[] { 0x3B, 0x00 }));
             Assert.Equal(new byte[] { 0x3B, 0x00 }, oFake.Atr);
             Assert.Equal(new Status_t(), oCallback.SetConfig32((Config)0xE000, 9600));
             uint dwValue;
@@ -74,7 +74,7 @@ namespace BraviNor.Tests
             Assert.Equal(new Status_t(), oCallback.ClockStop(10, 20, 1));
             Assert.Equal(new Status_t(), oCallback.Deactivate());
             Assert.Equal(new Status_t(), oCallback.InitContactReader());
-            Assert.Equal(new[] { "Exchange 2", "Apply 1", "Set 57344", "Get 57344", "Activate", "Wait 1 300", "ClockStop 10 20 1", "Deactivate", "Init" }, oFake.Calls);
+            Assert.Equal(new[] { "Exchange 2", "Apply T1", "Set 57344", "Get 57344", "Activate", "Wait 1 300", "ClockStop 10 20 1", "Deactivate", "Init" }, oFake.Calls);
         }
 
         [Fact]
@@ -117,7 +117,7 @@ namespace BraviNor.Tests
 
             public Status_t ApplyProtocolSettings(Protocol bProtocol, byte[] aAtr = null)
             {
-                Calls.Add("Apply " + (byte)bProtocol);
+                Calls.Add("Apply " + bProtocol);
                 Atr = aAtr;
                 return Status;
             }

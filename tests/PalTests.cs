@@ -240,7 +240,7 @@ namespace BraviNor.Tests
             Assert.Equal(Ok, oPal.Init(NewContactReader()));
 
             byte[] aAtr;
-            Assert.Equal(Ok, oPal.ActivateCard((HalContact.Protocol)1, 0x11, 0x01, out aAtr));
+            Assert.Equal(Ok, oPal.ActivateCard(HalContact.Protocol.T1, 0x11, 0x01, out aAtr));
             Assert.Empty(aAtr);
             int iIfsd;
             Assert.Equal(Ok, oPal.GetConfig(palI7816p4a.Config.IFSD, out iIfsd));
@@ -305,9 +305,10 @@ namespace BraviNor.Tests
             Assert.Equal(oCard.Result, oPal.Pps(2, 2));
             Assert.Equal(new byte[] { 2, 2 }, oCard.LastArgs);
 
-            // More than 255 ATS bytes: refused before anything is written, so nothing is trimmed.
+            // More ATS bytes than Generic's 254-byte buffer holds: refused before anything is
+            // written, so nothing is trimmed.
             oCard.Result = Ok;
-            oCard.Ats = new byte[256];
+            oCard.Ats = new byte[255];
             oCard.Ats[0] = 0x10;
             Assert.Equal(new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.BUFFER_OVERFLOW), oPal.Rats(8, 0, out aAts));
             Assert.Equal(254, aAts.Length);

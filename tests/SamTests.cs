@@ -52,6 +52,9 @@ namespace BraviNor.Tests
             Assert.Empty(aVersion);
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_GetRandom(8, out byte[] aRnd));
             Assert.Equal(8, aRnd.Length);
+            byte[] aRndA = new byte[8];
+            Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_ISOInternalAuthenticate(0, null, ref aRndA, out byte[] aAuth));
+            Assert.Equal(8, aRndA.Length);
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_7816Exchange(0, new byte[] { 0x80, 0x60, 0x00, 0x00, 0x00 }, out byte[] aResponse));
             Assert.Null(aResponse);
 

@@ -281,7 +281,7 @@ namespace BraviNor.CryptoSym
             int iTag_Len = 0;
             pEncryptedBuffer = null;
 
-            // Only CCM and CCM* with the ProcessNull bit set append a tag, so only then is the tag
+            // Only CCM and CCM* with AUTH_TAG_AVAILABLE set append a tag, so only then is the tag
             // length read and added to the output size.
             if (((CipherMode == CipherMode.CCM) || (CipherMode == CipherMode.CCM_STAR)) &&
                 (((ushort)Flags & (ushort)OptionFlags.AUTH_TAG_AVAILABLE).Equals((ushort)OptionFlags.AUTH_TAG_AVAILABLE)))
@@ -316,8 +316,8 @@ namespace BraviNor.CryptoSym
             int iTag_Len = 0;
             pPlainBuffer = null;
 
-            // The tag is present only for CCM or CCM* with ProcessNull, so the trailing tag bytes
-            // are dropped only in that case.
+            // The tag is present only for CCM or CCM* with AUTH_TAG_AVAILABLE, so the trailing tag
+            // bytes are dropped only in that case.
             if (((CipherMode == CipherMode.CCM) || (CipherMode == CipherMode.CCM_STAR)) &&
                (((ushort)Flags & (ushort)OptionFlags.AUTH_TAG_AVAILABLE).Equals((ushort)OptionFlags.AUTH_TAG_AVAILABLE)))
             {

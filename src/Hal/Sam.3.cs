@@ -1309,7 +1309,7 @@ namespace BraviNor.Hal {
             // here. Unlike the other buffers, it has no null guard.
             Byte bRndALen = (Byte)aRndA.Length;
 
-            Status_t oStatus = (Status_t)phhalHw_Sam_Cmd_SAM_ISOInternalAuthenticate(ref this.m_DataParamsInt[0], bOption, aOptsA, (Byte)(aOptsA == null ? 0x00 : aOptsA.Length), ref aRndA, ref bRndALen, ref pResponse, ref bRespLen);
+            Status_t oStatus = (Status_t)phhalHw_Sam_Cmd_SAM_ISOInternalAuthenticate(ref this.m_DataParamsInt[0], bOption, aOptsA, (Byte)(aOptsA == null ? 0x00 : aOptsA.Length), aRndA, ref bRndALen, ref pResponse, ref bRespLen);
             aResponse = MarshalCopy(oStatus, pResponse, bRespLen);
 
             // When only a random was requested (option 0) and the call did not return a default

@@ -678,11 +678,10 @@ namespace BraviNor.Hal
         private static extern UInt16 phhalHw_Sam_Cmd_X_ISO14443_4_FreeCid(ref DataParams_t pDataParams, Byte[] pCid, Byte bCidLen);
 
         /// <summary>
-        /// pRndA is declared as a ref byte[], not a plain byte[] as the other array arguments are.
-        /// That marshals differently from the rest of the class, and pRndALen is passed by ref
-        /// alongside it. bOptsALen is 32-bit even though its name starts with "b".
+        /// pRndALen is passed by ref alongside pRndA. bOptsALen is 32-bit even though its name
+        /// starts with "b".
         /// </summary>
         [DllImport("ObsariaRdLib.dll")]
-        private static extern UInt16 phhalHw_Sam_Cmd_SAM_ISOInternalAuthenticate(ref DataParams_t pDataParams, byte bOption, byte[] pOptsA, UInt32 bOptsALen, ref byte[] pRndA, ref byte pRndALen, ref IntPtr ppResponse, ref UInt16 pRespLen);
+        private static extern UInt16 phhalHw_Sam_Cmd_SAM_ISOInternalAuthenticate(ref DataParams_t pDataParams, byte bOption, byte[] pOptsA, UInt32 bOptsALen, byte[] pRndA, ref byte pRndALen, ref IntPtr ppResponse, ref UInt16 pRespLen);
     }
 }

@@ -15,6 +15,8 @@ namespace BraviNor.HalContact
     /// </summary>
     public enum Protocol : byte
     {
+        T0 = 0x00,  /**< T=0, the character protocol. */
+        T1 = 0x01   /**< T=1, the block protocol. */
     }
 
     /// <summary>

@@ -13,6 +13,9 @@ namespace BraviNor.HalContact
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public unsafe delegate Status_t BalTimeoutDelegate(System.IntPtr pContext, byte bCouplerNumber);
+
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate ushort BalTimeoutNativeDelegate(System.IntPtr pContext, byte bCouplerNumber);
         #endregion
 
         #region DataStructs
@@ -406,10 +409,11 @@ namespace BraviNor.HalContact
             // Keeps a reference to the delegate. The native layer holds only a function pointer,
             // which does not stop the GC from collecting the delegate.
             m_BalTimeoutHandler = pBalTimeoutHandling;
+            m_BalTimeoutNative = (pContext, bCouplerNumber) => m_BalTimeoutHandler(pContext, bCouplerNumber);
 
             return (Status_t)phhalHwContact_Micropross_Cmd_SetBalTimeoutHandler(
                     m_pDataParams,
-                    Marshal.GetFunctionPointerForDelegate(pBalTimeoutHandling),
+                    Marshal.GetFunctionPointerForDelegate(m_BalTimeoutNative),
                     (System.IntPtr)contextHandle);
         }
 
@@ -532,6 +536,7 @@ namespace BraviNor.HalContact
         private GCHandle m_pIntBuffer;
         private GCHandle contextHandle;
         private BalTimeoutDelegate m_BalTimeoutHandler;
+        private BalTimeoutNativeDelegate m_BalTimeoutNative;
         private DataParams_t[] m_DataParamsInt;
         #endregion
 

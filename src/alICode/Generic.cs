@@ -166,14 +166,14 @@ namespace BraviNor.alICode
     private static extern ushort phalICode_SetConfig(IntPtr pDataParams, ushort wConfig, ushort wValue);
     [DllImport("ObsariaRdLib.dll", EntryPoint="phalICode_GetTagType")]
     private static extern ushort phalICode_GetTagType(IntPtr pDataParams, ref ushort pTagType);
-    public Status_t Inventory(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, out byte bDsfid, byte[] aUid)
+    public Status_t Inventory(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, out byte bDsfid, out byte[] aUid)
     {
       // Preset so the out value is defined even if the library leaves it untouched.
       bDsfid = 0;
       aUid = new byte[8];
       // The native call writes the UID into this 8-byte array.
       Status_t status_t = (Status_t) Generic.phalICode_Inventory(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, ref bDsfid, aUid);
-      // Any status other than SUCCESS clears the local UID reference.
+      // Any status other than SUCCESS clears the UID.
       if (!status_t.Equals((Enum) Error_Gen.SUCCESS))
         aUid = (byte[]) null;
       return status_t;
@@ -520,7 +520,7 @@ namespace BraviNor.alICode
       return status_t;
     }
     
-    public Status_t InventoryRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, byte[] aUid, out byte[] aData)
+    public Status_t InventoryRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, out byte[] aUid, out byte[] aData)
     {
       byte pUidLen = 0;
       ushort pDataLen = 0;
@@ -541,7 +541,7 @@ namespace BraviNor.alICode
       return status;
     }
     
-    public Status_t InventoryReadExtended(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bExtendedOptions, byte[] aCID, byte bBlockNo, byte bNoOfBlocks, byte[] aCDIDOut, byte[] aUid, out byte[] aData)
+    public Status_t InventoryReadExtended(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bExtendedOptions, byte[] aCID, byte bBlockNo, byte bNoOfBlocks, byte[] aCDIDOut, out byte[] aUid, out byte[] aData)
     {
       byte pUidLen = 0;
       ushort pDataLen = 0;
@@ -563,7 +563,7 @@ namespace BraviNor.alICode
       return status;
     }
     
-    public Status_t FastInventoryRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, byte[] aUid, out byte[] aData)
+    public Status_t FastInventoryRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, out byte[] aUid, out byte[] aData)
     {
       byte pUidLen = 0;
       ushort pDataLen = 0;

@@ -65,9 +65,9 @@ namespace BraviNor.palI14443p4a
                 oStatus = m_ExtPal.Rats(bFsdi, bCid, out AtsBytes);
                 if (AtsBytes != null && AtsBytes.Length != 0)
                 {
-                    // More than 255 bytes is refused as an overflow before any byte is written, so
+                    // More than 254 bytes is refused as an overflow before any byte is written, so
                     // the native buffer is never partly filled.
-                    if (AtsBytes.Length > 255)
+                    if (AtsBytes.Length > 254)
                     {
                         return (UInt16)new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.BUFFER_OVERFLOW);
                     }
@@ -95,7 +95,7 @@ namespace BraviNor.palI14443p4a
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate UInt16 ActivateCardDelegate(Byte bFsdi, Byte bCid, Byte bDri, Byte bDsi, IntPtr pAts, IntPtr pContext);
         /// <summary>
-        /// Same ATS copy rules as cbRats: null buffer rejected, more than 255 bytes refused, empty
+        /// Same ATS copy rules as cbRats: null buffer rejected, more than 254 bytes refused, empty
         /// result writes nothing.
         /// </summary>
         private UInt16 cbActivateCard(Byte bFsdi, Byte bCid, Byte bDri, Byte bDsi, IntPtr pAts, IntPtr pContext)
@@ -110,7 +110,7 @@ namespace BraviNor.palI14443p4a
                 oStatus = m_ExtPal.ActivateCard(bFsdi, bCid, bDri, bDsi, out AtsBytes);
                 if (AtsBytes != null && AtsBytes.Length != 0)
                 {
-                    if (AtsBytes.Length > 255)
+                    if (AtsBytes.Length > 254)
                     {
                         return (UInt16)new Status_t(Error_CompCode.PAL_ISO14443P4A, Error_Comm.BUFFER_OVERFLOW);
                     }
