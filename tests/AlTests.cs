@@ -159,7 +159,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al9_MfdfLight_ReadsVersionAndUidSizedByTheLayer()
+        public void Al9_MfdfLight_ReadsVersionUidAndSignature()
         {
             Stack oStack = new Stack();
             alMfdfLight.Sw oAl = new alMfdfLight.Sw();
@@ -170,6 +170,8 @@ namespace BraviNor.Tests
             Assert.Empty(aData);
             Assert.Equal(Ok, oAl.GetCardUID(out aData));
             Assert.Empty(aData);
+            Assert.Equal(Ok, oAl.ReadSign(0, out aData));
+            Assert.Equal(new byte[alMfdfLight.Generic.SIG_LENGTH], aData);
         }
 
         [Fact]

@@ -171,6 +171,11 @@ namespace BraviNor.Tests
             Assert.Equal(new Status_t(), m_oKeyStore.SetKeyAtPos(0, 0, KeyType.AES128, NIST_KEY, 5));
             Assert.Equal(new Status_t(), m_oCrypto.DiversifyKey(DiversificationOption.DESFIRE, 0, 5, aDivInput, out aKey));
             Assert.Equal(aExpected, aKey);
+
+            // Under 32 bytes, 0x01 || input is padded to 32 bytes first.
+            Assert.Equal(new Status_t(), m_oCrypto.DiversifyDirectKey(DiversificationOption.MIFARE_PLUS, Convert.FromHexString("5A1F03C4E2B79D6081F4A2C3B5D7E9F0"),
+                KeyType.AES128, Convert.FromHexString("04112233445566A1B2C3"), out aKey));
+            Assert.Equal(Convert.FromHexString("566CA3DE6D7469A6844BA9719AEFE13D"), aKey);
         }
     }
 }

@@ -94,6 +94,34 @@ namespace BraviNor.Tests
         }
 
         [Fact]
+        public void AsymmetricKeysRoundTripWithTheirCurve()
+        {
+            KeyType eEcc = (KeyType)CryptoASym.KeyType.ECC;
+            byte[] aPrivate = AES_KEYS[..32], aPublic = new byte[65];
+            aPublic[0] = 0x04;
+            AES_KEYS.CopyTo(aPublic, 1);
+            Assert.Equal(new Status_t(), m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_256R1, aPrivate));
+            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER),
+                m_oKeyStore.GetKeyASym(2, 1, CryptoASym.Key.PUBLIC_KEY, out KeyType eType, out CryptoASym.CurveID eCurve, out byte[] aKey));
+            Assert.Equal(new Status_t(), m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PUBLIC_KEY, CryptoASym.CurveID.SECP_256R1, aPublic));
+
+            Assert.Equal(new Status_t(), m_oKeyStore.GetKeyASym(2, 1, CryptoASym.Key.PRIVATE_KEY, out eType, out eCurve, out aKey));
+            Assert.Equal(aPrivate, aKey);
+            Assert.Equal((eEcc, CryptoASym.CurveID.SECP_256R1), (eType, eCurve));
+            Assert.Equal(new Status_t(), m_oKeyStore.GetKeyASym(2, 1, CryptoASym.Key.PUBLIC_KEY, out eType, out eCurve, out aKey));
+            Assert.Equal(aPublic, aKey);
+            Assert.Equal(new Status_t(), m_oKeyStore.GetCurveID(2, 1, out eCurve));
+            Assert.Equal(CryptoASym.CurveID.SECP_256R1, eCurve);
+
+            // A key longer than its buffer, one that doesn't fit its curve, a position past the store.
+            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Comm.BUFFER_OVERFLOW),
+                m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_384R1, new byte[49]));
+            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER),
+                m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_384R1, aPrivate));
+            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER), m_oKeyStore.GetCurveID(2, 2, out eCurve));
+        }
+
+        [Fact]
         public void KeyUsageCounterSetChangeAndGet()
         {
             Assert.Equal(new Status_t(), m_oKeyStore.SetKUC(3, 1));

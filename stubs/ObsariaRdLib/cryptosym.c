@@ -3,7 +3,7 @@
  * phCryptoSym_* calls on such data params load keys (from that key store or direct) and IVs,
  * encrypt and decrypt (ECB, CBC; AES-128/192/256, DES, 2K3DES, 3K3DES), compute CMAC and
  * CBC-MAC, and diversify AES-128 keys (DESFIRE and MIFARE_PLUS options: CMAC under the key
- * of 0x01 || input). The loaded key and the IV live in the data params' pKey / pIV, as the
+ * of 0x01 || input, padded to 32 bytes when shorter). The loaded key and the IV live in the data params' pKey / pIV, as the
  * C# reads them. CCM and its calls answer UNSUPPORTED_PARAMETER. On other data params
  * (CryptoSym Stub: plain Init) the calls answer 0 and write nothing. */
 #include <string.h>
@@ -100,7 +100,8 @@ static void dbl(uint8_t *b, unsigned bs)
 
 /* MAC chaining state st over len bytes. Not final: len is a multiple of the block size and all
  * blocks are chained. Final: CMAC treats the last (complete or 0x80-padded) block with K1/K2;
- * CBC-MAC zero-pads a partial last block (and an empty single message to one block). */
+ * CBC-MAC zero-pads a partial last block (and an empty single message to one block). Final 2:
+ * the caller has already 0x80-padded the complete last block, so CMAC takes K2. */
 static int mac(uint16_t t, const uint8_t *key, int cmac, const uint8_t *d, size_t len, int final,
                int empty_is_message, uint8_t *st)
 {
@@ -122,8 +123,9 @@ static int mac(uint16_t t, const uint8_t *key, int cmac, const uint8_t *d, size_
         if (!ecb(t, key, 1, k, k, bs))
             return 0;
         dbl(k, bs);
-        if (tail < bs) {
-            last[tail] = 0x80;
+        if (tail < bs || final == 2) {
+            if (tail < bs)
+                last[tail] = 0x80;
             dbl(k, bs);
         }
         for (unsigned j = 0; j < bs; j++)
@@ -155,15 +157,19 @@ static uint16_t fetch(cs_sw_t *cs, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_
     return phKeyStore_GetKey(cs->pKeyStoreDataParams, wKeyNo, wKeyVersion, 48, key, t);
 }
 
-/* New key = CMAC under the loaded AES-128 key of 0x01 || pDivInput, 16 bytes to pOut. */
+/* New key = CMAC under the loaded AES-128 key of 0x01 || pDivInput, 16 bytes to pOut. Under
+ * 32 bytes, 0x01 || pDivInput is padded with 0x80 00.. to 32 and the last block takes K2. */
 static uint16_t diversify(cs_sw_t *cs, const uint8_t *pDivInput, uint8_t bLenDivInput, uint8_t *pOut)
 {
-    uint8_t m[256], st[16] = { 0 };
+    uint8_t m[256] = { 0 }, st[16] = { 0 };
+    size_t len = 1u + bLenDivInput;
     if ((bLenDivInput && !pDivInput) || !pOut)
         return ERR(ERR_INVALID_PARAMETER);
     m[0] = 0x01;
     memcpy(m + 1, pDivInput, bLenDivInput);
-    if (!mac(cs->wKeyType, cs->pKey, 1, m, 1u + bLenDivInput, 1, 1, st))
+    if (len < 32)
+        m[len] = 0x80;
+    if (!mac(cs->wKeyType, cs->pKey, 1, m, len < 32 ? 32 : len, len < 32 ? 2 : 1, 1, st))
         return ERR(ERR_INVALID_PARAMETER);
     memcpy(pOut, st, 16);
     return 0;

@@ -3,7 +3,9 @@
  * the C# KeyStore.Sw pins (layouts as in src/KeyStore/Sw.cs) and all work is done in them,
  * so C# sees the keys. The generic phKeyStore_* calls below act on such a key store; on any
  * other key store (Sam, Rc632, Rc663, Rd710, DUT: plain Inits) they answer 0 and write
- * nothing. Key usage counters are kept (set, get, change limit) but not counted. */
+ * nothing. Key usage counters are kept (set, get, change limit) but not counted. An asymmetric
+ * (ECC) key pair shares a position with the symmetric key: its private key in the key buffer,
+ * its public key (uncompressed, 0x04 || X || Y) in the public-key buffer. */
 #include <string.h>
 #include "obsaria.h"
 
@@ -69,6 +71,21 @@ static void put_key(ks_pair_t *p, uint16_t wKeyType, const uint8_t *pKey, uint16
     memset(p->bKey, 0, sizeof p->bKey);
     memcpy(p->bKey, pKey, n);
     p->wVersion = wVersion;
+}
+
+enum { KEY_PRIVATE = 0x1000, KEY_PUBLIC = 0x2000, KEY_PAIR_MASK = 0xF000 };
+
+/* Bytes of a private key on curve bCurveID (1..7, CryptoASym.CurveID), 0 for none. */
+static uint16_t curve_size(uint8_t bCurveID)
+{
+    static const uint8_t size[] = { 0, 24, 28, 32, 48, 0, 32, 48 };
+    return bCurveID < sizeof size ? size[bCurveID] : 0;
+}
+
+static uint16_t asym_length(uint16_t wKeyPair, uint8_t bCurveID)
+{
+    uint16_t n = curve_size(bCurveID);
+    return wKeyPair == KEY_PRIVATE ? n : (uint16_t)(2 * n + 1);
 }
 
 EXPORT uint16_t phKeyStore_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams,
@@ -229,6 +246,65 @@ EXPORT uint16_t phKeyStore_ChangeKUC(void *pDataParams, uint16_t wRefNoKUC, uint
     if (wRefNoKUC >= ks->wNoOfKUCEntries)
         return ERR(ERR_INVALID_PARAMETER);
     ks->pKUCEntries[wRefNoKUC].dwLimit = dwLimit;
+    return 0;
+}
+
+/* wKeyInfo: KEY_PRIVATE or KEY_PUBLIC in the high bits, the curve in the low byte. The pair's
+ * wKeyPairType keeps wKeyType and the bits of the keys it holds; a new type or curve drops
+ * the other key. */
+EXPORT uint16_t phKeyStore_SetKeyASym(void *pDataParams, uint16_t wKeyNo, uint16_t wPos, uint16_t wKeyType,
+                                      uint16_t wKeyInfo, const uint8_t *pKey, uint16_t wKeyLen)
+{
+    ks_sw_t *ks = pDataParams;
+    uint16_t wKeyPair = wKeyInfo & KEY_PAIR_MASK;
+    uint8_t bCurveID = (uint8_t)wKeyInfo;
+    if (PLAIN(ks))
+        return 0;
+    if (wKeyNo >= ks->wNoOfKeyEntries || wPos >= ks->wNoOfVersions || !pKey || !curve_size(bCurveID) ||
+        (wKeyPair != KEY_PRIVATE && wKeyPair != KEY_PUBLIC))
+        return ERR(ERR_INVALID_PARAMETER);
+    ks_pair_t *p = pair(ks, wKeyNo, wPos);
+    uint8_t *buf = wKeyPair == KEY_PRIVATE ? p->bKey : p->aPubKey;
+    if (wKeyLen > (wKeyPair == KEY_PRIVATE ? sizeof p->bKey : sizeof p->aPubKey))
+        return ERR(ERR_BUFFER_OVERFLOW);
+    if (wKeyLen != asym_length(wKeyPair, bCurveID))
+        return ERR(ERR_INVALID_PARAMETER);
+    if ((p->wKeyPairType & ~KEY_PAIR_MASK) != wKeyType || p->bCurveID != bCurveID)
+        p->wKeyPairType = wKeyType;
+    p->wKeyPairType |= wKeyPair;
+    p->bCurveID = bCurveID;
+    memcpy(buf, pKey, wKeyLen);
+    return 0;
+}
+
+/* The private or public key at wKeyNo / wPos; pKey holds 97 bytes (the C# side's buffer). */
+EXPORT uint16_t phKeyStore_GetKeyASym(void *pDataParams, uint16_t wKeyNo, uint16_t wPos, uint16_t wKeyPair,
+                                      uint16_t *pKeyType, uint8_t *pCurveID, uint8_t *pKey, uint16_t *pKeyLen)
+{
+    ks_sw_t *ks = pDataParams;
+    if (PLAIN(ks))
+        return 0;
+    if (wKeyNo >= ks->wNoOfKeyEntries || wPos >= ks->wNoOfVersions || !pKeyType || !pCurveID || !pKey ||
+        !pKeyLen || (wKeyPair != KEY_PRIVATE && wKeyPair != KEY_PUBLIC))
+        return ERR(ERR_INVALID_PARAMETER);
+    ks_pair_t *p = pair(ks, wKeyNo, wPos);
+    if (!(p->wKeyPairType & wKeyPair))
+        return ERR(ERR_INVALID_PARAMETER);
+    *pKeyLen = asym_length(wKeyPair, p->bCurveID);
+    memcpy(pKey, wKeyPair == KEY_PRIVATE ? p->bKey : p->aPubKey, *pKeyLen);
+    *pKeyType = p->wKeyPairType & ~KEY_PAIR_MASK;
+    *pCurveID = p->bCurveID;
+    return 0;
+}
+
+EXPORT uint16_t phKeyStore_GetCurveID(void *pDataParams, uint16_t wKeyNo, uint16_t wPos, uint8_t *pCurveID)
+{
+    ks_sw_t *ks = pDataParams;
+    if (PLAIN(ks))
+        return 0;
+    if (wKeyNo >= ks->wNoOfKeyEntries || wPos >= ks->wNoOfVersions || !pCurveID)
+        return ERR(ERR_INVALID_PARAMETER);
+    *pCurveID = pair(ks, wKeyNo, wPos)->bCurveID;
     return 0;
 }
 

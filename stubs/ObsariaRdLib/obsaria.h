@@ -1,5 +1,5 @@
 /* Stand-in for the native reader library ObsariaRdLib.dll (not the real device library):
- * shared header of its C parts (hal.c, keystore.c, cryptosym.c, callbacks.c and the
+ * shared header of its C parts (hal.c, keystore.c, cryptosym.c, callbacks.c, sign.c and the
  * generated plain exports). Built with -fvisibility=hidden: only EXPORT functions are seen. */
 #ifndef OBSARIA_STUB_H
 #define OBSARIA_STUB_H
