@@ -97,12 +97,12 @@ namespace BraviNor.Tests
         public void AsymmetricKeysRoundTripWithTheirCurve()
         {
             KeyType eEcc = (KeyType)CryptoASym.KeyType.ECC;
+            Status_t oInvalid = new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER);
             byte[] aPrivate = AES_KEYS[..32], aPublic = new byte[65];
             aPublic[0] = 0x04;
             AES_KEYS.CopyTo(aPublic, 1);
             Assert.Equal(new Status_t(), m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_256R1, aPrivate));
-            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER),
-                m_oKeyStore.GetKeyASym(2, 1, CryptoASym.Key.PUBLIC_KEY, out KeyType eType, out CryptoASym.CurveID eCurve, out byte[] aKey));
+            Assert.Equal(oInvalid, m_oKeyStore.GetKeyASym(2, 1, CryptoASym.Key.PUBLIC_KEY, out KeyType eType, out CryptoASym.CurveID eCurve, out byte[] aKey));
             Assert.Equal(new Status_t(), m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PUBLIC_KEY, CryptoASym.CurveID.SECP_256R1, aPublic));
 
             Assert.Equal(new Status_t(), m_oKeyStore.GetKeyASym(2, 1, CryptoASym.Key.PRIVATE_KEY, out eType, out eCurve, out aKey));
@@ -116,9 +116,8 @@ namespace BraviNor.Tests
             // A key longer than its buffer, one that doesn't fit its curve, a position past the store.
             Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Comm.BUFFER_OVERFLOW),
                 m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_384R1, new byte[49]));
-            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER),
-                m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_384R1, aPrivate));
-            Assert.Equal(new Status_t(Error_CompCode.KEYSTORE, Error_Param.INVALID_PARAMETER), m_oKeyStore.GetCurveID(2, 2, out eCurve));
+            Assert.Equal(oInvalid, m_oKeyStore.SetKeyASym(2, 1, eEcc, CryptoASym.Key.PRIVATE_KEY, CryptoASym.CurveID.SECP_384R1, aPrivate));
+            Assert.Equal(oInvalid, m_oKeyStore.GetCurveID(2, 2, out eCurve));
         }
 
         [Fact]

@@ -3,9 +3,10 @@
  * phCryptoSym_* calls on such data params load keys (from that key store or direct) and IVs,
  * encrypt and decrypt (ECB, CBC; AES-128/192/256, DES, 2K3DES, 3K3DES), compute CMAC and
  * CBC-MAC, and diversify AES-128 keys (DESFIRE and MIFARE_PLUS options: CMAC under the key
- * of 0x01 || input, padded to 32 bytes when shorter). The loaded key and the IV live in the data params' pKey / pIV, as the
- * C# reads them. CCM and its calls answer UNSUPPORTED_PARAMETER. On other data params
- * (CryptoSym Stub: plain Init) the calls answer 0 and write nothing. */
+ * of 0x01 || input, padded to 32 bytes when shorter). The loaded key and the IV live in the
+ * data params' pKey / pIV, as the C# reads them. CCM and its calls answer
+ * UNSUPPORTED_PARAMETER. On other data params (CryptoSym Stub: plain Init) the calls answer 0
+ * and write nothing. */
 #include <string.h>
 #include <openssl/evp.h>
 #include <openssl/crypto.h>
@@ -123,11 +124,10 @@ static int mac(uint16_t t, const uint8_t *key, int cmac, const uint8_t *d, size_
         if (!ecb(t, key, 1, k, k, bs))
             return 0;
         dbl(k, bs);
-        if (tail < bs || final == 2) {
-            if (tail < bs)
-                last[tail] = 0x80;
+        if (tail < bs)
+            last[tail] = 0x80;
+        if (tail < bs || final == 2)
             dbl(k, bs);
-        }
         for (unsigned j = 0; j < bs; j++)
             last[j] ^= k[j];
     } else if (!tail && !(len == 0 && empty_is_message)) {
