@@ -84,6 +84,9 @@ namespace BraviNor.Tests
             Assert.Equal(new byte[8], aUid);
             Assert.Equal(Ok, oAl.InventoryRead(0x26, 0, null, 0, 0, 2, out aUid, out aData));
             Assert.Equal(new byte[8], aUid);
+            byte[] aCdid;
+            Assert.Equal(Ok, oAl.InventoryReadExtended(0x26, 0, null, 0, 0, null, 0, 2, out aCdid, out aUid, out aData));
+            Assert.Equal(new byte[2], aCdid);
             Assert.Equal(Ok, oAl.ReadSingleBlock(0, 4, out aData));
             Assert.Null(aData);
             Assert.Equal(Ok, oAl.ReadMultipleBlocks(1, 0, 3, out aData));

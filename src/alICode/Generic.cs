@@ -541,7 +541,7 @@ namespace BraviNor.alICode
       return status;
     }
     
-    public Status_t InventoryReadExtended(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bExtendedOptions, byte[] aCID, byte bBlockNo, byte bNoOfBlocks, byte[] aCDIDOut, out byte[] aUid, out byte[] aData)
+    public Status_t InventoryReadExtended(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bExtendedOptions, byte[] aCID, byte bBlockNo, byte bNoOfBlocks, out byte[] aCDIDOut, out byte[] aUid, out byte[] aData)
     {
       byte pUidLen = 0;
       ushort pDataLen = 0;
