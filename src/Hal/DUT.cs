@@ -783,9 +783,8 @@ namespace BraviNor.Hal
         /// <returns>STATUS_SUCCESS if successful, reader error otherwise</returns>
         public Status_t HAL_Transmit(ushort wOption, Byte[] aTxBuff, ushort wTxLen)
         {
-            // wTxLen is ignored. The length sent always comes from aTxBuff.Length, or zero for
-            // null.
-            return new Status_t(phhalHw_DUT_Cmd_HAL_Transmit(m_pDataParams, wOption, aTxBuff, (ushort)(aTxBuff == null ? 0 : aTxBuff.Length)));
+            // The length sent is wTxLen, or zero for null.
+            return new Status_t(phhalHw_DUT_Cmd_HAL_Transmit(m_pDataParams, wOption, aTxBuff, (ushort)(aTxBuff == null ? 0 : wTxLen)));
         }
 
         /// <summary>
