@@ -278,7 +278,7 @@ namespace BraviNor.Hal
                     while (!sr.EndOfStream)
                     {
                         String line = sr.ReadLine();
-                        fall.Add(Convert.ToDouble(line));
+                        fall.Add(Convert.ToDouble(line, System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
 
@@ -289,7 +289,7 @@ namespace BraviNor.Hal
                         while (!sr.EndOfStream)
                         {
                             String line = sr.ReadLine();
-                            rise.Add(Convert.ToDouble(line));
+                            rise.Add(Convert.ToDouble(line, System.Globalization.CultureInfo.InvariantCulture));
                         }
                     }
                 }
@@ -406,7 +406,7 @@ namespace BraviNor.Hal
 
             try
             {
-                FileStream fs = new FileStream(waveShapeFile, FileMode.Open);
+                FileStream fs = new FileStream(waveShapeFile, FileMode.Open, FileAccess.Read);
                 BinaryReader binRdr = new BinaryReader(fs);
                 byte[] fileContent = binRdr.ReadBytes((int)fs.Length);
 
@@ -572,12 +572,12 @@ namespace BraviNor.Hal
 
                 if (envelope.Length % 2 == 1)
                 {
-                    // This duplicate is neither clamped nor floored, unlike the loop above.
-                    waveshape[currentIndex++] = (ushort)(envelope[envelope.Length - 1] * shapeMaxVal); // only one part of Wave --> duplicate last byte
+                    // This duplicate repeats the clamped last value from the loop above.
+                    waveshape[currentIndex++] = waveshape[envelope.Length - 1]; // only one part of Wave --> duplicate last byte
                 }
 
                 waveshape[currentIndex++] = waveDelimeter;
-                waveshape[currentIndex++] = (ushort)(envelope[envelope.Length - 1] * shapeMaxVal);
+                waveshape[currentIndex++] = waveshape[envelope.Length - 1];
 
                 if (shapeSeparatorOffset != 0)
                 {
