@@ -620,10 +620,9 @@ namespace BraviNor.Hal
         /// <param name="pNewKeyVersionList">relative Key versions of each key</param>
         public Status_t Cmd_KS_SetFullKeyEntry(ushort wNrOfKeys, ushort wNewKeyType, ushort wKeyNr, ushort wNewRefNrKUC, ushort wSingleKeyLen, byte[] pNewKeys, ushort[] pNewKeyVersionList)
         {
-            // The argument order is passed through as written: this method takes wNrOfKeys first
-            // and wNewKeyType second, while the native signature lists wNewKeyType first and
-            // wNrOfKeys second.
-            return (Status_t)phhalHw_Rd710_Cmd_KS_SetFullKeyEntry(m_pDataParams, wNrOfKeys, wNewKeyType, wKeyNr, wNewRefNrKUC, wSingleKeyLen, pNewKeys, pNewKeyVersionList);
+            // This method takes wNrOfKeys first and wNewKeyType second, while the native signature
+            // lists wNewKeyType first and wNrOfKeys second, so the two are reordered here.
+            return (Status_t)phhalHw_Rd710_Cmd_KS_SetFullKeyEntry(m_pDataParams, wNewKeyType, wNrOfKeys, wKeyNr, wNewRefNrKUC, wSingleKeyLen, pNewKeys, pNewKeyVersionList);
         }
 
         /// <summary>
