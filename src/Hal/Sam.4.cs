@@ -377,7 +377,7 @@ namespace BraviNor.Hal {
 				get => (dwOption & 0x02) != 0;
 				set {
 					if (value) {
-						dwOption = 0x02;
+						dwOption |= 0x02;
 					} else {
 						dwOption &= ~0x02;
 					}
@@ -392,7 +392,7 @@ namespace BraviNor.Hal {
 				get => (dwOption & 0x01) != 0;
 				set {
 					if (value) {
-						dwOption = 0x01;
+						dwOption |= 0x01;
 					} else {
 						dwOption &= ~0x01;
 					}
@@ -422,7 +422,7 @@ namespace BraviNor.Hal {
 				get => (dwOption & 0x02) != 0;
 				set {
 					if (value) {
-						dwOption = 0x02;
+						dwOption |= 0x02;
 					} else {
 						dwOption &= ~0x02;
 					}
@@ -436,7 +436,7 @@ namespace BraviNor.Hal {
 				get => (dwOption & 0x01) != 0;
 				set {
 					if (value) {
-						dwOption = 0x01;
+						dwOption |= 0x01;
 					} else {
 						dwOption &= ~0x01;
 					}
@@ -882,8 +882,9 @@ namespace BraviNor.Hal {
 				// flag bits below.
 				get => (byte)(dwOption & (ChangeKeyEV2 ? 0xFF : 0xF0));
 				set {
-					dwOption &= (ChangeKeyEV2 ? 0xFF : 0xF0);
-					dwOption |= (byte)(value & (ChangeKeyEV2 ? 0xFF : 0xF0));
+					int dwMask = ChangeKeyEV2 ? 0xFF : 0xF0;
+					dwOption &= ~dwMask;
+					dwOption |= (byte)(value & dwMask);
 				}
 			}
 
@@ -1342,7 +1343,7 @@ namespace BraviNor.Hal {
 			public MFP_PayloadType CommandType {
 				get => (MFP_PayloadType)(byte)(dwOption & 0x01);
 				set {
-					dwOption &= 0xFFF1;
+					dwOption &= 0xFFFE;
 					dwOption |= (byte)value;
 				}
 			}
@@ -1393,7 +1394,7 @@ namespace BraviNor.Hal {
 			public MFP_PayloadType CommandType {
 				get => (MFP_PayloadType)(byte)(dwOption & 0x01);
 				set {
-					dwOption &= 0xFFF1;
+					dwOption &= 0xFFFE;
 					dwOption |= (byte)value;
 				}
 			}
@@ -1427,7 +1428,7 @@ namespace BraviNor.Hal {
 				get => (dwOption & 0x01) != 0;
 				set {
 					if (value) {
-						dwOption = 0x01;
+						dwOption |= 0x01;
 					} else {
 						dwOption &= 0xFE;
 					}
@@ -1442,7 +1443,7 @@ namespace BraviNor.Hal {
 				get => (dwOption & 0x02) != 0;
 				set {
 					if (value) {
-						dwOption = 0x02;
+						dwOption |= 0x02;
 					} else {
 						dwOption &= 0xFD;
 					}
