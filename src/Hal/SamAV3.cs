@@ -395,7 +395,8 @@ namespace BraviNor.Hal
             Status_t wStatus;
 
             wPiccRetCode = 0;
-            pResponse = Marshal.AllocHGlobal(50);
+            IntPtr pAllocated = Marshal.AllocHGlobal(50);
+            pResponse = pAllocated;
 
             wStatus = phhalHw_SamAV3_Cmd_VCA_Select(ref m_DataParamsInt[0], bOption, bEncKeyNo, bEncKeyVer, bMacKeyNo, bMacKeyVer, aIID,
                 (byte)(aIID == null ? 0 : aIID.Length), aDivInput, (byte)(aDivInput == null ? 0 : aDivInput.Length),
@@ -409,7 +410,7 @@ namespace BraviNor.Hal
                 Marshal.Copy(pResponse, aResponse, 0, wResponseLength);
             }
 
-            Marshal.FreeHGlobal(pResponse);
+            Marshal.FreeHGlobal(pAllocated);
 
             return wStatus;
         }
