@@ -40,6 +40,7 @@ namespace BraviNor
                 // Must refer to the pinned element so the pointers written by the native side
                 // persist in this object.
                 ref SamAV3_NonX.DataParams_t b = ref m_DataParamsInt[0];
+                m_HalSam = oHalSam;
                 return (Status_t)phalMfdfLight_SamAV3_NonX_Init(ref b,
                                                         (UInt16)Marshal.SizeOf(typeof(DataParams_t)),
                                                         (IntPtr)((oHalSam == null) ? IntPtr.Zero : oHalSam.m_pDataParams),
@@ -57,6 +58,7 @@ namespace BraviNor
                 TMIUtils oTMIUtils)
             {
                 ref SamAV3_NonX.DataParams_t b = ref m_DataParamsInt[0];
+                m_HalSam = oHalSam;
                 return (Status_t)phalMfdfLight_SamAV3_NonX_Init(ref b,
                                                         wDataParamSize,
                                                         (IntPtr)((oHalSam == null) ? IntPtr.Zero : oHalSam.m_pDataParams),
@@ -101,14 +103,13 @@ namespace BraviNor
                 }
             }
             /// <summary>
-            /// Interprets the stored native pointer as a GCHandle and returns null if its target is
-            /// not a SamAV3.
+            /// Returns the SamAV3 HAL given to Init, or null if none was given.
             /// </summary>
             public BraviNor.Hal.Generic HalSamDataParams
             {
                 get
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pHalSamDataParams)).Target as BraviNor.Hal.SamAV3;
+                    return m_HalSam;
                 }
             }
             /// <summary>
@@ -215,6 +216,7 @@ namespace BraviNor
             /// Holds exactly one element. Index 0 is the only slot used anywhere in this class.
             /// </summary>
             private DataParams_t[] m_DataParamsInt;
+            private BraviNor.Hal.SamAV3 m_HalSam;
             #endregion
         }
     }
