@@ -32,6 +32,7 @@ namespace BraviNor
             {
                 // A ref to the pinned element, so native writes land in the stored state.
                 ref SamAV3_X.DataParams_t b = ref m_DataParamsInt[0];
+                m_HalSam = pHalSam;
                 UInt16 ret = phalMfdfLight_SamAV3_X_Init(ref b,
                                                         (UInt16)Marshal.SizeOf(typeof(DataParams_t)),
                                                         (IntPtr)((pHalSam == null) ? IntPtr.Zero : pHalSam.m_pDataParams),
@@ -44,6 +45,7 @@ namespace BraviNor
             public Status_t Init(UInt16 wDataParamSize,BraviNor.Hal.SamAV3 pHalSam, TMIUtils oTMIUtils)
             {
                 ref SamAV3_X.DataParams_t b = ref m_DataParamsInt[0];
+                m_HalSam = pHalSam;
                 return (Status_t)phalMfdfLight_SamAV3_X_Init(ref b,
                                                         wDataParamSize,
                                                         (IntPtr)((pHalSam == null) ? IntPtr.Zero : pHalSam.m_pDataParams),
@@ -84,14 +86,13 @@ namespace BraviNor
                 }
             }
             /// <summary>
-            /// Casts the stored pointer to a GCHandle and yields null if its target is not a
-            /// SamAV3.
+            /// Returns the SamAV3 HAL given to Init, or null if none was given.
             /// </summary>
             public BraviNor.Hal.Generic HalSamDataParams
             {
                 get
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pHalSamDataParams)).Target as BraviNor.Hal.SamAV3;
+                    return m_HalSam;
                 }
             }
             public UInt16 ID
@@ -177,6 +178,7 @@ namespace BraviNor
             /// A single slot. Every accessor uses index 0.
             /// </summary>
             private DataParams_t[] m_DataParamsInt;
+            private BraviNor.Hal.SamAV3 m_HalSam;
             #endregion
         }
     }
