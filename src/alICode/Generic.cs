@@ -1042,7 +1042,8 @@ namespace BraviNor.alICode
       ushort pUidLen = 0;
       // Allocates 8 bytes, the size of a UID, and passes the pointer by reference to the native
       // call.
-      ppUid = Marshal.AllocHGlobal(8);
+      IntPtr pUidBuf = Marshal.AllocHGlobal(8);
+      ppUid = pUidBuf;
       Status_t status_t = (Status_t) Generic.phalICode_GetSerialNo(this.m_pDataParams, ref ppUid, ref pUidLen);
       aUid = (byte[]) null;
       // Only the reported length is copied, so a shorter UID gives a shorter array.
@@ -1051,7 +1052,7 @@ namespace BraviNor.alICode
         aUid = new byte[(int) pUidLen];
         Marshal.Copy(ppUid, aUid, 0, (int) pUidLen);
       }
-      Marshal.FreeHGlobal(ppUid);
+      Marshal.FreeHGlobal(pUidBuf);
       return status_t;
     }
     
