@@ -160,6 +160,8 @@ namespace BraviNor.alMfdfEVx
         /// </summary>
         public unsafe Status_t Init(BraviNor.Hal.SamAV3 pHalSam, BraviNor.palMifare.Generic pPalMifare, TMIUtils oTMIUtils)
         {
+            m_HalSam = pHalSam;
+            m_PalMifare = pPalMifare;
             /* allocate Temp buffer*/
             aTmpBuffer = new byte[512];
             // Pinning keeps the address given to native code valid while the GC compacts.
@@ -186,6 +188,8 @@ namespace BraviNor.alMfdfEVx
         /// </summary>
         public unsafe Status_t Init(ushort wDataParamSize, BraviNor.Hal.SamAV3 pHalSam, BraviNor.palMifare.Generic pPalMifare, TMIUtils oTMIUtils)
         {
+            m_HalSam = pHalSam;
+            m_PalMifare = pPalMifare;
             /* allocate Temp buffer*/
             aTmpBuffer = new byte[512];
             pTmpBuffer = GCHandle.Alloc(aTmpBuffer, GCHandleType.Pinned);
@@ -212,6 +216,8 @@ namespace BraviNor.alMfdfEVx
         // Pointer to the dataparameter structure that is stored in an array array to ensure 
         // that the memory at the pointer is always present although the GC does its compaction
         private DataParams_t[] m_DataParamsInt;
+        private BraviNor.Hal.SamAV3 m_HalSam;
+        private BraviNor.palMifare.Generic m_PalMifare;
 
         /// <summary>
         /// Setup DataParamsArray and pinning system
@@ -266,15 +272,7 @@ namespace BraviNor.alMfdfEVx
         {
             get
             {
-                // Treats the stored pointer as a GCHandle and reads its Target, so the value in
-                // the block must have come from a GCHandle.
-                System.Runtime.InteropServices.GCHandle HandleHalSam = (System.Runtime.InteropServices.GCHandle)m_DataParamsInt[0].pHalSamDataParams;
-                BraviNor.Hal.SamAV2.DataParams_t HalSamAV2 = (HandleHalSam.Target as BraviNor.Hal.SamAV2).DataParams; // Just to see which type of cast is required
-                // A layer ID of 0x0203 selects the AV2 type; any other value returns the AV3 type.
-                if (HalSamAV2.wId == 0x0203)
-                    return HandleHalSam.Target as BraviNor.Hal.SamAV2;
-                else
-                    return HandleHalSam.Target as BraviNor.Hal.SamAV3;
+                return m_HalSam;
             }
         }
 
@@ -282,8 +280,8 @@ namespace BraviNor.alMfdfEVx
         {
             get
             {
-                // Returns null when the target is not a palMifare.Sw.
-                return (((System.Runtime.InteropServices.GCHandle)m_DataParamsInt[0].pPalMifareDataParams).Target as BraviNor.palMifare.Sw);
+                // Returns null when the palMifare given to Init is not a palMifare.Sw.
+                return m_PalMifare as BraviNor.palMifare.Sw;
             }
         }
 
