@@ -157,6 +157,8 @@ namespace BraviNor.alMfdfEVx
         /// </summary>
         public unsafe Status_t Init(BraviNor.Hal.Sam oHalSam, BraviNor.palMifare.Generic oPalMifare, TMIUtils oTMIUtils)
         {
+            m_HalSam = oHalSam;
+            m_PalMifare = oPalMifare;
             /* allocate Temp buffer*/
             aTmpBuffer = new byte[512];
             // The buffer must stay pinned because native code keeps its address after Init
@@ -185,6 +187,8 @@ namespace BraviNor.alMfdfEVx
         /// </summary>
         public unsafe Status_t Init(ushort wDataParamSize, BraviNor.Hal.Sam oHalSam, BraviNor.palMifare.Generic oPalMifare, TMIUtils oTMIUtils)
         {
+            m_HalSam = oHalSam;
+            m_PalMifare = oPalMifare;
             /* allocate Temp buffer*/
             aTmpBuffer = new byte[512];
             pTmpBuffer = GCHandle.Alloc(aTmpBuffer, GCHandleType.Pinned);
@@ -209,6 +213,8 @@ namespace BraviNor.alMfdfEVx
         // Pointer to the dataparameter structure that is stored in an array array to ensure 
         // that the memory at the pointer is always present although the GC does its compaction
         private DataParams_t[] m_DataParamsInt;
+        private BraviNor.Hal.Sam m_HalSam;
+        private BraviNor.palMifare.Generic m_PalMifare;
 
         /// <summary>
         /// Setup DataParamsArray and pinning system
@@ -263,15 +269,7 @@ namespace BraviNor.alMfdfEVx
         {
             get
             {
-                // The stored pointer is converted back to a GCHandle, so it must have been created
-                // from one.
-                System.Runtime.InteropServices.GCHandle HandleHalSam = (System.Runtime.InteropServices.GCHandle)m_DataParamsInt[0].pHalSamDataParams;
-                BraviNor.Hal.SamAV3.DataParams_t HalSamAV3 = (HandleHalSam.Target as BraviNor.Hal.SamAV3).DataParams; // Just to see which type of cast is required
-                // Layer ID 0x0210 selects the AV3 type; any other value returns the Sam type.
-                if (HalSamAV3.wId == 0x0210)
-                    return HandleHalSam.Target as BraviNor.Hal.SamAV3;
-                else
-                    return HandleHalSam.Target as BraviNor.Hal.Sam;
+                return m_HalSam;
             }
         }
 
@@ -279,8 +277,8 @@ namespace BraviNor.alMfdfEVx
         {
             get
             {
-                // Yields null if the target is not a palMifare.Sw.
-                return (((System.Runtime.InteropServices.GCHandle)m_DataParamsInt[0].pPalMifareDataParams).Target as BraviNor.palMifare.Sw);
+                // Yields null if the palMifare given to Init is not a palMifare.Sw.
+                return m_PalMifare as BraviNor.palMifare.Sw;
             }
         }
 
