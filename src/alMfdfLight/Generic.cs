@@ -560,7 +560,7 @@ namespace BraviNor.alMfdfLight
             }
             else if (pDataLen == null)
             {
-                return (Status_t)phalMfdfLight_WriteRecord(this.m_pDataParams, bCommOption, bIns, bFileNo, pOffset, null, null);
+                return (Status_t)phalMfdfLight_WriteRecord(this.m_pDataParams, bCommOption, bIns, bFileNo, pOffset, pData, null);
             }
             else
             {
@@ -643,7 +643,7 @@ namespace BraviNor.alMfdfLight
             }
             else if (pDataLen == null)
             {
-                return (Status_t)phalMfdfLight_UpdateRecord(this.m_pDataParams, bCommOption, bIns, bFileNo, pRecNo, pOffset, null, null);
+                return (Status_t)phalMfdfLight_UpdateRecord(this.m_pDataParams, bCommOption, bIns, bFileNo, pRecNo, pOffset, pData, null);
             }
             else if (pRecNo == null)
             {
