@@ -637,6 +637,7 @@ namespace BraviNor.alNtagXDna
             // the device pointers and lengths can be changed by the native call.
             Certificate stHostCert = new Certificate();
             Certificate stDeviceCert = new Certificate();
+            List<GCHandle> aPinnedHandles = new List<GCHandle>();
 
             if(aHostCert_EndLeaf != null)
             {
@@ -645,21 +646,21 @@ namespace BraviNor.alNtagXDna
                 aHostCert_EndLeaf = EncodeCertificate(bCert_CompressionType, aHostCert_EndLeaf);
                 // Pinning keeps the array from moving while its address sits in the structure used
                 // by the native call.
-                stHostCert.pEndLeaf = GCHandle.Alloc(aHostCert_EndLeaf, GCHandleType.Pinned).AddrOfPinnedObject();
+                stHostCert.pEndLeaf = PinBuffer(aPinnedHandles, aHostCert_EndLeaf);
                 stHostCert.wEndLeaf_Len = (ushort)aHostCert_EndLeaf.Length;
             }
 
             if (aHostCert_Parent != null)
             {
                 aHostCert_Parent = EncodeCertificate(bCert_CompressionType, aHostCert_Parent);
-                stHostCert.pParent = GCHandle.Alloc(aHostCert_Parent, GCHandleType.Pinned).AddrOfPinnedObject();
+                stHostCert.pParent = PinBuffer(aPinnedHandles, aHostCert_Parent);
                 stHostCert.wParent_Len = (ushort)aHostCert_Parent.Length;
             }
 
             if (aHostCert_GrandParent != null)
             {
                 aHostCert_GrandParent = EncodeCertificate(bCert_CompressionType, aHostCert_GrandParent);
-                stHostCert.pGrandParent = GCHandle.Alloc(aHostCert_GrandParent, GCHandleType.Pinned).AddrOfPinnedObject();
+                stHostCert.pGrandParent = PinBuffer(aPinnedHandles, aHostCert_GrandParent);
                 stHostCert.wGrandParent_Len = (ushort)aHostCert_GrandParent.Length;
             }
 
@@ -668,7 +669,7 @@ namespace BraviNor.alNtagXDna
             // buffer is passed with length 0 for the native side to fill.
             byte[] DeviceEndLeafCert = (bDeviceCert_Cached != 0) && (aDeviceCert_EndLeaf != null) ?
                 (byte[])aDeviceCert_EndLeaf.Clone() : new byte[2048];
-            stDeviceCert.pEndLeaf = GCHandle.Alloc(DeviceEndLeafCert, GCHandleType.Pinned).AddrOfPinnedObject();
+            stDeviceCert.pEndLeaf = PinBuffer(aPinnedHandles, DeviceEndLeafCert);
             // A length of 0 tells the native side there is no cached end-leaf to use. The
             // condition must match the one that chose the buffer above.
             stDeviceCert.wEndLeaf_Len = (ushort)((bDeviceCert_Cached != 0) && (aDeviceCert_EndLeaf != null) ?
@@ -678,12 +679,12 @@ namespace BraviNor.alNtagXDna
             // get fresh 2048-byte buffers with length 0.
             aDeviceCert_Parent = null;
             byte[] DeviceParentCert = new byte[2048];
-            stDeviceCert.pParent = GCHandle.Alloc(DeviceParentCert, GCHandleType.Pinned).AddrOfPinnedObject();
+            stDeviceCert.pParent = PinBuffer(aPinnedHandles, DeviceParentCert);
             stDeviceCert.wParent_Len = 0;
             
             aDeviceCert_GrandParent = null;
             byte[] DeviceGParentCert = new byte[2048];
-            stDeviceCert.pGrandParent = GCHandle.Alloc(DeviceGParentCert, GCHandleType.Pinned).AddrOfPinnedObject();
+            stDeviceCert.pGrandParent = PinBuffer(aPinnedHandles, DeviceGParentCert);
             stDeviceCert.wGrandParent_Len = 0;
 
             Status_t status = (Status_t)InteropInterface.phalNtagXDna_ISOGeneralAuthenticate(
@@ -708,6 +709,9 @@ namespace BraviNor.alNtagXDna
             aDeviceCert_EndLeaf = MarshalCopy(status, (IntPtr)stDeviceCert.pEndLeaf, (int)stDeviceCert.wEndLeaf_Len);
             aDeviceCert_Parent = MarshalCopy(status, (IntPtr)stDeviceCert.pParent, (int)stDeviceCert.wParent_Len);
             aDeviceCert_GrandParent = MarshalCopy(status, (IntPtr)stDeviceCert.pGrandParent, (int)stDeviceCert.wGrandParent_Len);
+
+            foreach (GCHandle handle in aPinnedHandles)
+                handle.Free();
 
             if(stHostCert.pEndLeaf != IntPtr.Zero)
             {
@@ -2173,6 +2177,17 @@ namespace BraviNor.alNtagXDna
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Pins a buffer for the native call and keeps its handle in aHandles, to be freed after
+        /// the call.
+        /// </summary>
+        private static IntPtr PinBuffer(List<GCHandle> aHandles, byte[] aBuffer)
+        {
+            GCHandle handle = GCHandle.Alloc(aBuffer, GCHandleType.Pinned);
+            aHandles.Add(handle);
+            return handle.AddrOfPinnedObject();
         }
 
         /// <summary>
