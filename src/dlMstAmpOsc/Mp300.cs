@@ -257,6 +257,9 @@ public class Mp300 : Generic
     /// <summary>phandled internal storage for spline parameters of size: 18*bNumberPoints</summary>
     private GCHandle m_pSplineParameterStorage;
 
+    /// <summary>handle keeping the gain array passed to Init pinned while the native side refers to it</summary>
+    private GCHandle m_pGainValues;
+
     /// <summary>
     ///     Construct mp300 object
     /// </summary>
@@ -273,6 +276,8 @@ public class Mp300 : Generic
     {
         if(m_pSplineParameterStorage.IsAllocated)
             m_pSplineParameterStorage.Free();
+        if(m_pGainValues.IsAllocated)
+            m_pGainValues.Free();
         if(m_pDataParamsInt.IsAllocated)
             m_pDataParamsInt.Free();
     }
@@ -303,8 +308,7 @@ public class Mp300 : Generic
 
             var p = (double*) DataParams.pdGainValues.ToPointer();
             // Only the pinned struct is fixed here; the doubles themselves live in native memory
-            // or in an array that was pinned only during Init, so pdGainValues must still be valid
-            // at this point.
+            // or in the gain array that Init keeps pinned.
             fixed (DataParams_t* pb = &m_DataParamsInt[0])
             {
                 for(var i = 0; i < DataParams.bNumberPoints; i++)
@@ -475,10 +479,10 @@ public class Mp300 : Generic
         // A null pGainValues throws here, because this overload does not check for it.
         m_bSplineParameterStorage = new double[18 * pGainValues.Length];
         m_pSplineParameterStorage = GCHandle.Alloc(m_bSplineParameterStorage, GCHandleType.Pinned);
-        // The gain array is pinned only for the duration of the native call, so the native side
-        // must copy it during Init. Afterwards pdGainValues may point at an array that is no
-        // longer pinned.
-        var pGainHandled = GCHandle.Alloc(pGainValues, GCHandleType.Pinned);
+        // The gain array stays pinned until the next Init of this kind or until finalisation,
+        // because pdGainValues keeps pointing at it after Init.
+        if(m_pGainValues.IsAllocated) m_pGainValues.Free();
+        m_pGainValues = GCHandle.Alloc(pGainValues, GCHandleType.Pinned);
 
         var pDlRdGainDataParams = IntPtr.Zero;
         Status_t bStatus;
@@ -494,12 +498,11 @@ public class Mp300 : Generic
             (ushort) Marshal.SizeOf(typeof(DataParams_t)), pDlAmp != null ? pDlAmp.m_pDataParams : IntPtr.Zero,
             pDlOsci != null ? pDlOsci.m_pDataParams : IntPtr.Zero,
             pDlRdGainDataParams, bChannel, (byte) pGainValues.Length,
-            pGainHandled.AddrOfPinnedObject(), IntPtr.Zero,
+            m_pGainValues.AddrOfPinnedObject(), IntPtr.Zero,
             m_pSplineParameterStorage.AddrOfPinnedObject(),
             (ushort) (Marshal.SizeOf(typeof(double)) * m_bSplineParameterStorage.Length));
-        // The pin is released whatever the status is, so that a failed Init does not leak the
-        // handle.
-        if(pGainHandled.IsAllocated) pGainHandled.Free();
+        // The pin is kept whatever the status is; it is released by the next Init of this kind
+        // or by the finaliser.
         return bStatus;
     }
 
