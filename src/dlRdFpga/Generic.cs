@@ -84,8 +84,8 @@ namespace BraviNor.dlRdFpga
         [DllImport("ObsariaRdLib.dll")] private static extern UInt16 phdlRdFpga_GetConfig32(IntPtr pDataParams, UInt32 dwIdentifier, out UInt32 dwValue);
         [DllImport("ObsariaRdLib.dll")] private static extern UInt16 phdlRdFpga_LoadFilterFile(IntPtr pDataParams,  ref byte pFilename);
         /// <summary>
-        /// rxData is declared as a single byte, so only one byte is marshalled back even when
-        /// maxRxLen is larger.
+        /// rxData is a blittable byte passed by address, so the native side writes up to
+        /// maxRxLen bytes starting at the caller's storage.
         /// </summary>
         [DllImport("ObsariaRdLib.dll")] private static extern UInt16 phdlRdFpga_ExchangeFPGACommand(IntPtr pDataParams, ref byte txData, UInt32 txLen, out byte rxData,
                                                                                                 UInt32 maxRxLen, out UInt32 rxLen);
@@ -121,11 +121,11 @@ namespace BraviNor.dlRdFpga
         /// </summary>
         public Status_t ExchangeFPGACommand(ref byte txData, UInt32 txLen, out byte rxData, UInt32 maxRxLen, out UInt32 rxLen)
         {
-            // Locals start at zero so the out parameters are always assigned, whatever the native
-            // call writes.
-            Status_t ret; byte rxData1 = 0; UInt32 rxLen1 = 0;
-            ret = (Status_t)phdlRdFpga_ExchangeFPGACommand(m_pDataParams, ref txData, txLen, out rxData1, maxRxLen, out rxLen1);
-            rxData = rxData1; rxLen = rxLen1; return ret;
+            // The length local starts at zero so rxLen is always assigned; rxData is passed through
+            // so the response lands in the caller's buffer, which must hold maxRxLen bytes.
+            Status_t ret; UInt32 rxLen1 = 0;
+            ret = (Status_t)phdlRdFpga_ExchangeFPGACommand(m_pDataParams, ref txData, txLen, out rxData, maxRxLen, out rxLen1);
+            rxLen = rxLen1; return ret;
         }
 
         public Status_t LoadPattern(ref byte pFilename, byte bId) { return (Status_t)phdlRdFpga_LoadPattern(m_pDataParams, ref pFilename, bId); }
