@@ -220,8 +220,8 @@ namespace BraviNor.palSli15693
                             UInt16 wNumOfBlocks, out byte[] aUid, out byte[] aData)
         {
             aUid = new byte[UID_LENGTH];
-            // This variant uses a 512-byte receive buffer, half the size used by InventoryRead.
-            aData = new byte[512];
+            // This variant uses a 1024-byte receive buffer, the same size used by InventoryRead.
+            aData = new byte[1024];
 
             byte bUidLen = 0;
             UInt16 wDataLen = 0;
@@ -271,8 +271,8 @@ namespace BraviNor.palSli15693
 
             aUid = new byte[palSli15693.Generic.UID_LENGTH];
             aCDIDOut = new byte[2];
-            // 512-byte receive buffer, smaller than the 1024 bytes used by InventoryReadExtended.
-            aData = new byte[512];
+            // 1024-byte receive buffer, the same size used by InventoryReadExtended.
+            aData = new byte[1024];
 
             byte bUidLen = 0;
             UInt16 wDataLen = 0;
