@@ -100,12 +100,11 @@ namespace BraviNor.KeyStore
         }
 
         /// <summary>
-        /// Treats the native HAL pointer as a GCHandle and returns null if its target is not a Sam
-        /// HAL.
+        /// Returns the Sam HAL given to Init, or null before Init.
         /// </summary>
         public BraviNor.Hal.Generic HalSamDataParams
         {
-            get { return GCHandle.FromIntPtr(m_DataParamsInt[0].pHalDataParams).Target as BraviNor.Hal.Sam; }
+            get { return m_HalSam; }
         }
 
         public byte DF_KeyNo
@@ -194,6 +193,7 @@ namespace BraviNor.KeyStore
         }
 
         private DataParams_t[] m_DataParamsInt;
+        private BraviNor.Hal.Sam m_HalSam;
         #endregion
 
         #region DLLImports
@@ -208,10 +208,12 @@ namespace BraviNor.KeyStore
         /// </summary>
         public BraviNor.Status_t Init(ushort wDataParamsSize, BraviNor.Hal.Sam oHal)
         {
+            m_HalSam = oHal;
             return (BraviNor.Status_t)phKeyStore_Sam_Init(ref m_DataParamsInt[0], wDataParamsSize, oHal.m_pDataParams);
         }
         public BraviNor.Status_t Init(BraviNor.Hal.Sam oHal)
         {
+            m_HalSam = oHal;
             return (BraviNor.Status_t)phKeyStore_Sam_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), oHal.m_pDataParams);
         }
         #endregion

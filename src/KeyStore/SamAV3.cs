@@ -100,11 +100,11 @@ namespace BraviNor.KeyStore
         }
 
         /// <summary>
-        /// Returns null if the handle's target is not a SamAV3 HAL.
+        /// Returns the SamAV3 HAL given to Init, or null before Init.
         /// </summary>
         public BraviNor.Hal.Generic HalSamDataParams
         {
-            get { return GCHandle.FromIntPtr(m_DataParamsInt[0].pHalDataParams).Target as BraviNor.Hal.SamAV3; }
+            get { return m_HalSam; }
         }
 
         public byte DF_KeyNo
@@ -219,6 +219,7 @@ namespace BraviNor.KeyStore
         }
 
         private DataParams_t[] m_DataParamsInt;
+        private BraviNor.Hal.SamAV3 m_HalSam;
         #endregion
 
         #region DLLImports
@@ -233,10 +234,12 @@ namespace BraviNor.KeyStore
         /// </summary>
         public BraviNor.Status_t Init(ushort wDataParamsSize, BraviNor.Hal.SamAV3 pHal)
         {
+            m_HalSam = pHal;
             return (BraviNor.Status_t)phKeyStore_SamAV3_Init(ref m_DataParamsInt[0], wDataParamsSize, pHal.m_pDataParams);
         }
         public BraviNor.Status_t Init(BraviNor.Hal.SamAV3 pHal)
         {
+            m_HalSam = pHal;
             return (BraviNor.Status_t)phKeyStore_SamAV3_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams);
         }
         #endregion

@@ -70,6 +70,7 @@ namespace BraviNor.alMfNtag42XDna
       ///  DataParams structure store to keep the shared buffer in a single GCHandle.
       /// </summary>
       private DataParams_t[] m_DataParamsInt;
+      private BraviNor.Hal.SamAV3 m_HalSam;
 
       // <summary>
       // [in]
@@ -101,6 +102,7 @@ namespace BraviNor.alMfNtag42XDna
          BraviNor.palMifare.Generic pPalMifare //* [IN]  Mifare pal component ID */
       )
       {
+         m_HalSam = pHalSam;
          // The reference targets pinned element 0, so the native Init fills the same storage the
          // properties read.
          ref DataParams_t p = ref m_DataParamsInt[0];
@@ -135,6 +137,7 @@ namespace BraviNor.alMfNtag42XDna
          BraviNor.palMifare.Generic pPalMifare //* [IN]  Mifare pal component ID */
       )
       {
+         m_HalSam = pHalSam;
          // This uses the same pinned storage as the overload without a size parameter.
          ref DataParams_t p = ref m_DataParamsInt[0];
 
@@ -241,13 +244,12 @@ namespace BraviNor.alMfNtag42XDna
       /// <returns></returns>
       public BraviNor.Hal.Generic HalSamDataParams
       {
-         // The stored pointer is treated as a GCHandle. Before Init sets the pointer, FromIntPtr
-         // receives IntPtr.Zero. The "as" cast yields null when the target is not a SamAV3.
+         // Returns the HAL given to Init, or null before Init.
          get
          {
             // Derived classes are set up properly inside the .NET wrapper API(s) as properties.
             // Use the property "new" method for reference.
-            return GCHandle.FromIntPtr(m_DataParamsInt[0].pHalSamDataParams).Target as BraviNor.Hal.SamAV3;
+            return m_HalSam;
          }
       }
 

@@ -65,6 +65,7 @@ namespace BraviNor.alMfNtag42XDna
       ///  DataParams structure store to keep the shared buffer in a single GCHandle.
       /// </summary>
       private DataParams_t[] m_DataParamsInt;
+      private BraviNor.Hal.SamAV3 m_HalSam;
 
       // <summary>
       // [in]
@@ -92,6 +93,7 @@ namespace BraviNor.alMfNtag42XDna
          BraviNor.Hal.SamAV3 pHalSam //* [IN]  HAL component ID */
       )
       {
+         m_HalSam = pHalSam;
          // The reference targets pinned element 0. This variant passes only the SAM HAL pointer to
          // the native Init.
          ref DataParams_t p = ref m_DataParamsInt[0];
@@ -125,6 +127,7 @@ namespace BraviNor.alMfNtag42XDna
          BraviNor.Hal.SamAV3 pHalSam //* [IN]  HAL component ID */
       )
       {
+         m_HalSam = pHalSam;
          // This writes into the same pinned storage as the other Init overload.
          ref DataParams_t p = ref m_DataParamsInt[0];
 
@@ -206,13 +209,12 @@ namespace BraviNor.alMfNtag42XDna
       /// <returns></returns>
       public BraviNor.Hal.Generic HalSamDataParams
       {
-         // This property is read-only, so the HAL pointer changes only through Init or the
-         // DataParams setter.
+         // This property is read-only, so the HAL changes only through Init.
          get
          {
             // Derived classes are set up properly inside the .NET wrapper API(s) as properties.
             // Use the property "new" method for reference.
-            return GCHandle.FromIntPtr(m_DataParamsInt[0].pHalSamDataParams).Target as BraviNor.Hal.SamAV3;
+            return m_HalSam;
          }
       }
 

@@ -36,6 +36,8 @@ namespace BraviNor.alMfdf
         #region Functions
         public Status_t Init(BraviNor.Hal.SamAV2 pHalSam, BraviNor.Hal.Generic pHal, BraviNor.palMifare.Generic pPalMifare)
         {
+            m_HalSam = pHalSam;
+            m_PalMifare = pPalMifare;
             unsafe
             {
                 fixed (DataParams_t* pInstance = &m_DataParamsInt[0])
@@ -54,6 +56,8 @@ namespace BraviNor.alMfdf
 
         public Status_t Init(ushort wDataParamSize,BraviNor.Hal.SamAV2 pHalSam, BraviNor.Hal.Generic pHal, BraviNor.palMifare.Generic pPalMifare)
         {
+            m_HalSam = pHalSam;
+            m_PalMifare = pPalMifare;
             unsafe
             {
                 fixed (DataParams_t* pInstance = &m_DataParamsInt[0])
@@ -86,6 +90,8 @@ namespace BraviNor.alMfdf
         #endregion
         #region Variables
         DataParams_t[] m_DataParamsInt;
+        BraviNor.Hal.SamAV2 m_HalSam;
+        BraviNor.palMifare.Generic m_PalMifare;
         #endregion
         #region Properties
         public DataParams_t DataParams
@@ -108,7 +114,7 @@ namespace BraviNor.alMfdf
             {
                 unsafe
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pHalSamDataParams)).Target as BraviNor.Hal.SamAV2;
+                    return m_HalSam;
                 }
             }
         }
@@ -118,7 +124,7 @@ namespace BraviNor.alMfdf
             {
                 unsafe
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pPalMifareDataParams)).Target as BraviNor.palMifare.Generic;
+                    return m_PalMifare;
                 }
             }
         }

@@ -34,6 +34,8 @@ namespace BraviNor.alMfdf
         #region Functions
         public Status_t Init(BraviNor.Hal.SamAV3 pHalSam, BraviNor.palMifare.Generic pPalMifare)
         {
+            m_HalSam = pHalSam;
+            m_PalMifare = pPalMifare;
             unsafe
             {
                 fixed (DataParams_t* pInstance = &m_DataParamsInt[0])
@@ -51,6 +53,8 @@ namespace BraviNor.alMfdf
 
         public Status_t Init(ushort wDataParamSize,BraviNor.Hal.SamAV3 pHalSam, BraviNor.palMifare.Generic pPalMifare)
         {
+            m_HalSam = pHalSam;
+            m_PalMifare = pPalMifare;
             unsafe
             {
                 fixed (DataParams_t* pInstance = &m_DataParamsInt[0])
@@ -82,6 +86,8 @@ namespace BraviNor.alMfdf
         #endregion
         #region Variables
         DataParams_t[] m_DataParamsInt;
+        BraviNor.Hal.SamAV3 m_HalSam;
+        BraviNor.palMifare.Generic m_PalMifare;
         #endregion
         #region Properties
         public DataParams_t DataParams
@@ -104,7 +110,7 @@ namespace BraviNor.alMfdf
             {
                 unsafe
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pHalSamDataParams)).Target as BraviNor.Hal.SamAV3;
+                    return m_HalSam;
                 }
             }
         }
@@ -114,7 +120,7 @@ namespace BraviNor.alMfdf
             {
                 unsafe
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pPalMifareDataParams)).Target as BraviNor.palMifare.Generic;
+                    return m_PalMifare;
                 }
             }
         }

@@ -32,6 +32,7 @@ namespace BraviNor.alMfdf
         #region Functions
         public Status_t Init(BraviNor.Hal.SamAV3 pHalSam)
         {
+            m_HalSam = pHalSam;
             unsafe
             {
                 fixed (DataParams_t* pInstance = &m_DataParamsInt[0])
@@ -48,6 +49,7 @@ namespace BraviNor.alMfdf
 
         public Status_t Init(ushort wDataParamSize,BraviNor.Hal.SamAV3 pHalSam)
         {
+            m_HalSam = pHalSam;
             unsafe
             {
                 fixed (DataParams_t* pInstance = &m_DataParamsInt[0])
@@ -78,6 +80,7 @@ namespace BraviNor.alMfdf
         #endregion
         #region Variables
         DataParams_t[] m_DataParamsInt;
+        BraviNor.Hal.SamAV3 m_HalSam;
         #endregion
         #region Properties
         public DataParams_t DataParams
@@ -100,7 +103,7 @@ namespace BraviNor.alMfdf
             {
                 unsafe
                 {
-                    return ((GCHandle)(m_DataParamsInt[0].pHalSamDataParams)).Target as BraviNor.Hal.SamAV3;
+                    return m_HalSam;
                 }
             }
         }

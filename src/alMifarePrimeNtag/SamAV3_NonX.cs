@@ -26,6 +26,7 @@ namespace BraviNor.alMifarePrimeNtag
         /// Data parameter sct structure to hold the data.
         /// </summary>
         private DataParams_t[] m_DataParamsInt;
+        private Hal.SamAV3 m_HalSam;
 
         /// <summary>
         /// This function instantiates a phalMfPrimeNtag_SecureNTAG_Init object to parent layer objects.
@@ -45,6 +46,7 @@ namespace BraviNor.alMifarePrimeNtag
         /// <returns> Status_t value</returns>
         unsafe public Status_t Init(Hal.SamAV3 pHalSam, palMifare.Generic pPalMifare)
         {
+            m_HalSam = pHalSam;
             // Important - must call ref on m_DataParamsInt[0] to get 
             // proper unmanaged layout
             return (Status_t)phalMfPrimeNtag_SamAV3_NonX_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), pHalSam == null ? IntPtr.Zero : pHalSam.m_pDataParams, pPalMifare == null ? IntPtr.Zero : pPalMifare.m_pDataParams);
@@ -56,6 +58,7 @@ namespace BraviNor.alMifarePrimeNtag
         /// </summary>
         unsafe public Status_t Init(UInt16 wDataParamSize, Hal.SamAV3 pHalSam, palMifare.Generic pPalMifare)
         {
+            m_HalSam = pHalSam;
             // Important - must call ref on m_DataParamsInt[0] to get 
             // proper unmanaged layout
             return (Status_t)phalMfPrimeNtag_SamAV3_NonX_Init(ref m_DataParamsInt[0], wDataParamSize, pHalSam == null ? IntPtr.Zero : pHalSam.m_pDataParams, pPalMifare == null ? IntPtr.Zero : pPalMifare.m_pDataParams);
@@ -120,10 +123,8 @@ namespace BraviNor.alMifarePrimeNtag
         {
             get
             {
-                // Treats the stored pointer as a GCHandle and returns its target, so it only works
-                // while that pointer came from a GCHandle. Zero gives null, and a target that is
-                // not a Hal.SamAV3 also gives null through the as cast.
-                return (m_DataParamsInt[0].pHalSamDataParams == IntPtr.Zero ? null : ((GCHandle)m_DataParamsInt[0].pHalSamDataParams).Target) as Hal.SamAV3;
+                // The HAL given to Init, or null before Init.
+                return m_HalSam;
             }
         }
         /// <summary>

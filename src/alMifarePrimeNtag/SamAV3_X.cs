@@ -29,15 +29,15 @@ namespace BraviNor.alMifarePrimeNtag
         {
             get
             {
-                // Converts the stored pointer back to a GCHandle and reads its target. A zero
-                // pointer, or a target that is not a Hal.SamAV3, gives null.
-                return (m_DataParamsInt[0].pHalSamDataParams == IntPtr.Zero ? null : ((GCHandle)m_DataParamsInt[0].pHalSamDataParams).Target) as Hal.SamAV3;
+                // The HAL given to Init, or null before Init.
+                return m_HalSam;
             }
         }
         /// <summary>
         /// Data parameter sct structure to hold the data.
         /// </summary>
         private DataParams_t[] m_DataParamsInt;
+        private Hal.SamAV3 m_HalSam;
 
         /// <summary>
         /// This function instantiates a phalMfPrimeNtag_SamAV3_X_Init object to parent layer objects.
@@ -55,6 +55,7 @@ namespace BraviNor.alMifarePrimeNtag
         /// <returns> Status_t value</returns>
         unsafe public Status_t Init(Hal.SamAV3 pHalSam)
         {
+            m_HalSam = pHalSam;
             // Important - must call ref on m_DataParamsInt[0] to get 
             // proper unmanaged layout
             ushort result = phalMfPrimeNtag_SamAV3_X_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)), pHalSam == null ? IntPtr.Zero : pHalSam.m_pDataParams);
@@ -69,6 +70,7 @@ namespace BraviNor.alMifarePrimeNtag
         /// </summary>
         unsafe public Status_t Init(UInt16 wDataParamSize, Hal.SamAV3 pHalSam)
         {
+            m_HalSam = pHalSam;
             // Important - must call ref on m_DataParamsInt[0] to get 
             // proper unmanaged layout
             return (Status_t)phalMfPrimeNtag_SamAV3_X_Init(ref m_DataParamsInt[0], wDataParamSize, pHalSam == null ? IntPtr.Zero : pHalSam.m_pDataParams);
