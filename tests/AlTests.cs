@@ -148,7 +148,11 @@ namespace BraviNor.Tests
             Stack oStack = new Stack();
 
             Assert.Equal(Ok, new alMfdf.SamAV3_X().Init(oStack.NewSamAV3(Hal.SamAV3.OpMode.X_RC523)));
-            Assert.Equal(Ok, new alMfdf.SamAV3_NonX().Init(oStack.NewSamAV3(Hal.SamAV3.OpMode.NON_X), oStack.Mifare));
+            alMfdf.SamAV3_NonX oNonX = new alMfdf.SamAV3_NonX();
+            Hal.SamAV3 oSam = oStack.NewSamAV3(Hal.SamAV3.OpMode.NON_X);
+            Assert.Equal(Ok, oNonX.Init(oSam, oStack.Mifare));
+            Assert.Same(oSam, oNonX.HalSamDataParams);
+            Assert.Same(oStack.Mifare, oNonX.PalMifareDataParams);
         }
 
         [Fact]

@@ -287,6 +287,22 @@ namespace BraviNor.Tests
             oCrypto.encryptedDump = true;
             oCrypto.diversifiedDump = true;
             Assert.Equal(0x03, (byte)oCrypto);
+
+            Sam.PKI_RSA_GenerateKeyPair_Option oGenerate = (byte)0;
+            oGenerate.ExponentProvidedByHost = true;
+            oGenerate.IncludeAEK = true;
+            Assert.Equal(0x03, (byte)oGenerate);
+
+            Sam.MFUL_AuthenticateOption oUltralight = (byte)0;
+            oUltralight.IncludeLE = true;
+            oUltralight.UseKeyDiversification = true;
+            Assert.Equal(0x03, (byte)oUltralight);
+
+            Sam.Plus_ChangeKeyOption oPlus = (byte)0;
+            oPlus.UseDiversification = true;
+            oPlus.CommandType = Sam.MFP_PayloadType.RESPONSE;
+            oPlus.CommandType = Sam.MFP_PayloadType.COMMAND;
+            Assert.Equal(0x02, (byte)oPlus);
         }
 }
 }
