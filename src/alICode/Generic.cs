@@ -174,8 +174,8 @@ namespace BraviNor.alICode
       // The native call writes the UID into this 8-byte array.
       Status_t status_t = (Status_t) Generic.phalICode_Inventory(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, ref bDsfid, aUid);
       // Any status other than SUCCESS clears the UID.
-      if (!status_t.Equals((Enum) Error_Gen.SUCCESS))
-        aUid = (byte[]) null;
+      if (!status_t.Equals(Error_Gen.SUCCESS))
+        aUid = null;
       return status_t;
     }
     
@@ -188,16 +188,16 @@ namespace BraviNor.alICode
     {
       ushort pDataLen = 0;
       IntPtr ppData = IntPtr.Zero;
-      aData = (byte[]) null;
+      aData = null;
       // aData is set to null before the call, so it is null on every path that copies nothing.
       Status_t status_t = (Status_t) Generic.phalICode_ReadSingleBlock(this.m_pDataParams, bOption, bBlockNo, ref ppData, ref pDataLen);
       // Here the library returns its own pointer rather than filling a buffer from this method.
       // The bytes are copied at once and the pointer is not freed here. Both a null pointer and a
       // zero length leave aData null.
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       return status_t;
     }
@@ -221,15 +221,15 @@ namespace BraviNor.alICode
       // Sizes the buffer at 4 bytes per block, plus one extra byte per block when bOption is 0x01.
       // For example, 3 blocks need 15 bytes with option 0x01 and 12 bytes otherwise. The native
       // call writes into this buffer, so it must be at least as large as the reply.
-      ppData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? (int) ((int) bNumBlocks * 4 + bNumBlocks) : (int) bNumBlocks * 4);
+      ppData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? bNumBlocks * 4 + bNumBlocks : bNumBlocks * 4);
       // The library fills the caller-owned buffer and reports how many bytes it wrote in pDataLen.
       // Only that many bytes are copied out.
       Status_t status_t = (Status_t) Generic.phalICode_ReadMultipleBlocks(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, ppData, ref pDataLen);
-      aData = (byte[]) null;
-      if ((int) pDataLen > 0)
+      aData = null;
+      if (pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       // The buffer was allocated here, so it is freed here. The free comes after the copy, because
       // copying from freed memory would read garbage.
@@ -271,12 +271,12 @@ namespace BraviNor.alICode
     {
       ushort pSystemInfoLen = 0;
       IntPtr ppSystemInfo = IntPtr.Zero;
-      aSystemInfo = (byte[]) null;
+      aSystemInfo = null;
       Status_t status_t = (Status_t) Generic.phalICode_GetSystemInformation(this.m_pDataParams, ref ppSystemInfo, ref pSystemInfoLen);
-      if (ppSystemInfo != IntPtr.Zero && (int) pSystemInfoLen > 0)
+      if (ppSystemInfo != IntPtr.Zero && pSystemInfoLen > 0)
       {
-        aSystemInfo = new byte[(int) pSystemInfoLen];
-        Marshal.Copy(ppSystemInfo, aSystemInfo, 0, (int) pSystemInfoLen);
+        aSystemInfo = new byte[pSystemInfoLen];
+        Marshal.Copy(ppSystemInfo, aSystemInfo, 0, pSystemInfoLen);
       }
       return status_t;
     }
@@ -287,13 +287,13 @@ namespace BraviNor.alICode
       IntPtr pStatus = IntPtr.Zero;
       // Allocates one status byte per requested block. For example, 8 blocks need an 8-byte
       // buffer.
-      pStatus = Marshal.AllocHGlobal((int) bNoOfBlocks);
+      pStatus = Marshal.AllocHGlobal(bNoOfBlocks);
       Status_t status_t = (Status_t) Generic.phalICode_GetMultipleBlockSecurityStatus(this.m_pDataParams, bBlockNo, bNoOfBlocks, pStatus, ref pStatusLen);
-      aStatus = (byte[]) null;
-      if (pStatus != IntPtr.Zero && (int) pStatusLen > 0)
+      aStatus = null;
+      if (pStatus != IntPtr.Zero && pStatusLen > 0)
       {
-        aStatus = new byte[(int) pStatusLen];
-        Marshal.Copy(pStatus, aStatus, 0, (int) pStatusLen);
+        aStatus = new byte[pStatusLen];
+        Marshal.Copy(pStatus, aStatus, 0, pStatusLen);
       }
       // Freed only after the reported bytes have been copied out.
       Marshal.FreeHGlobal(pStatus);
@@ -306,13 +306,13 @@ namespace BraviNor.alICode
       IntPtr pData = IntPtr.Zero;
       // Uses the same sizing as ReadMultipleBlocks: 4 bytes per block, plus one byte per block
       // when bOption is 0x01.
-      pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? (int) ((int) bNumBlocks * 4 + bNumBlocks) : (int) bNumBlocks * 4);
+      pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? bNumBlocks * 4 + bNumBlocks : bNumBlocks * 4);
       Status_t status_t = (Status_t) Generic.phalICode_FastReadMultipleBlocks(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, pData, ref pDataLen);
-      aData = (byte[]) null;
-      if (pData != IntPtr.Zero && (int) pDataLen > 0)
+      aData = null;
+      if (pData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(pData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(pData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(pData);
       return status_t;
@@ -322,12 +322,12 @@ namespace BraviNor.alICode
     {
       ushort pDataLen = 0;
       IntPtr ppData = IntPtr.Zero;
-      aData = (byte[]) null;
+      aData = null;
       Status_t status_t = (Status_t) Generic.phalICode_ExtendedReadSingleBlock(this.m_pDataParams, bOption, wBlockNo, ref ppData, ref pDataLen);
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       return status_t;
     }
@@ -349,13 +349,13 @@ namespace BraviNor.alICode
       IntPtr ppData = IntPtr.Zero;
       // The block count is a ushort here, so the size is computed in int and cannot wrap. For
       // example, 1000 blocks with option 0x01 give 5000 bytes.
-      ppData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? (int) ((int) wNumBlocks * 4 + (int) wNumBlocks) : (int) wNumBlocks * 4);
+      ppData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? wNumBlocks * 4 + wNumBlocks : wNumBlocks * 4);
       Status_t status_t = (Status_t) Generic.phalICode_ExtendedReadMultipleBlocks(this.m_pDataParams, bOption, wBlockNo, wNumBlocks, ppData, ref pDataLen);
-      aData = (byte[]) null;
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      aData = null;
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(ppData);
       return status_t;
@@ -369,7 +369,7 @@ namespace BraviNor.alICode
     {
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, (byte) 0, bKeyNo, bKeyVer, bKeyID, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, (byte[]) null, (ushort) 0, ref ppResponse, ref pRespLen);
+      Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, (byte) 0, bKeyNo, bKeyVer, bKeyID, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, null, (ushort) 0, ref ppResponse, ref pRespLen);
       return status_t;
     }
     
@@ -382,13 +382,13 @@ namespace BraviNor.alICode
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, bAuthType, bKeyNo, bKeyVer, bKeyID_CertNum, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, aAddInfo, aAddInfo == null ? (ushort) 0 : (ushort) aAddInfo.Length, ref ppResponse, ref pRespLen);
-      aResponse = (byte[]) null;
+      aResponse = null;
       // The response is copied only when the library returned both a pointer and a non-zero
       // length.
-      if (ppResponse != IntPtr.Zero && (int) pRespLen > 0)
+      if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
-        aResponse = new byte[(int) pRespLen];
-        Marshal.Copy(ppResponse, aResponse, 0, (int) pRespLen);
+        aResponse = new byte[pRespLen];
+        Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
       return status_t;
     }
@@ -409,14 +409,14 @@ namespace BraviNor.alICode
       ushort num = 0;
       // A fixed 256-byte buffer for the custom data. The library writes the used length into num.
       byte[] array = new byte[256];
-      aCustomData = (byte[]) null;
+      aCustomData = null;
       Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM2(this.m_pDataParams, bOption, bKeyNo, bKeyVer, bKeyNoCard, aDivInput, bDivLen, bBlockSize, bBlockCount, bProfile, bProtMode, wOffset, array, ref num);
       // Copies only when the status equals a default-constructed Status_t, and then copies just
       // num bytes out of the 256-byte buffer.
       if (status_t.Equals(new Status_t()))
       {
-        aCustomData = new byte[(int) num];
-        Array.Copy((Array) array, 0, (Array) aCustomData, 0, (int) num);
+        aCustomData = new byte[num];
+        Array.Copy((Array) array, 0, (Array) aCustomData, 0, num);
       }
       return status_t;
     }
@@ -436,12 +436,12 @@ namespace BraviNor.alICode
       ushort pCertLen = 0;
       IntPtr ppCertificate = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_ReadCertificate(this.m_pDataParams, bCertNo, wWordPtr, wWordCount, ref ppCertificate, ref pCertLen);
-      aCertificate = (byte[]) null;
+      aCertificate = null;
       // Copies whenever the reported length is positive, without checking the pointer.
-      if ((int) pCertLen > 0)
+      if (pCertLen > 0)
       {
-        aCertificate = new byte[(int) pCertLen];
-        Marshal.Copy(ppCertificate, aCertificate, 0, (int) pCertLen);
+        aCertificate = new byte[pCertLen];
+        Marshal.Copy(ppCertificate, aCertificate, 0, pCertLen);
       }
       return status_t;
     }
@@ -450,7 +450,7 @@ namespace BraviNor.alICode
     {
       // Short form. It sends option 0, challenge type 0 and no challenge bytes, leaving only the
       // key id to choose.
-      return (Status_t) Generic.phalICode_Challenge(this.m_pDataParams, (ushort) 0, (byte) 0, bKeyID, (byte[]) null, (ushort) 0);
+      return (Status_t) Generic.phalICode_Challenge(this.m_pDataParams, (ushort) 0, (byte) 0, bKeyID, null, (ushort) 0);
     }
     
     public Status_t Challenge(ushort wOption, byte bChallengeType, byte bKeyID_CertNum, byte[] aChallenge)
@@ -464,11 +464,11 @@ namespace BraviNor.alICode
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_ReadBuffer(this.m_pDataParams, bVerify, bKeyNo, bKeyVer, ref ppResponse, ref pRespLen);
-      aResponse = (byte[]) null;
-      if (ppResponse != IntPtr.Zero && (int) pRespLen > 0)
+      aResponse = null;
+      if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
-        aResponse = new byte[(int) pRespLen];
-        Marshal.Copy(ppResponse, aResponse, 0, (int) pRespLen);
+        aResponse = new byte[pRespLen];
+        Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
       return status_t;
     }
@@ -477,12 +477,12 @@ namespace BraviNor.alICode
     {
       ushort pSystemInfoLen = 0;
       IntPtr ppSystemInfo = IntPtr.Zero;
-      aSystemInfo = (byte[]) null;
+      aSystemInfo = null;
       Status_t status_t = (Status_t) Generic.phalICode_ExtendedGetSystemInformation(this.m_pDataParams, bInfoParams, ref ppSystemInfo, ref pSystemInfoLen);
-      if (ppSystemInfo != IntPtr.Zero && (int) pSystemInfoLen > 0)
+      if (ppSystemInfo != IntPtr.Zero && pSystemInfoLen > 0)
       {
-        aSystemInfo = new byte[(int) pSystemInfoLen];
-        Marshal.Copy(ppSystemInfo, aSystemInfo, 0, (int) pSystemInfoLen);
+        aSystemInfo = new byte[pSystemInfoLen];
+        Marshal.Copy(ppSystemInfo, aSystemInfo, 0, pSystemInfoLen);
       }
       return status_t;
     }
@@ -492,13 +492,13 @@ namespace BraviNor.alICode
       ushort pStatusLen = 0;
       IntPtr pStatus = IntPtr.Zero;
       // One status byte per block, for up to 65535 blocks.
-      pStatus = Marshal.AllocHGlobal((int) wNoOfBlocks);
+      pStatus = Marshal.AllocHGlobal(wNoOfBlocks);
       Status_t status_t = (Status_t) Generic.phalICode_ExtendedGetMultipleBlockSecurityStatus(this.m_pDataParams, wBlockNo, wNoOfBlocks, pStatus, ref pStatusLen);
-      aStatus = (byte[]) null;
-      if (pStatus != IntPtr.Zero && (int) pStatusLen > 0)
+      aStatus = null;
+      if (pStatus != IntPtr.Zero && pStatusLen > 0)
       {
-        aStatus = new byte[(int) pStatusLen];
-        Marshal.Copy(pStatus, aStatus, 0, (int) pStatusLen);
+        aStatus = new byte[pStatusLen];
+        Marshal.Copy(pStatus, aStatus, 0, pStatusLen);
       }
       Marshal.FreeHGlobal(pStatus);
       return status_t;
@@ -508,13 +508,13 @@ namespace BraviNor.alICode
     {
       ushort pDataLen = 0;
       IntPtr pData = IntPtr.Zero;
-      pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? (int) ((int) wNumBlocks * 4 + (int) wNumBlocks) : (int) wNumBlocks * 4);
+      pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? wNumBlocks * 4 + wNumBlocks : wNumBlocks * 4);
       Status_t status_t = (Status_t) Generic.phalICode_ExtendedFastReadMultipleBlocks(this.m_pDataParams, bOption, wBlockNo, wNumBlocks, pData, ref pDataLen);
-      aData = (byte[]) null;
-      if (pData != IntPtr.Zero && (int) pDataLen > 0)
+      aData = null;
+      if (pData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(pData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(pData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(pData);
       return status_t;
@@ -531,13 +531,13 @@ namespace BraviNor.alICode
       Status_t status = (Status_t) Generic.phalICode_InventoryRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bBlockNo, bNoOfBlocks, aUid, ref pUidLen, aData, ref pDataLen);
       // On failure both arrays are cleared, so callers should test the status before reading the
       // data.
-      if (!status.Equals((Enum) Error_Gen.SUCCESS))
+      if (!status.Equals(Error_Gen.SUCCESS))
       {
-        aUid = (byte[]) null;
-        aData = (byte[]) null;
+        aUid = null;
+        aData = null;
       }
       else
-        Array.Resize<byte>(ref aData, (int) pDataLen);
+        Array.Resize<byte>(ref aData, pDataLen);
       return status;
     }
     
@@ -552,14 +552,14 @@ namespace BraviNor.alICode
       aData = new byte[512];
       Status_t status = (Status_t) Generic.phalICode_InventoryReadExtended(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bExtendedOptions, aCID, bBlockNo, bNoOfBlocks, aCDIDOut, aUid, ref pUidLen, aData, ref pDataLen);
       // On failure all three output references are cleared together.
-      if (!status.Equals((Enum) Error_Gen.SUCCESS))
+      if (!status.Equals(Error_Gen.SUCCESS))
       {
-        aCDIDOut = (byte[]) null;
-        aUid = (byte[]) null;
-        aData = (byte[]) null;
+        aCDIDOut = null;
+        aUid = null;
+        aData = null;
       }
       else
-        Array.Resize<byte>(ref aData, (int) pDataLen);
+        Array.Resize<byte>(ref aData, pDataLen);
       return status;
     }
     
@@ -571,13 +571,13 @@ namespace BraviNor.alICode
       aUid = new byte[8];
       aData = new byte[512];
       Status_t status = (Status_t) Generic.phalICode_FastInventoryRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bBlockNo, bNoOfBlocks, aUid, ref pUidLen, aData, ref pDataLen);
-      if (!status.Equals((Enum) Error_Gen.SUCCESS))
+      if (!status.Equals(Error_Gen.SUCCESS))
       {
-        aUid = (byte[]) null;
-        aData = (byte[]) null;
+        aUid = null;
+        aData = null;
       }
       else
-        Array.Resize<byte>(ref aData, (int) pDataLen);
+        Array.Resize<byte>(ref aData, pDataLen);
       return status;
     }
     
@@ -600,13 +600,13 @@ namespace BraviNor.alICode
     {
       ushort pEasLen = 0;
       IntPtr ppEas = IntPtr.Zero;
-      aEas = (byte[]) null;
+      aEas = null;
       Status_t status_t = (Status_t) Generic.phalICode_EASAlarm(this.m_pDataParams, bOption, aEasIdValue, bEasIdMaskLen, ref ppEas, ref pEasLen);
       // Both a null pointer and a zero length leave aEas null.
-      if (ppEas != IntPtr.Zero && (int) pEasLen > 0)
+      if (ppEas != IntPtr.Zero && pEasLen > 0)
       {
-        aEas = new byte[(int) pEasLen];
-        Marshal.Copy(ppEas, aEas, 0, (int) pEasLen);
+        aEas = new byte[pEasLen];
+        Marshal.Copy(ppEas, aEas, 0, pEasLen);
       }
       return status_t;
     }
@@ -636,12 +636,12 @@ namespace BraviNor.alICode
     {
       ushort pEpcLen = 0;
       IntPtr ppEpc = IntPtr.Zero;
-      aEpc = (byte[]) null;
+      aEpc = null;
       Status_t status_t = (Status_t) Generic.phalICode_ReadEPC(this.m_pDataParams, ref ppEpc, ref pEpcLen);
-      if (ppEpc != IntPtr.Zero && (int) pEpcLen > 0)
+      if (ppEpc != IntPtr.Zero && pEpcLen > 0)
       {
-        aEpc = new byte[(int) pEpcLen];
-        Marshal.Copy(ppEpc, aEpc, 0, (int) pEpcLen);
+        aEpc = new byte[pEpcLen];
+        Marshal.Copy(ppEpc, aEpc, 0, pEpcLen);
       }
       return status_t;
     }
@@ -650,14 +650,14 @@ namespace BraviNor.alICode
     {
       ushort pSystemInfoLen = 0;
       IntPtr ppSystemInfo = IntPtr.Zero;
-      aSystemInfo = (byte[]) null;
+      aSystemInfo = null;
       Status_t status_t = (Status_t) Generic.phalICode_GetOBSARIASystemInformation(this.m_pDataParams, ref ppSystemInfo, ref pSystemInfoLen);
       // Copies only when the status equals a default-constructed Status_t. It does not check the
       // pointer or the length.
       if (status_t.Equals(new Status_t()))
       {
-        aSystemInfo = new byte[(int) pSystemInfoLen];
-        Marshal.Copy(ppSystemInfo, aSystemInfo, 0, (int) pSystemInfoLen);
+        aSystemInfo = new byte[pSystemInfoLen];
+        Marshal.Copy(ppSystemInfo, aSystemInfo, 0, pSystemInfoLen);
       }
       return status_t;
     }
@@ -668,20 +668,20 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr ppUid = IntPtr.Zero;
       IntPtr ppData = IntPtr.Zero;
-      aUid = (byte[]) null;
-      aData = (byte[]) null;
+      aUid = null;
+      aData = null;
       Status_t status_t = (Status_t) Generic.phalICode_InventoryPageRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bPageNo, bNoOfPages, ref ppUid, ref pUidLen, ref ppData, ref pDataLen);
       // The UID and the data are copied independently, so one can be set while the other stays
       // null.
-      if (ppUid != IntPtr.Zero && (int) pUidLen > 0)
+      if (ppUid != IntPtr.Zero && pUidLen > 0)
       {
-        aUid = new byte[(int) pUidLen];
-        Marshal.Copy(ppUid, aUid, 0, (int) pUidLen);
+        aUid = new byte[pUidLen];
+        Marshal.Copy(ppUid, aUid, 0, pUidLen);
       }
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       return status_t;
     }
@@ -692,19 +692,19 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr ppUid = IntPtr.Zero;
       IntPtr ppData = IntPtr.Zero;
-      aUid = (byte[]) null;
-      aData = (byte[]) null;
+      aUid = null;
+      aData = null;
       Status_t status_t = (Status_t) Generic.phalICode_FastInventoryPageRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bPageNo, bNoOfPages, ref ppUid, ref pUidLen, ref ppData, ref pDataLen);
       // Uses the same independent copying as InventoryPageRead.
-      if (ppUid != IntPtr.Zero && (int) pUidLen > 0)
+      if (ppUid != IntPtr.Zero && pUidLen > 0)
       {
-        aUid = new byte[(int) pUidLen];
-        Marshal.Copy(ppUid, aUid, 0, (int) pUidLen);
+        aUid = new byte[pUidLen];
+        Marshal.Copy(ppUid, aUid, 0, pUidLen);
       }
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       return status_t;
     }
@@ -713,12 +713,12 @@ namespace BraviNor.alICode
     {
       ushort pRndLen = 0;
       IntPtr ppRnd = IntPtr.Zero;
-      aRnd = (byte[]) null;
+      aRnd = null;
       Status_t status_t = (Status_t) Generic.phalICode_GetRandomNumber(this.m_pDataParams, ref ppRnd, ref pRndLen);
-      if (ppRnd != IntPtr.Zero && (int) pRndLen > 0)
+      if (ppRnd != IntPtr.Zero && pRndLen > 0)
       {
-        aRnd = new byte[(int) pRndLen];
-        Marshal.Copy(ppRnd, aRnd, 0, (int) pRndLen);
+        aRnd = new byte[pRndLen];
+        Marshal.Copy(ppRnd, aRnd, 0, pRndLen);
       }
       return status_t;
     }
@@ -785,13 +785,13 @@ namespace BraviNor.alICode
       IntPtr pProtectionStates = IntPtr.Zero;
       // One byte is allocated per block. pNumReceivedStates gives how many of those bytes are
       // valid.
-      pProtectionStates = Marshal.AllocHGlobal((int) bNoOfBlocks);
+      pProtectionStates = Marshal.AllocHGlobal(bNoOfBlocks);
       Status_t status = (Status_t) Generic.phalICode_GetMultipleBlockProtectionStatus(this.m_pDataParams, bBlockNo, bNoOfBlocks, pProtectionStates, ref pNumReceivedStates);
-      aProtectionStates = (byte[]) null;
-      if (pProtectionStates != IntPtr.Zero && (int) pNumReceivedStates > 0)
+      aProtectionStates = null;
+      if (pProtectionStates != IntPtr.Zero && pNumReceivedStates > 0)
       {
-        aProtectionStates = new byte[(int) pNumReceivedStates];
-        Marshal.Copy(pProtectionStates, aProtectionStates, 0, (int) pNumReceivedStates);
+        aProtectionStates = new byte[pNumReceivedStates];
+        Marshal.Copy(pProtectionStates, aProtectionStates, 0, pNumReceivedStates);
       }
       // Freed after the copy, whatever the status.
       Marshal.FreeHGlobal(pProtectionStates);
@@ -840,12 +840,12 @@ namespace BraviNor.alICode
     {
       ushort pSignLen = 0;
       IntPtr ppSign = IntPtr.Zero;
-      aSign = (byte[]) null;
+      aSign = null;
       Status_t status_t = (Status_t) Generic.phalICode_ReadSignature(this.m_pDataParams, ref ppSign, ref pSignLen);
-      if (ppSign != IntPtr.Zero && (int) pSignLen > 0)
+      if (ppSign != IntPtr.Zero && pSignLen > 0)
       {
-        aSign = new byte[(int) pSignLen];
-        Marshal.Copy(ppSign, aSign, 0, (int) pSignLen);
+        aSign = new byte[pSignLen];
+        Marshal.Copy(ppSign, aSign, 0, pSignLen);
       }
       return status_t;
     }
@@ -858,11 +858,11 @@ namespace BraviNor.alICode
       Status_t status_t = (Status_t) Generic.phalICode_ReadConfig(this.m_pDataParams, (byte) 0, bBlockAddr, bNoOfBlocks, ref ppData, ref pDataLen);
       // Set after the call. Nothing reads the out value before this point, so the ordering has no
       // effect.
-      aData = (byte[]) null;
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      aData = null;
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       return status_t;
     }
@@ -872,11 +872,11 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr ppData = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_ReadConfig(this.m_pDataParams, bOption, bBlockAddr, bNoOfBlocks, ref ppData, ref pDataLen);
-      aData = (byte[]) null;
-      if (ppData != IntPtr.Zero && (int) pDataLen > 0)
+      aData = null;
+      if (ppData != IntPtr.Zero && pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(ppData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       return status_t;
     }
@@ -901,11 +901,11 @@ namespace BraviNor.alICode
       ushort pRspLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_ReadTT(this.m_pDataParams, bOption, ref ppResponse, ref pRspLen);
-      aResponse = (byte[]) null;
-      if (ppResponse != IntPtr.Zero && (int) pRspLen > 0)
+      aResponse = null;
+      if (ppResponse != IntPtr.Zero && pRspLen > 0)
       {
-        aResponse = new byte[(int) pRspLen];
-        Marshal.Copy(ppResponse, aResponse, 0, (int) pRspLen);
+        aResponse = new byte[pRspLen];
+        Marshal.Copy(ppResponse, aResponse, 0, pRspLen);
       }
       return status_t;
     }
@@ -929,14 +929,14 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr pData = IntPtr.Zero;
       // Uses the same per-block sizing as ReadMultipleBlocks.
-      pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? (int) ((int) bNumBlocks * 4 + bNumBlocks) : (int) bNumBlocks * 4);
+      pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? bNumBlocks * 4 + bNumBlocks : bNumBlocks * 4);
       Status_t status_t = (Status_t) Generic.phalICode_ReadSRAM(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, pData, ref pDataLen);
-      aData = (byte[]) null;
+      aData = null;
       // Copies whenever a length was reported, without checking the status.
-      if ((int) pDataLen > 0)
+      if (pDataLen > 0)
       {
-        aData = new byte[(int) pDataLen];
-        Marshal.Copy(pData, aData, 0, (int) pDataLen);
+        aData = new byte[pDataLen];
+        Marshal.Copy(pData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(pData);
       return status_t;
@@ -952,13 +952,13 @@ namespace BraviNor.alICode
     {
       IntPtr pData = IntPtr.Zero;
       // Allocates exactly the requested byte count for the library to fill.
-      pData = Marshal.AllocHGlobal((int) wDataLen);
+      pData = Marshal.AllocHGlobal(wDataLen);
       Status_t status_t = (Status_t) Generic.phalICode_I2CMRead(this.m_pDataParams, bI2CParam, wDataLen, pData);
-      aData = (byte[]) null;
-      if ((int) wDataLen > 0)
+      aData = null;
+      if (wDataLen > 0)
       {
-        aData = new byte[(int) wDataLen];
-        Marshal.Copy(pData, aData, 0, (int) wDataLen);
+        aData = new byte[wDataLen];
+        Marshal.Copy(pData, aData, 0, wDataLen);
       }
       Marshal.FreeHGlobal(pData);
       return status_t;
@@ -997,12 +997,12 @@ namespace BraviNor.alICode
       ushort pCertLen = 0;
       IntPtr ppCertificate = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_FastReadCertificate(this.m_pDataParams, bCertNo, wWordPtr, wWordCount, ref ppCertificate, ref pCertLen);
-      aCertificate = (byte[]) null;
+      aCertificate = null;
       // Copies whenever the reported length is positive, as ReadCertificate does.
-      if ((int) pCertLen > 0)
+      if (pCertLen > 0)
       {
-        aCertificate = new byte[(int) pCertLen];
-        Marshal.Copy(ppCertificate, aCertificate, 0, (int) pCertLen);
+        aCertificate = new byte[pCertLen];
+        Marshal.Copy(ppCertificate, aCertificate, 0, pCertLen);
       }
       return status_t;
     }
@@ -1013,11 +1013,11 @@ namespace BraviNor.alICode
       IntPtr ppResponse = IntPtr.Zero;
       // A null challenge is sent with length 0.
       Status_t status_t = (Status_t) Generic.phalICode_FastAuthenticateTAM(this.m_pDataParams, wOption, bAuthType, bKeyID_CertNum, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, ref ppResponse, ref pRespLen);
-      aResponse = (byte[]) null;
-      if (ppResponse != IntPtr.Zero && (int) pRespLen > 0)
+      aResponse = null;
+      if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
-        aResponse = new byte[(int) pRespLen];
-        Marshal.Copy(ppResponse, aResponse, 0, (int) pRespLen);
+        aResponse = new byte[pRespLen];
+        Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
       return status_t;
     }
@@ -1027,11 +1027,11 @@ namespace BraviNor.alICode
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
       Status_t status_t = (Status_t) Generic.phalICode_FastReadBuffer(this.m_pDataParams, ref ppResponse, ref pRespLen);
-      aResponse = (byte[]) null;
-      if (ppResponse != IntPtr.Zero && (int) pRespLen > 0)
+      aResponse = null;
+      if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
-        aResponse = new byte[(int) pRespLen];
-        Marshal.Copy(ppResponse, aResponse, 0, (int) pRespLen);
+        aResponse = new byte[pRespLen];
+        Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
       return status_t;
     }
@@ -1045,12 +1045,12 @@ namespace BraviNor.alICode
       IntPtr pUidBuf = Marshal.AllocHGlobal(8);
       ppUid = pUidBuf;
       Status_t status_t = (Status_t) Generic.phalICode_GetSerialNo(this.m_pDataParams, ref ppUid, ref pUidLen);
-      aUid = (byte[]) null;
+      aUid = null;
       // Only the reported length is copied, so a shorter UID gives a shorter array.
-      if (ppUid != IntPtr.Zero && (int) pUidLen > 0)
+      if (ppUid != IntPtr.Zero && pUidLen > 0)
       {
-        aUid = new byte[(int) pUidLen];
-        Marshal.Copy(ppUid, aUid, 0, (int) pUidLen);
+        aUid = new byte[pUidLen];
+        Marshal.Copy(ppUid, aUid, 0, pUidLen);
       }
       Marshal.FreeHGlobal(pUidBuf);
       return status_t;
