@@ -43,9 +43,9 @@ namespace BraviNor
                 m_HalSam = oHalSam;
                 return (Status_t)phalMfdfLight_SamAV3_NonX_Init(ref b,
                                                         (UInt16)Marshal.SizeOf(typeof(DataParams_t)),
-                                                        (IntPtr)((oHalSam == null) ? IntPtr.Zero : oHalSam.m_pDataParams),
-                                                              (IntPtr)((oPalMifare == null) ? IntPtr.Zero : oPalMifare.m_pDataParams),
-                                                              (IntPtr)((oTMIUtils == null) ? IntPtr.Zero : oTMIUtils.m_pDataParams));
+                                                        (oHalSam == null ? IntPtr.Zero : oHalSam.m_pDataParams),
+                                                              (oPalMifare == null ? IntPtr.Zero : oPalMifare.m_pDataParams),
+                                                              (oTMIUtils == null ? IntPtr.Zero : oTMIUtils.m_pDataParams));
             }
             /// <summary>
             /// The caller-supplied size must match the real allocation, because the native side
@@ -61,9 +61,9 @@ namespace BraviNor
                 m_HalSam = oHalSam;
                 return (Status_t)phalMfdfLight_SamAV3_NonX_Init(ref b,
                                                         wDataParamSize,
-                                                        (IntPtr)((oHalSam == null) ? IntPtr.Zero : oHalSam.m_pDataParams),
-                                                              (IntPtr)((oPalMifare == null) ? IntPtr.Zero : oPalMifare.m_pDataParams),
-                                                              (IntPtr)((oTMIUtils == null) ? IntPtr.Zero : oTMIUtils.m_pDataParams));
+                                                        (oHalSam == null ? IntPtr.Zero : oHalSam.m_pDataParams),
+                                                              (oPalMifare == null ? IntPtr.Zero : oPalMifare.m_pDataParams),
+                                                              (oTMIUtils == null ? IntPtr.Zero : oTMIUtils.m_pDataParams));
             }
 
             #endregion

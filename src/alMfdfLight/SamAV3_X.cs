@@ -35,8 +35,8 @@ namespace BraviNor
                 m_HalSam = pHalSam;
                 UInt16 ret = phalMfdfLight_SamAV3_X_Init(ref b,
                                                         (UInt16)Marshal.SizeOf(typeof(DataParams_t)),
-                                                        (IntPtr)((pHalSam == null) ? IntPtr.Zero : pHalSam.m_pDataParams),
-                                                              (IntPtr)((oTMIUtils == null) ? IntPtr.Zero : oTMIUtils.m_pDataParams));
+                                                        (pHalSam == null ? IntPtr.Zero : pHalSam.m_pDataParams),
+                                                              (oTMIUtils == null ? IntPtr.Zero : oTMIUtils.m_pDataParams));
                 return (Status_t)ret;
             }
             /// <summary>
@@ -48,8 +48,8 @@ namespace BraviNor
                 m_HalSam = pHalSam;
                 return (Status_t)phalMfdfLight_SamAV3_X_Init(ref b,
                                                         wDataParamSize,
-                                                        (IntPtr)((pHalSam == null) ? IntPtr.Zero : pHalSam.m_pDataParams),
-                                                              (IntPtr)((oTMIUtils == null) ? IntPtr.Zero : oTMIUtils.m_pDataParams));
+                                                        (pHalSam == null ? IntPtr.Zero : pHalSam.m_pDataParams),
+                                                              (oTMIUtils == null ? IntPtr.Zero : oTMIUtils.m_pDataParams));
             }
             #endregion
             #region Constructors

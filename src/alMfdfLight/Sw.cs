@@ -91,13 +91,13 @@ namespace BraviNor
                 // becomes IntPtr.Zero; whether the native side accepts that is its own rule.
                 return (Status_t)phalMfdfLight_Sw_Init(ref b,
                                                        (UInt16)Marshal.SizeOf(typeof(Sw.DataParams_t)),
-                                                       (IntPtr)((pPalMifare == null) ? IntPtr.Zero : pPalMifare.m_pDataParams),
-                                                       (IntPtr)((pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams),
-                                                       (IntPtr)((pCryptoEnc == null) ? IntPtr.Zero : pCryptoEnc.m_pDataParams),
-                                                       (IntPtr)((pCryptoMAC == null) ? IntPtr.Zero : pCryptoMAC.m_pDataParams),
-                                                       (IntPtr)((pCryptoRng == null) ? IntPtr.Zero : pCryptoRng.m_pDataParams),
-                                                       (IntPtr)((pTMIUtils == null) ? IntPtr.Zero : pTMIUtils.m_pDataParams),
-                                                       (IntPtr)((pHalparams == null) ? IntPtr.Zero : pHalparams.m_pDataParams));
+                                                       (pPalMifare == null ? IntPtr.Zero : pPalMifare.m_pDataParams),
+                                                       (pKeyStore == null ? IntPtr.Zero : pKeyStore.m_pDataParams),
+                                                       (pCryptoEnc == null ? IntPtr.Zero : pCryptoEnc.m_pDataParams),
+                                                       (pCryptoMAC == null ? IntPtr.Zero : pCryptoMAC.m_pDataParams),
+                                                       (pCryptoRng == null ? IntPtr.Zero : pCryptoRng.m_pDataParams),
+                                                       (pTMIUtils == null ? IntPtr.Zero : pTMIUtils.m_pDataParams),
+                                                       (pHalparams == null ? IntPtr.Zero : pHalparams.m_pDataParams));
             }
             /// <summary>
             /// Same as the other Init, but the caller supplies the size. It must describe the real
@@ -119,13 +119,13 @@ namespace BraviNor
                 ref Sw.DataParams_t b = ref m_DataParamsInt[0];
                 return (Status_t)phalMfdfLight_Sw_Init(ref b,
                                                        wDataParamSize,
-                                                       (IntPtr)((pPalMifare == null) ? IntPtr.Zero : pPalMifare.m_pDataParams),
-                                                       (IntPtr)((pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams),
-                                                       (IntPtr)((pCryptoEnc == null) ? IntPtr.Zero : pCryptoEnc.m_pDataParams),
-                                                       (IntPtr)((pCryptoMAC == null) ? IntPtr.Zero : pCryptoMAC.m_pDataParams),
-                                                       (IntPtr)((pCryptoRng == null) ? IntPtr.Zero : pCryptoRng.m_pDataParams),
-                                                       (IntPtr)((pTMIUtils == null) ? IntPtr.Zero : pTMIUtils.m_pDataParams),
-                                                       (IntPtr)((pHalparams == null) ? IntPtr.Zero : pHalparams.m_pDataParams));
+                                                       (pPalMifare == null ? IntPtr.Zero : pPalMifare.m_pDataParams),
+                                                       (pKeyStore == null ? IntPtr.Zero : pKeyStore.m_pDataParams),
+                                                       (pCryptoEnc == null ? IntPtr.Zero : pCryptoEnc.m_pDataParams),
+                                                       (pCryptoMAC == null ? IntPtr.Zero : pCryptoMAC.m_pDataParams),
+                                                       (pCryptoRng == null ? IntPtr.Zero : pCryptoRng.m_pDataParams),
+                                                       (pTMIUtils == null ? IntPtr.Zero : pTMIUtils.m_pDataParams),
+                                                       (pHalparams == null ? IntPtr.Zero : pHalparams.m_pDataParams));
             }
             #endregion
             #region Constructors
