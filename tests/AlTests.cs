@@ -52,7 +52,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al1_I18000p3m3_RequestsHandleAndReadsWords()
+        public void I18000p3m3_RequestsHandleAndReadsWords()
         {
             palI18000p3m3.Sw oPal = new palI18000p3m3.Sw();
             Assert.Equal(Ok, oPal.Init(new Stack().Hal));
@@ -70,7 +70,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al2_ICode_InventoriesAndReadsBlocksAndSystemInformation()
+        public void ICode_InventoriesAndReadsBlocksAndSystemInformation()
         {
             Stack oStack = new Stack();
             palSli15693.Sw oPal = new palSli15693.Sw();
@@ -96,7 +96,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al4_Mful_ReadsPagesCountersAndVersion()
+        public void Mful_ReadsPagesCountersAndVersion()
         {
             Stack oStack = new Stack();
             alMful.Sw oAl = new alMful.Sw();
@@ -114,7 +114,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al5_Mfp_ReadsBlocksAndValues()
+        public void Mfp_ReadsBlocksAndValues()
         {
             Stack oStack = new Stack();
             alMfp.Sw oAl = new alMfp.Sw();
@@ -133,7 +133,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al6_MfpEVx_InitsOnTheSoftwareStack()
+        public void MfpEVx_InitsOnTheSoftwareStack()
         {
             Stack oStack = new Stack();
             alVca.Sw oVca = new alVca.Sw();
@@ -143,7 +143,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al7_Mfdf_InitsOnSamAV3InXAndNonXMode()
+        public void Mfdf_InitsOnSamAV3InXAndNonXMode()
         {
             Stack oStack = new Stack();
 
@@ -156,7 +156,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al8_MfdfEVx_InitsOnTheSoftwareStack()
+        public void MfdfEVx_InitsOnTheSoftwareStack()
         {
             Stack oStack = new Stack();
             alVca.Sw oVca = new alVca.Sw();
@@ -166,7 +166,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al9_MfdfLight_ReadsVersionUidAndSignature()
+        public void MfdfLight_ReadsVersionUidAndSignature()
         {
             Stack oStack = new Stack();
             alMfdfLight.Sw oAl = new alMfdfLight.Sw();
@@ -182,7 +182,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al10_MifarePrimeNtag_ReadsVersionAndData()
+        public void MifarePrimeNtag_ReadsVersionAndData()
         {
             Stack oStack = new Stack();
             alMifarePrimeNtag.Sw oAl = new alMifarePrimeNtag.Sw();
@@ -196,7 +196,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al11_MfNtag42XDna_InitsOnTheSoftwareStack()
+        public void MfNtag42XDna_InitsOnTheSoftwareStack()
         {
             Stack oStack = new Stack();
 
@@ -204,7 +204,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al12_NtagXDna_ReadsVersionUidAndRunsSigmaAuthentication()
+        public void NtagXDna_ReadsVersionUidAndRunsSigmaAuthentication()
         {
             Stack oStack = new Stack();
             CryptoASym.mBedTLS oASym = new CryptoASym.mBedTLS();
@@ -226,7 +226,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al15_Vca_SelectsAndReadsIidInfo()
+        public void Vca_SelectsAndReadsIidInfo()
         {
             Stack oStack = new Stack();
             alVca.Sw oAl = new alVca.Sw();
@@ -247,7 +247,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al16_P40CmdPub_ReadsVersionAndChallenge()
+        public void P40CmdPub_ReadsVersionAndChallenge()
         {
             Stack oStack = new Stack();
             alP40CmdPub.Sw oAl = new alP40CmdPub.Sw();
@@ -262,7 +262,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Al17_P40CmdPriv_ReadsMemoryAndExecutes()
+        public void P40CmdPriv_ReadsMemoryAndExecutes()
         {
             Stack oStack = new Stack();
             alP40CmdPriv.Sw oAl = new alP40CmdPriv.Sw();

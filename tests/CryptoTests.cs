@@ -23,7 +23,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void CS1_LoadsStoredKeyAndEncrypts()
+        public void LoadsStoredKeyAndEncrypts()
         {
             Assert.Equal(new Status_t(), m_oKeyStore.FormatKeyEntry(1, KeyType.AES128));
             Assert.Equal(new Status_t(), m_oKeyStore.SetKeyAtPos(1, 0, KeyType.AES128, FIPS_KEY, 2));
@@ -46,7 +46,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void CA1_InitsAsymmetricCrypto()
+        public void InitsAsymmetricCrypto()
         {
             CryptoASym.mBedTLS oECC = new CryptoASym.mBedTLS();
             Assert.Equal(new Status_t(), oECC.Init(m_oKeyStore));
@@ -55,21 +55,21 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void CR1_InitsRandomGeneratorOnCryptoSym()
+        public void InitsRandomGeneratorOnCryptoSym()
         {
             CryptoRng.Sw oRng = new CryptoRng.Sw();
             Assert.Equal(new Status_t(), oRng.Init(m_oCrypto));
         }
 
         [Fact]
-        public void TMI1_InitsTransactionMacCollector()
+        public void InitsTransactionMacCollector()
         {
             TMIUtils oTMI = new TMIUtils();
             Assert.Equal(new Status_t(), oTMI.Init(256));
         }
 
         [Fact]
-        public void CID1_AllocatesAndFreesCids()
+        public void AllocatesAndFreesCids()
         {
             CidManager.Sw oCids = new CidManager.Sw();
             Assert.Equal(new Status_t(), oCids.Init());

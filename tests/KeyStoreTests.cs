@@ -19,7 +19,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void KS1_StoresAndFetchesKeyEntriesAndConfig()
+        public void StoresAndFetchesKeyEntriesAndConfig()
         {
             Assert.Equal(new Status_t(), m_oKeyStore.SetFullKeyEntry(2, 1, 1, KeyType.AES128, AES_KEYS, new[] { 3, 4 }));
 
@@ -52,7 +52,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void KS2_ProvisionsDutKeys()
+        public void ProvisionsDutKeys()
         {
             Bal.MultiSocket oBal = new Bal.MultiSocket();
             Hal.DUT oHal = new Hal.DUT();

@@ -21,7 +21,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal1_I14443p3a_InitsOnPcscReaderAndOnSamX()
+        public void I14443p3a_InitsOnPcscReaderAndOnSamX()
         {
             Bal.MultiSocket oBal = new Bal.MultiSocket();
             Assert.Equal(Ok, oBal.Init());
@@ -43,7 +43,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal2_I14443p3a_CallbackInitRegistersTheManagedLayer()
+        public void I14443p3a_CallbackInitRegistersTheManagedLayer()
         {
             palI14443p3a.Callback oPal = new palI14443p3a.Callback();
 
@@ -52,7 +52,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal3_I14443p4a_ActivatesOnTheReaderAndTrimsTheAts()
+        public void I14443p4a_ActivatesOnTheReaderAndTrimsTheAts()
         {
             palI14443p4a.Sw oPal = new palI14443p4a.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -68,7 +68,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal4_I14443p4a_CallbackActivatesThroughTheManagedLayer()
+        public void I14443p4a_CallbackActivatesThroughTheManagedLayer()
         {
             ManagedCard oCard = new ManagedCard { Ats = new byte[] { 0x05, 0x78, 0x80, 0x70, 0x02 } };
             palI14443p4a.Callback oPal = new palI14443p4a.Callback();
@@ -84,7 +84,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal5_I14443p4_ExchangesOnTheReaderAndKeepsItsConfig()
+        public void I14443p4_ExchangesOnTheReaderAndKeepsItsConfig()
         {
             palI14443p4.Sw oPal = new palI14443p4.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -99,7 +99,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal6_I14443p4_CallbackExchangesThroughTheManagedLayer()
+        public void I14443p4_CallbackExchangesThroughTheManagedLayer()
         {
             ManagedCard oCard = new ManagedCard { Reply = new byte[] { 0x91, 0x00 } };
             palI14443p4.Callback oPal = new palI14443p4.Callback();
@@ -114,7 +114,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal7_Mifare_ExchangesAndAuthenticatesOnTheP4Stack()
+        public void Mifare_ExchangesAndAuthenticatesOnTheP4Stack()
         {
             Hal.Rc523 oHal = NewReader();
             palI14443p4.Sw oP4 = new palI14443p4.Sw();
@@ -133,7 +133,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal8_Sli15693_InventoriesAndReadsWithTrimmedBuffers()
+        public void Sli15693_InventoriesAndReadsWithTrimmedBuffers()
         {
             palSli15693.Sw oPal = new palSli15693.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -154,7 +154,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal9_EpcUid_ActivatesAndReadsTheSerialTrimmed()
+        public void EpcUid_ActivatesAndReadsTheSerialTrimmed()
         {
             palEpcUid.Sw oPal = new palEpcUid.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -169,7 +169,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal10_I18000p3m3_BuildsCommandsAndAcks()
+        public void I18000p3m3_BuildsCommandsAndAcks()
         {
             palI18000p3m3.Sw oPal = new palI18000p3m3.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -188,7 +188,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal11_Felica_PollsAndActivates()
+        public void Felica_PollsAndActivates()
         {
             palFelica.Sw oPal = new palFelica.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -204,7 +204,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal12_I18092mPI_SendsAtrAndExchanges()
+        public void I18092mPI_SendsAtrAndExchanges()
         {
             palI18092mPI.Sw oPal = new palI18092mPI.Sw();
             Assert.Equal(Ok, oPal.Init(NewReader()));
@@ -219,7 +219,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal13_I7816p4_ExchangesApdusOnAContactReader()
+        public void I7816p4_ExchangesApdusOnAContactReader()
         {
             palI7816p4.Sw oPal = new palI7816p4.Sw();
             Assert.Equal(Ok, oPal.Init(NewContactReader()));
@@ -234,7 +234,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void Pal14_I7816p4a_ActivatesAndTrimsTheAtr()
+        public void I7816p4a_ActivatesAndTrimsTheAtr()
         {
             palI7816p4a.Sw oPal = new palI7816p4a.Sw();
             Assert.Equal(Ok, oPal.Init(NewContactReader()));

@@ -42,7 +42,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM1_SetsUpHostSession()
+        public void SetsUpHostSession()
         {
             Assert.Equal(new Status_t(), m_oSam.DetectMode());
             Assert.Equal(new Status_t(), m_oSam.SetConfig(Sam.Config.I2C_TIMEOUT_MS, 150));
@@ -67,7 +67,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM2_ChangesAndReadsKeyEntriesAndCounters()
+        public void ChangesAndReadsKeyEntriesAndCounters()
         {
             Sam.KeyEntry oEntry = new Sam.KeyEntry(Sam.KeyEntry.KeyType.AES_128, Sam.KeyEntry.KeyClass.PICC);
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_ChangeKeyEntry(1, 0xFF, oEntry.ToByteArray()));
@@ -90,7 +90,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM3_MacsAndCiphersHostData()
+        public void MacsAndCiphersHostData()
         {
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_GenerateMAC(0, 8, new byte[16], out byte[] aMac));
             Assert.Null(aMac);
@@ -103,7 +103,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM4_KeepsSamFiles()
+        public void KeepsSamFiles()
         {
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_CreateFile(1, 0, 0, 0, 0, 0, new byte[] { 0x40, 0x00, 0x00 }, 0, 0, 0));
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_WriteFile(0, 1, 0, new byte[3], new byte[] { 0x11, 0x22 }));
@@ -114,7 +114,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM5_RunsPkiCommands()
+        public void RunsPkiCommands()
         {
             Assert.Equal(new Status_t(), m_oSam.Cmd_PKI_GenerateHash(0, 0, 3, new byte[] { 0x61, 0x62, 0x63 }, out byte[] aHash));
             Assert.Null(aHash);
@@ -132,7 +132,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM6_RelaysCardAuthenticationNonX()
+        public void RelaysCardAuthenticationNonX()
         {
             Assert.Equal(new Status_t(), m_oSam.Cmd_SAM_AuthenticatePICC_Part1(0, 1, 0, 0, null, 0, new byte[16], out byte[] aSamResponse));
             Assert.Null(aSamResponse);
@@ -147,7 +147,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM7_DrivesReaderInXMode()
+        public void DrivesReaderInXMode()
         {
             Assert.Equal(new Status_t(), m_oSam.Init(m_oBal, m_oReader, m_oKeyStore, m_oEnc, m_oMac, m_oRng, Sam.OpMode.X_RC523, Sam.LogicalChannel.LC0));
             Assert.Equal(new Status_t(), m_oSam.Cmd_X_ISO14443_3_ActivateIdle(0, 1, 100, null, null, out Sam.ActivateIdleParams[] aCards));
@@ -165,7 +165,7 @@ namespace BraviNor.Tests
         }
 
         [Fact]
-        public void SAM8_UploadsAndRunsProgrammableLogic()
+        public void UploadsAndRunsProgrammableLogic()
         {
             CryptoSym.Sw oPLEnc = new CryptoSym.Sw();
             CryptoSym.Sw oPLMac = new CryptoSym.Sw();
