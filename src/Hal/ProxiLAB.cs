@@ -7,7 +7,6 @@ using phStatus_t = System.UInt16;
    
 using phTmr_StopWatch_t = System.Int64;
   
-using bv = System.UInt16;
 
 public class ProxiLAB : Generic
 {
@@ -89,11 +88,11 @@ public class ProxiLAB : Generic
    /// </summary>
    [StructLayout(LayoutKind.Sequential, Size=0x1e)]
    [System.Runtime.CompilerServices.UnsafeValueType]  
-   public struct bv
+   public struct CfgShadowBuffer
    {
     public UInt16 FixedElementField;
    }
-   public bv              wCfgShadow;
+   public CfgShadowBuffer              wCfgShadow;
    public UInt16          wAdditionalInfo;      
    public UInt16          wFieldOffTime;       
    public UInt16          wFieldRecoveryTime;   

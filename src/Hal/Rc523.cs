@@ -8,7 +8,6 @@ namespace BraviNor.Hal
  
  using RC523_DATA_PARAMS = Rc523.DataParams_t;
  
- using bw = System.UInt16;
  
  /// <summary>
  /// This component is used to control the behavior of the
@@ -77,11 +76,11 @@ namespace BraviNor.Hal
    /// </summary>
    [StructLayout(LayoutKind.Sequential, Size=0x1e)]
    [System.Runtime.CompilerServices.UnsafeValueType]  
-   public struct bw
+   public struct CfgShadowBuffer
    {
     public UInt16 FixedElementField;
    }
-   public bw  wCfgShadow;
+   public CfgShadowBuffer  wCfgShadow;
    
    public UInt16   wTimingMode;          /*!< Currently selected method for timing measurements*/
    public byte     bTimeoutUnit;         /*!< Unit to specify timeout value */

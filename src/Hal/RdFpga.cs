@@ -55,12 +55,12 @@ namespace BraviNor.Hal
 			/// </summary>
 			[StructLayout(LayoutKind.Sequential, Size = 26)] 
 			[UnsafeValueType]
-			public struct cc
+			public struct CfgShadowBuffer
 			{
 				public ushort FixedElementField;
 			}
 			
-            public cc wCfgShadow; /**< Configuration Shadow 13*2*/
+            public CfgShadowBuffer wCfgShadow; /**< Configuration Shadow 13*2*/
             public ushort wTimingMode;                         /**< Timing mode. */
             public uint dwTimeoutUs;  /**< Timeout time in us used when #PH_HAL_RDFPGAV6_TIMING_US is set or if no timing was defined. */
             public uint dwTimeoutETU;       /**< Timeout time in ETUs for timing mode #PH_EXCHANGE_COMPLETION_ETU. */

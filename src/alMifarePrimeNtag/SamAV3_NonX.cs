@@ -95,7 +95,7 @@ namespace BraviNor.alMifarePrimeNtag
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 3)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct ho
+            public unsafe struct AidBuffer
             {
                 /// <summary>
                 /// Only the first byte is declared, but Size = 3 reserves three bytes for the AID;
@@ -107,7 +107,7 @@ namespace BraviNor.alMifarePrimeNtag
             /// The field order must match the native layout. With Pack = 1 there is no padding
             /// after wId, bAuthMode or bKeyNo.
             /// </summary>
-            public ho aAid;
+            public AidBuffer aAid;
             /// <summary>
             /// The w additional information
             /// </summary>

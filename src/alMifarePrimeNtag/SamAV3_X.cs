@@ -103,7 +103,7 @@ namespace BraviNor.alMifarePrimeNtag
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 3)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hp
+            public unsafe struct AidBuffer
             {
                 /// <summary>
                 /// Size = 3 reserves the full AID buffer even though only one byte is declared.
@@ -115,7 +115,7 @@ namespace BraviNor.alMifarePrimeNtag
             /// from bAuthMode onward sits at a different offset; the two structs are not
             /// interchangeable.
             /// </summary>
-            public hp pAid;
+            public AidBuffer pAid;
             /// <summary>
             /// The w additional information
             /// </summary>

@@ -121,7 +121,7 @@ namespace BraviNor.alMifarePrimeNtag
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = SESSION_KEY_LENGTH)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hi
+            public unsafe struct SessionKeyBuffer
             {
                 public byte FixedElementField;
             }
@@ -129,29 +129,29 @@ namespace BraviNor.alMifarePrimeNtag
             /// Only the first byte of the buffer is reachable as a field. The rest is reached
             /// through a pointer to it, for example from inside a fixed block.
             /// </summary>
-            public hi bSessionKey;
+            public SessionKeyBuffer bSessionKey;
             public byte bKeyNo;
             /// <summary>
             /// Reserves IV_LENGTH, 16 bytes, for the IV.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = IV_LENGTH)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hh
+            public unsafe struct IvBuffer
             {
                 public byte FixedElementField;
             }
-            public hh bIv;
+            public IvBuffer bIv;
             public byte bAuthMode;
             /// <summary>
             /// Reserves AID_LENGTH, 3 bytes, for the AID.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = AID_LENGTH)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hg
+            public unsafe struct AidBuffer
             {
                 public byte FixedElementField;
             }
-            public hg pAid;
+            public AidBuffer pAid;
             public byte bCryptoMethod;
             public byte bWrappedMode;
             public UInt16 wCrc;
@@ -164,40 +164,40 @@ namespace BraviNor.alMifarePrimeNtag
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 4)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hj
+            public unsafe struct TIBuffer
             {
                 public byte FixedElementField;
             }
-            public hj bTI;
+            public TIBuffer bTI;
             [StructLayout(LayoutKind.Sequential, Size = 16)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hk
+            public unsafe struct SesAuthMACKeyBuffer
             {
                 public byte FixedElementField;
             }
-            public hk bSesAuthMACKey;
+            public SesAuthMACKeyBuffer bSesAuthMACKey;
             [StructLayout(LayoutKind.Sequential, Size = 16)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hl
+            public unsafe struct KeySessionAuthMasterBuffer
             {
                 public byte FixedElementField;
             }
-            public hl bKeySessionAuthMaster;
+            public KeySessionAuthMasterBuffer bKeySessionAuthMaster;
             [StructLayout(LayoutKind.Sequential, Size = 16)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hm
+            public unsafe struct UnprocByteBuffer
             {
                 public byte FixedElementField;
             }
-            public hm pUnprocByteBuff;
+            public UnprocByteBuffer pUnprocByteBuff;
             public byte bNoUnprocBytes;
             [StructLayout(LayoutKind.Sequential, Size = 16)]
             [System.Runtime.CompilerServices.UnsafeValueType]
-            public unsafe struct hn
+            public unsafe struct LastBlockBuffer
             {
                 public byte FixedElementField;
             }
-            public hn bLastBlockBuffer;
+            public LastBlockBuffer bLastBlockBuffer;
             public byte bLastBlockIndex;
             public IntPtr pTMIDataParams;
             public byte bShortLenApdu;

@@ -63,25 +63,25 @@ namespace BraviNor.dlOsci
 
             public byte    bSelectedChannel;
             
-            public fq      bChannelEnabled;
+            public ChannelEnabledBuffer      bChannelEnabled;
             
-            public fr      bChannelCoupling;
+            public ChannelCouplingBuffer      bChannelCoupling;
             
-            public fs      bChannelImpedance; 
+            public ChannelImpedanceBuffer      bChannelImpedance; 
             
-            public ft      bChannelBWLimit;
+            public ChannelBWLimitBuffer      bChannelBWLimit;
             
-            public fu      bChannelInvert;
+            public ChannelInvertBuffer      bChannelInvert;
 
-            public fv      wChannelProbeGain;
+            public ChannelProbeGainBuffer      wChannelProbeGain;
             /// <summary>
             /// This is MAX_CHANNELS times 2 bytes, which gives 10 bytes and holds five 16-bit probe
             /// gains.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS * 2), UnsafeValueType]
-            public struct fv { public ushort FixedElementField; }
+            public struct ChannelProbeGainBuffer { public ushort FixedElementField; }
             
-            public fw bChannelRangeIndex;
+            public ChannelRangeIndexBuffer bChannelRangeIndex;
 
             /// <summary>
             /// The timebase fields and the sample target are 64-bit values stored inline.
@@ -106,17 +106,17 @@ namespace BraviNor.dlOsci
             /// 5 bytes.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS), UnsafeValueType]
-            public struct ft { public byte FixedElementField; }
+            public struct ChannelBWLimitBuffer { public byte FixedElementField; }
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS), UnsafeValueType]
-            public struct fr { public byte FixedElementField; }
+            public struct ChannelCouplingBuffer { public byte FixedElementField; }
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS), UnsafeValueType]
-            public struct fq { public byte FixedElementField; }
+            public struct ChannelEnabledBuffer { public byte FixedElementField; }
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS), UnsafeValueType]
-            public struct fs { public byte FixedElementField; }
+            public struct ChannelImpedanceBuffer { public byte FixedElementField; }
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS), UnsafeValueType]
-            public struct fu { public byte FixedElementField; }
+            public struct ChannelInvertBuffer { public byte FixedElementField; }
             [StructLayout(LayoutKind.Sequential, Size = MAX_CHANNELS), UnsafeValueType]
-            public struct fw { public byte FixedElementField; }
+            public struct ChannelRangeIndexBuffer { public byte FixedElementField; }
             #endregion Inner Structures
         }
 

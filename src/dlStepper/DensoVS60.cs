@@ -207,12 +207,12 @@ namespace BraviNor.dlStepper
             /// Fixed 16-byte buffer for the port name; only its first byte is declared as a field.
             /// </summary>
             [StructLayout(LayoutKind.Sequential,Size=MAX_IP_LENGTH), CompilerGenerated, UnsafeValueType]
-            public struct fn
+            public struct PortNameBuffer
             {
                 public byte FixedElementField;
             }
 
-            public fn             pPortName;
+            public PortNameBuffer             pPortName;
 
             // Native pointers, set by phdlStepper_DensoVS60_Init()
             public IntPtr               pEngine;
@@ -225,12 +225,12 @@ namespace BraviNor.dlStepper
             /// Reserves 40 entries of 8 bytes, 320 bytes in total.
             /// </summary>
             [StructLayout(LayoutKind.Sequential,Size=IO_DEVICE_MAX_NUMBER*8), CompilerGenerated, UnsafeValueType]
-            public struct fo
+            public struct DevicesArrayBuffer
             {
                 public UInt64 FixedElementField;
             }
 
-            public fo             pDevicesArray;
+            public DevicesArrayBuffer             pDevicesArray;
 
             // Target positions
             public DataParams_t_XY_coord_t       structTargetXy;

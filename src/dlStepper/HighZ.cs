@@ -127,7 +127,7 @@ namespace BraviNor.dlStepper
             public byte                 bPowerIsOn;
             
             [StructLayout(LayoutKind.Sequential,Size=6), CompilerGenerated, UnsafeValueType]
-            public struct fl
+            public struct MicrometerPerTurnBuffer
             {
                 public UInt16   FixedElementField;
             }
@@ -135,15 +135,15 @@ namespace BraviNor.dlStepper
             /// <summary>
             /// Holds three 16-bit entries, one per axis; only the first is reachable as a field.
             /// </summary>
-            public fl             wMicrometerPerTurn;
+            public MicrometerPerTurnBuffer             wMicrometerPerTurn;
 
             [StructLayout(LayoutKind.Sequential,Size=6), CompilerGenerated, UnsafeValueType]
-            public struct fm
+            public struct StepsPerTurnBuffer
             {
                 public UInt16   FixedElementField;
             }
 
-            public fm             wStepsPerTurn;
+            public StepsPerTurnBuffer             wStepsPerTurn;
             /// <summary>
             /// Pack = 1, so these follow the 6-byte arrays with no padding.
             /// </summary>

@@ -97,14 +97,14 @@ namespace BraviNor.dlStepper
 
 
             //!< holds the last device Idn-identification
-            public fp                           bIdn;
+            public IdnBuffer                           bIdn;
 
             /// <summary>
             /// Size=IDN_SIZE makes this one-byte struct occupy 128 bytes inline. It acts as a
             /// fixed-size buffer, and FixedElementField is its first byte.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size=IDN_SIZE),UnsafeValueType]
-            public struct fp { public byte FixedElementField; }
+            public struct IdnBuffer { public byte FixedElementField; }
 
         }
 
