@@ -91,25 +91,25 @@ namespace BraviNor.alMfdfLight
             // this fixed buffer and reports the real length through configuration 0xA1.
             byte[] versionInfo = new byte [33];
             ushort verInfoSize = 0;
-            ushort wTxIllegalBit = 0;
+            ushort wSavedAddInfo = 0;
             // pVerInfo stays null when the native call fails.
             pVerInfo = null;
             // Configuration 0xA1 is read before the native call so the value it holds can be put
             // back afterwards, because the same configuration is read again below to learn the
             // response length.
-            wStatus1 = this.GetConfig(0xA1, ref wTxIllegalBit);
+            wStatus1 = this.GetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, ref wSavedAddInfo);
             wStatus = (Status_t)phalMfdfLight_GetVersion(this.m_pDataParams, versionInfo);
             if (wStatus.Equals(Error_Gen.SUCCESS))
             {
                 // After a successful read, configuration 0xA1 holds the number of valid bytes in
                 // versionInfo, so only that many bytes are copied out.
-                wStatus1 = this.GetConfig(0xA1, ref verInfoSize);
+                wStatus1 = this.GetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, ref verInfoSize);
                 pVerInfo = new byte [verInfoSize];
                 Array.Copy(versionInfo, pVerInfo, verInfoSize);
             }
             // The saved 0xA1 value is restored whether or not the version read succeeded. The
             // status of this restore is not returned; only the GetVersion status is.
-            wStatus1 = this.SetConfig(0xA1, wTxIllegalBit);
+            wStatus1 = this.SetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, wSavedAddInfo);
             return wStatus;
         }
 
@@ -128,7 +128,7 @@ namespace BraviNor.alMfdfLight
             {
                 // After a successful UID read, configuration 0xA1 gives the UID length used to
                 // trim the 10-byte buffer. For example, a length of 7 leaves the first 7 bytes.
-                wStatus = this.GetConfig(0xA1, ref tagUidLen);
+                wStatus = this.GetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, ref tagUidLen);
             }
             // If the native call fails, tagUidLen is still 0, so pUid is resized to an empty array
             // rather than set to null.
@@ -709,29 +709,29 @@ namespace BraviNor.alMfdfLight
         {
             Status_t wStatus = null;
             Status_t wStatus1;
-            // 16 bytes matches the SizeConst of the native out-buffer. Only the first txBytes
+            // 16 bytes matches the SizeConst of the native out-buffer. Only the first wEncTMRILen
             // bytes are handed back.
             byte[] encTMRI = new byte[16];
-            ushort txBytes = 0;
+            ushort wEncTMRILen = 0;
             ushort oldCfg = 0;
             // The current 0xA1 value is saved because after a successful commit the same
             // configuration reports how many encrypted reader-ID bytes came back. It is restored
             // below.
-            wStatus1 = this.GetConfig(0xA1, ref oldCfg);
+            wStatus1 = this.GetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, ref oldCfg);
             wStatus = (Status_t)phalMfdfLight_CommitReaderID(this.m_pDataParams, bTMRI, encTMRI);
             if (wStatus.Equals(Error_Gen.SUCCESS))
             {
                 // A value of 0 here means no encrypted TMRI was returned, so bEncTMRI is set to
                 // null rather than to an empty array.
-                wStatus1 = this.GetConfig(0xA1, ref txBytes);
-                if (txBytes.Equals((ushort)0x00))
+                wStatus1 = this.GetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, ref wEncTMRILen);
+                if (wEncTMRILen.Equals((ushort)0x00))
                 {
                     bEncTMRI = null;
                 }
                 else
                 {
-                    bEncTMRI = new byte[txBytes];
-                    Array.Copy(encTMRI, bEncTMRI, txBytes);
+                    bEncTMRI = new byte[wEncTMRILen];
+                    Array.Copy(encTMRI, bEncTMRI, wEncTMRILen);
                 }
             }
             else
@@ -740,7 +740,7 @@ namespace BraviNor.alMfdfLight
             }
             // The saved 0xA1 value is restored on both the success path and the failure path. The
             // restore status is dropped.
-            wStatus1 = this.SetConfig(0xA1, oldCfg);
+            wStatus1 = this.SetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, oldCfg);
             return wStatus;
         }
 
@@ -955,20 +955,20 @@ namespace BraviNor.alMfdfLight
         public Status_t ResetAuthentication(byte bval)
         {
             Status_t wStatus1, wStatus;
-            ushort dragonAuthState = 0;
+            ushort wSavedAddInfo = 0;
             // 0xFFFF is written to configuration 0xA1 before the reset only when bval is 1. For
-            // any other bval, 0xA1 is not read first, so dragonAuthState stays 0.
-            ushort onChipRst = 0xFFFF;
+            // any other bval, 0xA1 is not read first, so wSavedAddInfo stays 0.
+            ushort wAddInfoResetValue = 0xFFFF;
             if(bval == 1)
             {
                 // The current 0xA1 value is saved so it can be written back after the reset.
-                wStatus1 = this.GetConfig(0xA1, ref dragonAuthState);
-                wStatus1 = this.SetConfig(0xA1, onChipRst);
+                wStatus1 = this.GetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, ref wSavedAddInfo);
+                wStatus1 = this.SetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, wAddInfoResetValue);
             }
             wStatus = this.ResetAuthentication();
             // This runs for every bval. When bval is not 1, it writes 0 to configuration 0xA1
             // instead of a previously read value.
-            wStatus1 = this.SetConfig(0xA1, dragonAuthState);
+            wStatus1 = this.SetConfig((ushort)CONFIG.PHAL_MFDFLIGHT_ADDITIONAL_INFO, wSavedAddInfo);
             return wStatus;
         }
 

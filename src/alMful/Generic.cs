@@ -61,7 +61,7 @@ namespace BraviNor.alMful
         private static extern UInt16 phalMful_PwdAuth(IntPtr pDataParams, byte bOption, byte bKeyNo, byte bKeyVer, byte[] pDivInput, byte bDivInputLen, byte[] pPwd, byte[] pPack);
 	 
         [DllImport("ObsariaRdLib.dll")]
-        private static extern UInt16 phalMful_GetVersion(IntPtr pDataParams, byte[] pPwd);
+        private static extern UInt16 phalMful_GetVersion(IntPtr pDataParams, byte[] pVersion);
 
         [DllImport("ObsariaRdLib.dll")]
         private static extern UInt16 phalMful_FastRead(IntPtr pDataParams, byte bStartAddr, byte bEndAddr, ref IntPtr pData, ref UInt16 wNumBytes);
