@@ -172,11 +172,11 @@ namespace BraviNor.alICode
       bDsfid = 0;
       aUid = new byte[8];
       // The native call writes the UID into this 8-byte array.
-      Status_t status_t = (Status_t) Generic.phalICode_Inventory(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, ref bDsfid, aUid);
+      Status_t status = (Status_t) Generic.phalICode_Inventory(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, ref bDsfid, aUid);
       // Any status other than SUCCESS clears the UID.
-      if (!status_t.Equals(Error_Gen.SUCCESS))
+      if (!status.Equals(Error_Gen.SUCCESS))
         aUid = null;
-      return status_t;
+      return status;
     }
     
     public Status_t StayQuiet()
@@ -190,7 +190,7 @@ namespace BraviNor.alICode
       IntPtr ppData = IntPtr.Zero;
       aData = null;
       // aData is set to null before the call, so it is null on every path that copies nothing.
-      Status_t status_t = (Status_t) Generic.phalICode_ReadSingleBlock(this.m_pDataParams, bOption, bBlockNo, ref ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadSingleBlock(this.m_pDataParams, bOption, bBlockNo, ref ppData, ref pDataLen);
       // Here the library returns its own pointer rather than filling a buffer from this method.
       // The bytes are copied at once and the pointer is not freed here. Both a null pointer and a
       // zero length leave aData null.
@@ -199,7 +199,7 @@ namespace BraviNor.alICode
         aData = new byte[pDataLen];
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t WriteSingleBlock(byte bOption, byte bBlockNo, byte[] aData)
@@ -224,7 +224,7 @@ namespace BraviNor.alICode
       ppData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? bNumBlocks * 4 + bNumBlocks : bNumBlocks * 4);
       // The library fills the caller-owned buffer and reports how many bytes it wrote in pDataLen.
       // Only that many bytes are copied out.
-      Status_t status_t = (Status_t) Generic.phalICode_ReadMultipleBlocks(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadMultipleBlocks(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, ppData, ref pDataLen);
       aData = null;
       if (pDataLen > 0)
       {
@@ -234,7 +234,7 @@ namespace BraviNor.alICode
       // The buffer was allocated here, so it is freed here. The free comes after the copy, because
       // copying from freed memory would read garbage.
       Marshal.FreeHGlobal(ppData);
-      return status_t;
+      return status;
     }
     
     public Status_t Select()
@@ -272,13 +272,13 @@ namespace BraviNor.alICode
       ushort pSystemInfoLen = 0;
       IntPtr ppSystemInfo = IntPtr.Zero;
       aSystemInfo = null;
-      Status_t status_t = (Status_t) Generic.phalICode_GetSystemInformation(this.m_pDataParams, ref ppSystemInfo, ref pSystemInfoLen);
+      Status_t status = (Status_t) Generic.phalICode_GetSystemInformation(this.m_pDataParams, ref ppSystemInfo, ref pSystemInfoLen);
       if (ppSystemInfo != IntPtr.Zero && pSystemInfoLen > 0)
       {
         aSystemInfo = new byte[pSystemInfoLen];
         Marshal.Copy(ppSystemInfo, aSystemInfo, 0, pSystemInfoLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t GetMultipleBlockSecurityStatus(byte bBlockNo, byte bNoOfBlocks, out byte[] aStatus)
@@ -288,7 +288,7 @@ namespace BraviNor.alICode
       // Allocates one status byte per requested block. For example, 8 blocks need an 8-byte
       // buffer.
       pStatus = Marshal.AllocHGlobal(bNoOfBlocks);
-      Status_t status_t = (Status_t) Generic.phalICode_GetMultipleBlockSecurityStatus(this.m_pDataParams, bBlockNo, bNoOfBlocks, pStatus, ref pStatusLen);
+      Status_t status = (Status_t) Generic.phalICode_GetMultipleBlockSecurityStatus(this.m_pDataParams, bBlockNo, bNoOfBlocks, pStatus, ref pStatusLen);
       aStatus = null;
       if (pStatus != IntPtr.Zero && pStatusLen > 0)
       {
@@ -297,7 +297,7 @@ namespace BraviNor.alICode
       }
       // Freed only after the reported bytes have been copied out.
       Marshal.FreeHGlobal(pStatus);
-      return status_t;
+      return status;
     }
     
     public Status_t FastReadMultipleBlocks(byte bOption, byte bBlockNo, byte bNumBlocks, out byte[] aData)
@@ -307,7 +307,7 @@ namespace BraviNor.alICode
       // Uses the same sizing as ReadMultipleBlocks: 4 bytes per block, plus one byte per block
       // when bOption is 0x01.
       pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? bNumBlocks * 4 + bNumBlocks : bNumBlocks * 4);
-      Status_t status_t = (Status_t) Generic.phalICode_FastReadMultipleBlocks(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, pData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_FastReadMultipleBlocks(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, pData, ref pDataLen);
       aData = null;
       if (pData != IntPtr.Zero && pDataLen > 0)
       {
@@ -315,7 +315,7 @@ namespace BraviNor.alICode
         Marshal.Copy(pData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(pData);
-      return status_t;
+      return status;
     }
     
     public Status_t ExtendedReadSingleBlock(byte bOption, ushort wBlockNo, out byte[] aData)
@@ -323,13 +323,13 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr ppData = IntPtr.Zero;
       aData = null;
-      Status_t status_t = (Status_t) Generic.phalICode_ExtendedReadSingleBlock(this.m_pDataParams, bOption, wBlockNo, ref ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ExtendedReadSingleBlock(this.m_pDataParams, bOption, wBlockNo, ref ppData, ref pDataLen);
       if (ppData != IntPtr.Zero && pDataLen > 0)
       {
         aData = new byte[pDataLen];
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t ExtendedWriteSingleBlock(byte bOption, ushort wBlockNo, byte[] aData)
@@ -350,7 +350,7 @@ namespace BraviNor.alICode
       // The block count is a ushort here, so the size is computed in int and cannot wrap. For
       // example, 1000 blocks with option 0x01 give 5000 bytes.
       ppData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? wNumBlocks * 4 + wNumBlocks : wNumBlocks * 4);
-      Status_t status_t = (Status_t) Generic.phalICode_ExtendedReadMultipleBlocks(this.m_pDataParams, bOption, wBlockNo, wNumBlocks, ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ExtendedReadMultipleBlocks(this.m_pDataParams, bOption, wBlockNo, wNumBlocks, ppData, ref pDataLen);
       aData = null;
       if (ppData != IntPtr.Zero && pDataLen > 0)
       {
@@ -358,7 +358,7 @@ namespace BraviNor.alICode
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(ppData);
-      return status_t;
+      return status;
     }
     
     /// <summary>
@@ -369,8 +369,8 @@ namespace BraviNor.alICode
     {
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, (byte) 0, bKeyNo, bKeyVer, bKeyID, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, null, (ushort) 0, ref ppResponse, ref pRespLen);
-      return status_t;
+      Status_t status = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, (byte) 0, bKeyNo, bKeyVer, bKeyID, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, null, (ushort) 0, ref ppResponse, ref pRespLen);
+      return status;
     }
     
     /// <summary>
@@ -381,7 +381,7 @@ namespace BraviNor.alICode
     {
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, bAuthType, bKeyNo, bKeyVer, bKeyID_CertNum, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, aAddInfo, aAddInfo == null ? (ushort) 0 : (ushort) aAddInfo.Length, ref ppResponse, ref pRespLen);
+      Status_t status = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, bAuthType, bKeyNo, bKeyVer, bKeyID_CertNum, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, aAddInfo, aAddInfo == null ? (ushort) 0 : (ushort) aAddInfo.Length, ref ppResponse, ref pRespLen);
       aResponse = null;
       // The response is copied only when the library returned both a pointer and a non-zero
       // length.
@@ -390,7 +390,7 @@ namespace BraviNor.alICode
         aResponse = new byte[pRespLen];
         Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
-      return status_t;
+      return status;
     }
     
     /// <summary>
@@ -406,19 +406,19 @@ namespace BraviNor.alICode
     [Obsolete("AuthenticateTAM2 is obsolete and will be removed. Use AuthenticateTAM method as an alternative.")]
     public Status_t AuthenticateTAM2(byte bOption, byte bKeyNo, byte bKeyVer, byte bKeyNoCard, byte[] aDivInput, byte bDivLen, byte bBlockSize, byte bBlockCount, byte bProfile, byte bProtMode, ushort wOffset, out byte[] aCustomData)
     {
-      ushort num = 0;
-      // A fixed 256-byte buffer for the custom data. The library writes the used length into num.
-      byte[] array = new byte[256];
+      ushort wCustomDataLen = 0;
+      // A fixed 256-byte buffer for the custom data. The library writes the used length into wCustomDataLen.
+      byte[] aCustomDataBuffer = new byte[256];
       aCustomData = null;
-      Status_t status_t = (Status_t) Generic.phalICode_AuthenticateTAM2(this.m_pDataParams, bOption, bKeyNo, bKeyVer, bKeyNoCard, aDivInput, bDivLen, bBlockSize, bBlockCount, bProfile, bProtMode, wOffset, array, ref num);
+      Status_t status = (Status_t) Generic.phalICode_AuthenticateTAM2(this.m_pDataParams, bOption, bKeyNo, bKeyVer, bKeyNoCard, aDivInput, bDivLen, bBlockSize, bBlockCount, bProfile, bProtMode, wOffset, aCustomDataBuffer, ref wCustomDataLen);
       // Copies only when the status equals a default-constructed Status_t, and then copies just
-      // num bytes out of the 256-byte buffer.
-      if (status_t.Equals(new Status_t()))
+      // wCustomDataLen bytes out of the 256-byte buffer.
+      if (status.Equals(new Status_t()))
       {
-        aCustomData = new byte[num];
-        Array.Copy((Array) array, 0, (Array) aCustomData, 0, num);
+        aCustomData = new byte[wCustomDataLen];
+        Array.Copy(aCustomDataBuffer, 0, aCustomData, 0, wCustomDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t AuthenticateMAM(byte bOption, byte bKeyNo, byte bKeyVer, byte bKeyNoCard, byte bPurposeMAM2, byte[] aDivInput, byte bDivInputLen)
@@ -435,7 +435,7 @@ namespace BraviNor.alICode
     {
       ushort pCertLen = 0;
       IntPtr ppCertificate = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_ReadCertificate(this.m_pDataParams, bCertNo, wWordPtr, wWordCount, ref ppCertificate, ref pCertLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadCertificate(this.m_pDataParams, bCertNo, wWordPtr, wWordCount, ref ppCertificate, ref pCertLen);
       aCertificate = null;
       // Copies whenever the reported length is positive, without checking the pointer.
       if (pCertLen > 0)
@@ -443,7 +443,7 @@ namespace BraviNor.alICode
         aCertificate = new byte[pCertLen];
         Marshal.Copy(ppCertificate, aCertificate, 0, pCertLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t Challenge(byte bKeyID)
@@ -463,14 +463,14 @@ namespace BraviNor.alICode
     {
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_ReadBuffer(this.m_pDataParams, bVerify, bKeyNo, bKeyVer, ref ppResponse, ref pRespLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadBuffer(this.m_pDataParams, bVerify, bKeyNo, bKeyVer, ref ppResponse, ref pRespLen);
       aResponse = null;
       if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
         aResponse = new byte[pRespLen];
         Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t ExtendedGetSystemInformation(byte bInfoParams, out byte[] aSystemInfo)
@@ -478,13 +478,13 @@ namespace BraviNor.alICode
       ushort pSystemInfoLen = 0;
       IntPtr ppSystemInfo = IntPtr.Zero;
       aSystemInfo = null;
-      Status_t status_t = (Status_t) Generic.phalICode_ExtendedGetSystemInformation(this.m_pDataParams, bInfoParams, ref ppSystemInfo, ref pSystemInfoLen);
+      Status_t status = (Status_t) Generic.phalICode_ExtendedGetSystemInformation(this.m_pDataParams, bInfoParams, ref ppSystemInfo, ref pSystemInfoLen);
       if (ppSystemInfo != IntPtr.Zero && pSystemInfoLen > 0)
       {
         aSystemInfo = new byte[pSystemInfoLen];
         Marshal.Copy(ppSystemInfo, aSystemInfo, 0, pSystemInfoLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t ExtendedGetMultipleBlockSecurityStatus(ushort wBlockNo, ushort wNoOfBlocks, out byte[] aStatus)
@@ -493,7 +493,7 @@ namespace BraviNor.alICode
       IntPtr pStatus = IntPtr.Zero;
       // One status byte per block, for up to 65535 blocks.
       pStatus = Marshal.AllocHGlobal(wNoOfBlocks);
-      Status_t status_t = (Status_t) Generic.phalICode_ExtendedGetMultipleBlockSecurityStatus(this.m_pDataParams, wBlockNo, wNoOfBlocks, pStatus, ref pStatusLen);
+      Status_t status = (Status_t) Generic.phalICode_ExtendedGetMultipleBlockSecurityStatus(this.m_pDataParams, wBlockNo, wNoOfBlocks, pStatus, ref pStatusLen);
       aStatus = null;
       if (pStatus != IntPtr.Zero && pStatusLen > 0)
       {
@@ -501,7 +501,7 @@ namespace BraviNor.alICode
         Marshal.Copy(pStatus, aStatus, 0, pStatusLen);
       }
       Marshal.FreeHGlobal(pStatus);
-      return status_t;
+      return status;
     }
     
     public Status_t ExtendedFastReadMultipleBlocks(byte bOption, ushort wBlockNo, ushort wNumBlocks, out byte[] aData)
@@ -509,7 +509,7 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr pData = IntPtr.Zero;
       pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? wNumBlocks * 4 + wNumBlocks : wNumBlocks * 4);
-      Status_t status_t = (Status_t) Generic.phalICode_ExtendedFastReadMultipleBlocks(this.m_pDataParams, bOption, wBlockNo, wNumBlocks, pData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ExtendedFastReadMultipleBlocks(this.m_pDataParams, bOption, wBlockNo, wNumBlocks, pData, ref pDataLen);
       aData = null;
       if (pData != IntPtr.Zero && pDataLen > 0)
       {
@@ -517,7 +517,7 @@ namespace BraviNor.alICode
         Marshal.Copy(pData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(pData);
-      return status_t;
+      return status;
     }
     
     public Status_t InventoryRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, out byte[] aUid, out byte[] aData)
@@ -601,14 +601,14 @@ namespace BraviNor.alICode
       ushort pEasLen = 0;
       IntPtr ppEas = IntPtr.Zero;
       aEas = null;
-      Status_t status_t = (Status_t) Generic.phalICode_EASAlarm(this.m_pDataParams, bOption, aEasIdValue, bEasIdMaskLen, ref ppEas, ref pEasLen);
+      Status_t status = (Status_t) Generic.phalICode_EASAlarm(this.m_pDataParams, bOption, aEasIdValue, bEasIdMaskLen, ref ppEas, ref pEasLen);
       // Both a null pointer and a zero length leave aEas null.
       if (ppEas != IntPtr.Zero && pEasLen > 0)
       {
         aEas = new byte[pEasLen];
         Marshal.Copy(ppEas, aEas, 0, pEasLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t PasswordProtectEAS()
@@ -637,13 +637,13 @@ namespace BraviNor.alICode
       ushort pEpcLen = 0;
       IntPtr ppEpc = IntPtr.Zero;
       aEpc = null;
-      Status_t status_t = (Status_t) Generic.phalICode_ReadEPC(this.m_pDataParams, ref ppEpc, ref pEpcLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadEPC(this.m_pDataParams, ref ppEpc, ref pEpcLen);
       if (ppEpc != IntPtr.Zero && pEpcLen > 0)
       {
         aEpc = new byte[pEpcLen];
         Marshal.Copy(ppEpc, aEpc, 0, pEpcLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t GetOBSARIASystemInformation(out byte[] aSystemInfo)
@@ -651,15 +651,15 @@ namespace BraviNor.alICode
       ushort pSystemInfoLen = 0;
       IntPtr ppSystemInfo = IntPtr.Zero;
       aSystemInfo = null;
-      Status_t status_t = (Status_t) Generic.phalICode_GetOBSARIASystemInformation(this.m_pDataParams, ref ppSystemInfo, ref pSystemInfoLen);
+      Status_t status = (Status_t) Generic.phalICode_GetOBSARIASystemInformation(this.m_pDataParams, ref ppSystemInfo, ref pSystemInfoLen);
       // Copies only when the status equals a default-constructed Status_t. It does not check the
       // pointer or the length.
-      if (status_t.Equals(new Status_t()))
+      if (status.Equals(new Status_t()))
       {
         aSystemInfo = new byte[pSystemInfoLen];
         Marshal.Copy(ppSystemInfo, aSystemInfo, 0, pSystemInfoLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t InventoryPageRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bPageNo, byte bNoOfPages, out byte[] aUid, out byte[] aData)
@@ -670,7 +670,7 @@ namespace BraviNor.alICode
       IntPtr ppData = IntPtr.Zero;
       aUid = null;
       aData = null;
-      Status_t status_t = (Status_t) Generic.phalICode_InventoryPageRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bPageNo, bNoOfPages, ref ppUid, ref pUidLen, ref ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_InventoryPageRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bPageNo, bNoOfPages, ref ppUid, ref pUidLen, ref ppData, ref pDataLen);
       // The UID and the data are copied independently, so one can be set while the other stays
       // null.
       if (ppUid != IntPtr.Zero && pUidLen > 0)
@@ -683,7 +683,7 @@ namespace BraviNor.alICode
         aData = new byte[pDataLen];
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t FastInventoryPageRead(byte bFlags, byte bAfi, byte[] aMask, byte bMaskBitLen, byte bPageNo, byte bNoOfPages, out byte[] aUid, out byte[] aData)
@@ -694,7 +694,7 @@ namespace BraviNor.alICode
       IntPtr ppData = IntPtr.Zero;
       aUid = null;
       aData = null;
-      Status_t status_t = (Status_t) Generic.phalICode_FastInventoryPageRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bPageNo, bNoOfPages, ref ppUid, ref pUidLen, ref ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_FastInventoryPageRead(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bPageNo, bNoOfPages, ref ppUid, ref pUidLen, ref ppData, ref pDataLen);
       // Uses the same independent copying as InventoryPageRead.
       if (ppUid != IntPtr.Zero && pUidLen > 0)
       {
@@ -706,7 +706,7 @@ namespace BraviNor.alICode
         aData = new byte[pDataLen];
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t GetRandomNumber(out byte[] aRnd)
@@ -714,13 +714,13 @@ namespace BraviNor.alICode
       ushort pRndLen = 0;
       IntPtr ppRnd = IntPtr.Zero;
       aRnd = null;
-      Status_t status_t = (Status_t) Generic.phalICode_GetRandomNumber(this.m_pDataParams, ref ppRnd, ref pRndLen);
+      Status_t status = (Status_t) Generic.phalICode_GetRandomNumber(this.m_pDataParams, ref ppRnd, ref pRndLen);
       if (ppRnd != IntPtr.Zero && pRndLen > 0)
       {
         aRnd = new byte[pRndLen];
         Marshal.Copy(ppRnd, aRnd, 0, pRndLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t SetPassword(byte bPwdIdentifier, byte[] aXorPwd)
@@ -841,13 +841,13 @@ namespace BraviNor.alICode
       ushort pSignLen = 0;
       IntPtr ppSign = IntPtr.Zero;
       aSign = null;
-      Status_t status_t = (Status_t) Generic.phalICode_ReadSignature(this.m_pDataParams, ref ppSign, ref pSignLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadSignature(this.m_pDataParams, ref ppSign, ref pSignLen);
       if (ppSign != IntPtr.Zero && pSignLen > 0)
       {
         aSign = new byte[pSignLen];
         Marshal.Copy(ppSign, aSign, 0, pSignLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t ReadConfig(byte bBlockAddr, byte bNoOfBlocks, out byte[] aData)
@@ -855,7 +855,7 @@ namespace BraviNor.alICode
       ushort pDataLen = 0;
       IntPtr ppData = IntPtr.Zero;
       // Short form that always sends option 0.
-      Status_t status_t = (Status_t) Generic.phalICode_ReadConfig(this.m_pDataParams, (byte) 0, bBlockAddr, bNoOfBlocks, ref ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadConfig(this.m_pDataParams, (byte) 0, bBlockAddr, bNoOfBlocks, ref ppData, ref pDataLen);
       // Set after the call. Nothing reads the out value before this point, so the ordering has no
       // effect.
       aData = null;
@@ -864,21 +864,21 @@ namespace BraviNor.alICode
         aData = new byte[pDataLen];
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t ReadConfig(byte bOption, byte bBlockAddr, byte bNoOfBlocks, out byte[] aData)
     {
       ushort pDataLen = 0;
       IntPtr ppData = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_ReadConfig(this.m_pDataParams, bOption, bBlockAddr, bNoOfBlocks, ref ppData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadConfig(this.m_pDataParams, bOption, bBlockAddr, bNoOfBlocks, ref ppData, ref pDataLen);
       aData = null;
       if (ppData != IntPtr.Zero && pDataLen > 0)
       {
         aData = new byte[pDataLen];
         Marshal.Copy(ppData, aData, 0, pDataLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t WriteConfig(byte bOption, byte bBlockAddr, byte[] aData)
@@ -886,8 +886,8 @@ namespace BraviNor.alICode
       // Only the first four bytes of aData are copied into this local array. An aData shorter than
       // 4 bytes makes Array.Copy throw ArgumentException before any native call, and a null aData
       // throws ArgumentNullException.
-      byte[] numArray = new byte[4];
-      Array.Copy((Array) aData, 0, (Array) numArray, 0, 4);
+      byte[] aConfig = new byte[4];
+      Array.Copy(aData, 0, aConfig, 0, 4);
       return (Status_t) Generic.phalICode_WriteConfig(this.m_pDataParams, bOption, bBlockAddr, aData);
     }
     
@@ -900,14 +900,14 @@ namespace BraviNor.alICode
     {
       ushort pRspLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_ReadTT(this.m_pDataParams, bOption, ref ppResponse, ref pRspLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadTT(this.m_pDataParams, bOption, ref ppResponse, ref pRspLen);
       aResponse = null;
       if (ppResponse != IntPtr.Zero && pRspLen > 0)
       {
         aResponse = new byte[pRspLen];
         Marshal.Copy(ppResponse, aResponse, 0, pRspLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t ParameterRequest(out byte bBitRate, out byte bTiming)
@@ -930,7 +930,7 @@ namespace BraviNor.alICode
       IntPtr pData = IntPtr.Zero;
       // Uses the same per-block sizing as ReadMultipleBlocks.
       pData = Marshal.AllocHGlobal(bOption.Equals((byte) 0x01) ? bNumBlocks * 4 + bNumBlocks : bNumBlocks * 4);
-      Status_t status_t = (Status_t) Generic.phalICode_ReadSRAM(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, pData, ref pDataLen);
+      Status_t status = (Status_t) Generic.phalICode_ReadSRAM(this.m_pDataParams, bOption, bBlockNo, bNumBlocks, pData, ref pDataLen);
       aData = null;
       // Copies whenever a length was reported, without checking the status.
       if (pDataLen > 0)
@@ -939,7 +939,7 @@ namespace BraviNor.alICode
         Marshal.Copy(pData, aData, 0, pDataLen);
       }
       Marshal.FreeHGlobal(pData);
-      return status_t;
+      return status;
     }
     
     public Status_t WriteSRAM(byte bOption, byte bBlockNo, byte bNumBlocks, byte[] aData)
@@ -953,7 +953,7 @@ namespace BraviNor.alICode
       IntPtr pData = IntPtr.Zero;
       // Allocates exactly the requested byte count for the library to fill.
       pData = Marshal.AllocHGlobal(wDataLen);
-      Status_t status_t = (Status_t) Generic.phalICode_I2CMRead(this.m_pDataParams, bI2CParam, wDataLen, pData);
+      Status_t status = (Status_t) Generic.phalICode_I2CMRead(this.m_pDataParams, bI2CParam, wDataLen, pData);
       aData = null;
       if (wDataLen > 0)
       {
@@ -961,7 +961,7 @@ namespace BraviNor.alICode
         Marshal.Copy(pData, aData, 0, wDataLen);
       }
       Marshal.FreeHGlobal(pData);
-      return status_t;
+      return status;
     }
     
     public Status_t I2CMWrite(byte bI2CParam, byte[] aData)
@@ -996,7 +996,7 @@ namespace BraviNor.alICode
     {
       ushort pCertLen = 0;
       IntPtr ppCertificate = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_FastReadCertificate(this.m_pDataParams, bCertNo, wWordPtr, wWordCount, ref ppCertificate, ref pCertLen);
+      Status_t status = (Status_t) Generic.phalICode_FastReadCertificate(this.m_pDataParams, bCertNo, wWordPtr, wWordCount, ref ppCertificate, ref pCertLen);
       aCertificate = null;
       // Copies whenever the reported length is positive, as ReadCertificate does.
       if (pCertLen > 0)
@@ -1004,7 +1004,7 @@ namespace BraviNor.alICode
         aCertificate = new byte[pCertLen];
         Marshal.Copy(ppCertificate, aCertificate, 0, pCertLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t FastAuthenticateTAM(ushort wOption, byte bAuthType, byte bKeyID_CertNum, byte[] aChallenge, out byte[] aResponse)
@@ -1012,28 +1012,28 @@ namespace BraviNor.alICode
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
       // A null challenge is sent with length 0.
-      Status_t status_t = (Status_t) Generic.phalICode_FastAuthenticateTAM(this.m_pDataParams, wOption, bAuthType, bKeyID_CertNum, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, ref ppResponse, ref pRespLen);
+      Status_t status = (Status_t) Generic.phalICode_FastAuthenticateTAM(this.m_pDataParams, wOption, bAuthType, bKeyID_CertNum, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, ref ppResponse, ref pRespLen);
       aResponse = null;
       if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
         aResponse = new byte[pRespLen];
         Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t FastReadBuffer(out byte[] aResponse)
     {
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status_t = (Status_t) Generic.phalICode_FastReadBuffer(this.m_pDataParams, ref ppResponse, ref pRespLen);
+      Status_t status = (Status_t) Generic.phalICode_FastReadBuffer(this.m_pDataParams, ref ppResponse, ref pRespLen);
       aResponse = null;
       if (ppResponse != IntPtr.Zero && pRespLen > 0)
       {
         aResponse = new byte[pRespLen];
         Marshal.Copy(ppResponse, aResponse, 0, pRespLen);
       }
-      return status_t;
+      return status;
     }
     
     public Status_t GetSerialNo(out byte[] aUid)
@@ -1044,7 +1044,7 @@ namespace BraviNor.alICode
       // call.
       IntPtr pUidBuf = Marshal.AllocHGlobal(8);
       ppUid = pUidBuf;
-      Status_t status_t = (Status_t) Generic.phalICode_GetSerialNo(this.m_pDataParams, ref ppUid, ref pUidLen);
+      Status_t status = (Status_t) Generic.phalICode_GetSerialNo(this.m_pDataParams, ref ppUid, ref pUidLen);
       aUid = null;
       // Only the reported length is copied, so a shorter UID gives a shorter array.
       if (ppUid != IntPtr.Zero && pUidLen > 0)
@@ -1053,7 +1053,7 @@ namespace BraviNor.alICode
         Marshal.Copy(ppUid, aUid, 0, pUidLen);
       }
       Marshal.FreeHGlobal(pUidBuf);
-      return status_t;
+      return status;
     }
     
     public Status_t SetSerialNo(byte[] aUid)
