@@ -269,9 +269,9 @@ namespace BraviNor.Hal
 		{
 			aECC_xy = null;
 			IntPtr aECC_xy_ = IntPtr.Zero;
-			// pRetLen receives an extra native output that this overload does not return to the
+			// bCRLFile receives an extra native output that this overload does not return to the
 			// caller.
-			byte aECC_xy_len = 0,pRetLen = 0;
+			byte aECC_xy_len = 0,bCRLFile = 0;
 			wECC_Set = 0;
 			bECC_KeyNoCEK = 0;
 			bECC_KeyVCEK = 0;
@@ -279,7 +279,7 @@ namespace BraviNor.Hal
 			bECC_KeyNoAEK = 0;
 			bECC_KeyVAEK = 0;
 			wECC_Len = 0;
-			Status_t status = (Status_t)phhalHw_Sam_Cmd_PKI_ExportEccPublicKey(ref m_DataParamsInt[0], bECC_KeyNo, ref wECC_Set, ref bECC_KeyNoCEK, ref bECC_KeyVCEK, ref bECC_RefNoKUC, ref bECC_KeyNoAEK, ref bECC_KeyVAEK, ref wECC_Len, ref aECC_xy_, ref aECC_xy_len, ref pRetLen);
+			Status_t status = (Status_t)phhalHw_Sam_Cmd_PKI_ExportEccPublicKey(ref m_DataParamsInt[0], bECC_KeyNo, ref wECC_Set, ref bECC_KeyNoCEK, ref bECC_KeyVCEK, ref bECC_RefNoKUC, ref bECC_KeyNoAEK, ref bECC_KeyVAEK, ref wECC_Len, ref aECC_xy_, ref aECC_xy_len, ref bCRLFile);
 			aECC_xy = MarshalCopy(status, aECC_xy_, aECC_xy_len);
 			return status;
 		} //public Status_t Cmd_PKI_ExportEccPublicKey

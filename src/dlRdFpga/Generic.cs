@@ -108,7 +108,7 @@ namespace BraviNor.dlRdFpga
         public Status_t IncPotiPos() { return (Status_t)phdlRdFpga_IncPotiPos(m_pDataParams); }
         public Status_t DecPotiPos() { return (Status_t)phdlRdFpga_DecPotiPos(m_pDataParams); }
         public Status_t SetTimeOutVal(UInt32 dwTimeOutVal) { return (Status_t)phdlRdFpga_SetTimeOutVal(m_pDataParams, dwTimeOutVal); }
-        public Status_t GetTimeOutVal(out UInt32 pdwTimeOutVal) { Status_t ret; UInt32 pwPos1 = 0; ret = (Status_t)phdlRdFpga_GetTimeOutVal(m_pDataParams, out pwPos1); pdwTimeOutVal = pwPos1; return ret; }
+        public Status_t GetTimeOutVal(out UInt32 pdwTimeOutVal) { Status_t ret; UInt32 dwValue1 = 0; ret = (Status_t)phdlRdFpga_GetTimeOutVal(m_pDataParams, out dwValue1); pdwTimeOutVal = dwValue1; return ret; }
         /// <summary>
         /// Same pinned-byte filename rule as the native declaration; the pointer is handed on
         /// unchanged.
@@ -143,8 +143,8 @@ namespace BraviNor.dlRdFpga
         public Status_t LabelResetWithCommand(UInt32 dwSinus) { return (Status_t)phdlRdFpga_LabelResetWithCommand(m_pDataParams, dwSinus); }
         public Status_t ActivateFDTMeasurement() { return (Status_t)phdlRdFpga_ActivateFDTMeasurement(m_pDataParams); }
         public Status_t ActivateFastExchange() { return (Status_t)phdlRdFpga_ActivateFastExchange(m_pDataParams); }
-        public Status_t GetFDT(out UInt32 pdwFdt) { Status_t ret; UInt32 pwPos1 = 0; ret = (Status_t)phdlRdFpga_GetFDT(m_pDataParams, out pwPos1); pdwFdt = pwPos1; return ret; }
-        public Status_t GetFDTFast(out UInt32 pdwFdt) { Status_t ret; UInt32 pwPos1 = 0; ret = (Status_t)phdlRdFpga_GetFDTFast(m_pDataParams, out pwPos1); pdwFdt = pwPos1; return ret; }
+        public Status_t GetFDT(out UInt32 pdwFdt) { Status_t ret; UInt32 dwValue1 = 0; ret = (Status_t)phdlRdFpga_GetFDT(m_pDataParams, out dwValue1); pdwFdt = dwValue1; return ret; }
+        public Status_t GetFDTFast(out UInt32 pdwFdt) { Status_t ret; UInt32 dwValue1 = 0; ret = (Status_t)phdlRdFpga_GetFDTFast(m_pDataParams, out dwValue1); pdwFdt = dwValue1; return ret; }
         public Status_t ActivateAntiTearingMode(UInt32 dwSinus, UInt32 dwHfPause) { return (Status_t)phdlRdFpga_ActivateAntiTearingMode(m_pDataParams, dwSinus, dwHfPause); }
         /// <summary>
         /// The first argument reaches the native dwHfPause parameter even though it is named
@@ -156,7 +156,7 @@ namespace BraviNor.dlRdFpga
         public Status_t ActivateSequencerMode() { return (Status_t)phdlRdFpga_ActivateSequencerMode(m_pDataParams); }
         public Status_t DeactivateModes() { return (Status_t)phdlRdFpga_DeactivateModes(m_pDataParams); }
         public Status_t SetJoinerRxGain(byte bValue) { return (Status_t)phdlRdFpga_SetJoinerRxGain(m_pDataParams, bValue); }
-        public Status_t GetJoinerRxGain(out byte bValue) { Status_t ret; byte pwPos1 = 0; ret = (Status_t)phdlRdFpga_GetJoinerRxGain(m_pDataParams, out pwPos1); bValue = pwPos1; return ret; }
+        public Status_t GetJoinerRxGain(out byte bValue) { Status_t ret; byte bValue1 = 0; ret = (Status_t)phdlRdFpga_GetJoinerRxGain(m_pDataParams, out bValue1); bValue = bValue1; return ret; }
         public Status_t SetFDTPCDforActiveDS(UInt32 dwValue) { return (Status_t)phdlRdFpga_SetFDTPCDforActiveDS(m_pDataParams, dwValue); }
         public Status_t SetFDTPCDforDS(UInt32 dwValue, byte bId) { return (Status_t)phdlRdFpga_SetFDTPCDforDS(m_pDataParams, dwValue, bId); }
         public Status_t GetConfig(UInt16 wIdentifier, out UInt16 pwValue) { Status_t ret; UInt16 pwValue1 = 0; ret = (Status_t)phdlRdFpga_GetConfig(m_pDataParams, wIdentifier, out pwValue1); pwValue = pwValue1; return ret; }
@@ -179,7 +179,7 @@ namespace BraviNor.dlRdFpga
         public Status_t GetFirstResponse(ref byte pbRxBuffer, UInt16 wRxBufferSize, ref UInt16 pwRxBytes, ref byte pbNumValidRxBits, ref UInt16 pwError) { return (Status_t)phdlRdFpga_GetFirstResponse(m_pDataParams, ref pbRxBuffer, wRxBufferSize, ref pwRxBytes, ref pbNumValidRxBits, ref pwError); }
         public Status_t GetResponse(ref byte pbRxBuffer, UInt16 wRxBufferSize, ref UInt16 pwRxBytes, ref byte pbNumValidRxBits, ref UInt16 pwError) { return (Status_t)phdlRdFpga_GetResponse(m_pDataParams, ref pbRxBuffer, wRxBufferSize, ref pwRxBytes, ref pbNumValidRxBits, ref pwError); }
         public Status_t SetIQTimeoutValue(UInt32 dwValue) { return (Status_t)phdlRdFpga_SetIQTimeoutValue(m_pDataParams, dwValue); }
-        public Status_t GetIQTimeoutValue(out UInt32 bValue) { Status_t ret; UInt32 pwPos1 = 0; ret = (Status_t)phdlRdFpga_GetIQTimeoutValue(m_pDataParams, out pwPos1); bValue = pwPos1; return ret; }
+        public Status_t GetIQTimeoutValue(out UInt32 bValue) { Status_t ret; UInt32 dwValue1 = 0; ret = (Status_t)phdlRdFpga_GetIQTimeoutValue(m_pDataParams, out dwValue1); bValue = dwValue1; return ret; }
         public Status_t GetTerminalId(out byte bValue) { Status_t ret; byte pwValue1 = 0; ret = (Status_t)phdlRdFpga_GetTerminalId(m_pDataParams, out pwValue1); bValue = pwValue1; return ret; }
         public Status_t ResetJoiner() { return (Status_t)phdlRdFpga_ResetJoiner(m_pDataParams); }
         public Status_t SetConfig32(UInt32 dwIdentifier, UInt32 dwValue, byte bParamSetMode) { return (Status_t)phdlRdFpga_SetConfig32(m_pDataParams, dwIdentifier, dwValue, bParamSetMode); }

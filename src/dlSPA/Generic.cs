@@ -56,9 +56,9 @@ namespace BraviNor.dlSPA
         public Status_t GetConfig(UInt16 wIdentifier, out UInt16 pwValue)
         {
             Status_t statusTmp;
-            UInt16 buffer = 0;
-            statusTmp = (Status_t)phdlSPA_GetConfig(m_pDataParams, wIdentifier, ref buffer);
-            pwValue = buffer;
+            UInt16 wValue = 0;
+            statusTmp = (Status_t)phdlSPA_GetConfig(m_pDataParams, wIdentifier, ref wValue);
+            pwValue = wValue;
             return statusTmp;
         }
 
@@ -73,9 +73,9 @@ namespace BraviNor.dlSPA
         public Status_t GetConfig64(UInt16 wIdentifier, out Int64 pqwValue)
         {
             Status_t statusTmp;
-            long buffer = 0;
-            statusTmp = (Status_t)phdlSPA_GetConfig64(m_pDataParams, wIdentifier, ref buffer);
-            pqwValue = buffer;
+            long qwValue = 0;
+            statusTmp = (Status_t)phdlSPA_GetConfig64(m_pDataParams, wIdentifier, ref qwValue);
+            pqwValue = qwValue;
             return statusTmp;
         }
 
