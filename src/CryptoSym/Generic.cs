@@ -277,7 +277,7 @@ namespace BraviNor.CryptoSym
             ushort wOption = (ushort)((ushort)Flags | (ushort)CipherMode);
             // A null input becomes length 0; inputs longer than 65535 bytes wrap when cast to
             // ushort.
-            ushort wBufferLength = (ushort)((pPlainBuffer == null) ? 0 : (int)pPlainBuffer.Length);
+            ushort wBufferLength = (ushort)((pPlainBuffer == null) ? 0 : pPlainBuffer.Length);
             int iTag_Len = 0;
             pEncryptedBuffer = null;
 
@@ -312,7 +312,7 @@ namespace BraviNor.CryptoSym
             Status_t eStatus;
             ushort wOption = (ushort)((ushort)Flags | (ushort)CipherMode);
             // A null input gives length 0 and a null output buffer.
-            ushort wBufferLength = (ushort)((pEncryptedBuffer == null) ? 0 : (int)pEncryptedBuffer.Length);
+            ushort wBufferLength = (ushort)((pEncryptedBuffer == null) ? 0 : pEncryptedBuffer.Length);
             int iTag_Len = 0;
             pPlainBuffer = null;
 
@@ -348,7 +348,7 @@ namespace BraviNor.CryptoSym
         public Status_t CalculateMac(MacMode MacMode, OptionFlags Flags, byte[] pData, out byte[] pMac)
         {
             ushort wOption = (ushort)((ushort)Flags | (ushort)MacMode);
-            ushort wBufferLength = (ushort)((pData == null) ? 0 : (int)pData.Length);
+            ushort wBufferLength = (ushort)((pData == null) ? 0 : pData.Length);
             // MACs up to 16 bytes fit; the buffer is then cut to the length the native call
             // reports.
             pMac = new byte[16];

@@ -265,7 +265,7 @@ namespace BraviNor.Hal {
                 /// 
                 public static implicit operator Int32(Sam.KeyEntry.Set oSet)
                 {
-                    return (Int32)oSet.dwSet;
+                    return oSet.dwSet;
                 }
                 /// 
                 /// Session key dump control
@@ -305,7 +305,7 @@ namespace BraviNor.Hal {
                         // The key type occupies bits 3-6 (mask 0x78), so each type value is a
                         // multiple of 8. A value outside the enumeration is returned as an unnamed
                         // enum value.
-                        return (Sam.KeyEntry.KeyType)((Int32)dwSet & 0x78);
+                        return (Sam.KeyEntry.KeyType)(dwSet & 0x78);
                     }
                     set
                     {
@@ -476,7 +476,7 @@ namespace BraviNor.Hal {
                 /// 
                 public static implicit operator Int32(Sam.KeyEntry.ExtSet oExtSet)
                 {
-                    return (Int32)oExtSet.dwExtSet;
+                    return oExtSet.dwExtSet;
                 }
                 /// 
                 /// Defines the behavior of the key

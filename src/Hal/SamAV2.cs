@@ -2382,7 +2382,7 @@ namespace BraviNor
                     Array.Copy(key.IPQ, 0, sIPQ, key.Q.Length - key.IPQ.Length, key.IPQ.Length);
                 }
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                return (Status_t)phhalHw_SamAV2_Cmd_PKI_ImportKey(ref m_DataParams, (byte)Option, PKI_KeyNo, (ushort)(int)key.PKISet, key.KeyNoCEK, key.KeyVCEK, key.RefNoKUC, (ushort)lenN, (ushort)lene, (ushort)lenP, (ushort)lenQ, key.N, key.e, key.PKISet.privateKeyIncluded ? key.P : null, key.PKISet.privateKeyIncluded ? key.Q : null, sDP, sDQ, sIPQ);
+                return (Status_t)phhalHw_SamAV2_Cmd_PKI_ImportKey(ref m_DataParams, (byte)Option, PKI_KeyNo, (ushort)(int)key.PKISet, key.KeyNoCEK, key.KeyVCEK, key.RefNoKUC, lenN, lene, lenP, lenQ, key.N, key.e, key.PKISet.privateKeyIncluded ? key.P : null, key.PKISet.privateKeyIncluded ? key.Q : null, sDP, sDQ, sIPQ);
             }
             /// <summary>
             /// Part 1 of the MIFARE Plus authentication expects a chaining status. The 40-byte
@@ -2458,7 +2458,7 @@ namespace BraviNor
                 SupportedCardInfo = null;
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                status = (Status_t)phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp(ref m_DataParams, (ushort)wOption, Data, (byte)(Data == null ? 0 : Data.Length), PcdCapabilities, (byte)(PcdCapabilities == null ? 0 : PcdCapabilities.Length), ref pSupportedCardInfo, ref wSupportedLength);
+                status = (Status_t)phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp(ref m_DataParams, wOption, Data, (byte)(Data == null ? 0 : Data.Length), PcdCapabilities, (byte)(PcdCapabilities == null ? 0 : PcdCapabilities.Length), ref pSupportedCardInfo, ref wSupportedLength);
                 SupportedCardInfo = MarshalCopy(status, pSupportedCardInfo, wSupportedLength);
                 return status;
             }
@@ -2767,7 +2767,7 @@ namespace BraviNor
             {
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                return (Status_t)phhalHw_SamAV2_Cmd_MfWrite(ref m_DataParams, (ushort)wOption, Data, (byte)(Data == null ? 0 : Data.Length));
+                return (Status_t)phhalHw_SamAV2_Cmd_MfWrite(ref m_DataParams, wOption, Data, (byte)(Data == null ? 0 : Data.Length));
             }
             public Status_t Cmd_MfValueWrite(byte[] pBlocks)
             {
@@ -2803,7 +2803,7 @@ namespace BraviNor
                 }
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                status = (Status_t)phhalHw_SamAV2_Cmd_MfAuthenticateRead(ref m_DataParams, (ushort)wOption, Uid, (byte)CmdSettings, KeyNoM, KeyVM, KeyType, AuthBlockNo, DivBlockNo, Blocks, (byte)(Blocks == null ? 0 : Blocks.Length), ref ppData, ref wDataLength);
+                status = (Status_t)phhalHw_SamAV2_Cmd_MfAuthenticateRead(ref m_DataParams, wOption, Uid, (byte)CmdSettings, KeyNoM, KeyVM, KeyType, AuthBlockNo, DivBlockNo, Blocks, (byte)(Blocks == null ? 0 : Blocks.Length), ref ppData, ref wDataLength);
                 Data = MarshalCopy(status, ppData, wDataLength);
                 return status;
             }
@@ -2815,7 +2815,7 @@ namespace BraviNor
                 }
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                return (Status_t)phhalHw_SamAV2_Cmd_MfAuthenticateWrite(ref m_DataParams, (ushort)wOption, Uid, (byte)CmdSettings, KeyNoM, KeyVM, KeyType, AuthBlockNo, DivBlockNo, Blocks, (byte)(Blocks == null ? 0 : Blocks.Length));
+                return (Status_t)phhalHw_SamAV2_Cmd_MfAuthenticateWrite(ref m_DataParams, wOption, Uid, (byte)CmdSettings, KeyNoM, KeyVM, KeyType, AuthBlockNo, DivBlockNo, Blocks, (byte)(Blocks == null ? 0 : Blocks.Length));
             }
             public Status_t Cmd_MfChangeKey(MfChangeKey_KeyCompMeth KeyCompMeth, byte KeyNoM, byte KeyVMA, byte KeyVMB, byte BlockNo, byte[] AccessConditions, byte[] Uid, byte DivBlockNo)
             {
@@ -2843,7 +2843,7 @@ namespace BraviNor
                 ushort wOption = (ushort)Option;
                 pPiccReturnCode = 0;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                status = (Status_t)phhalHw_SamAV2_Cmd_MfpCombinedRead(ref m_DataParams, (ushort)wOption, PlainCommand, (byte)(PlainCommand == null ? 0 : PlainCommand.Length), ref ppData, ref wDataLength, ref pPiccReturnCode);
+                status = (Status_t)phhalHw_SamAV2_Cmd_MfpCombinedRead(ref m_DataParams, wOption, PlainCommand, (byte)(PlainCommand == null ? 0 : PlainCommand.Length), ref ppData, ref wDataLength, ref pPiccReturnCode);
                 Data = MarshalCopy(status, ppData, wDataLength);
                 return status;
             }
@@ -2852,7 +2852,7 @@ namespace BraviNor
                 PiccReturnCode = 0;
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                return (Status_t)phhalHw_SamAV2_Cmd_MfpCombinedWrite(ref m_DataParams, (ushort)wOption, Data, (byte)(Data == null ? 0 : Data.Length), ref PiccReturnCode);
+                return (Status_t)phhalHw_SamAV2_Cmd_MfpCombinedWrite(ref m_DataParams, wOption, Data, (byte)(Data == null ? 0 : Data.Length), ref PiccReturnCode);
             }
             public Status_t Cmd_MfpChangeKey(byte Cmd, int BlockNo, byte KeyNo, byte KeyV, byte[] DivInput, out byte PiccReturnCode)
             {
@@ -2875,7 +2875,7 @@ namespace BraviNor
                 PiccReturnCode = 0;
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                status = (Status_t)phhalHw_SamAV2_Cmd_MfpVirtualCardSupport(ref m_DataParams, (ushort)wOption, Data, (byte)(Data == null ? 0 : Data.Length), PcdCapabilities, (byte)(PcdCapabilities == null ? 0 : PcdCapabilities.Length), ref pSupportedCardInfo, ref wSupportedLength, ref PiccReturnCode);
+                status = (Status_t)phhalHw_SamAV2_Cmd_MfpVirtualCardSupport(ref m_DataParams, wOption, Data, (byte)(Data == null ? 0 : Data.Length), PcdCapabilities, (byte)(PcdCapabilities == null ? 0 : PcdCapabilities.Length), ref pSupportedCardInfo, ref wSupportedLength, ref PiccReturnCode);
                 SupportedCardInfo = MarshalCopy(status, pSupportedCardInfo, wSupportedLength);
                 return status;
             }
@@ -2908,7 +2908,7 @@ namespace BraviNor
                 ushort wRxLength = 0;
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
-                status = (Status_t)phhalHw_SamAV2_Cmd_DESFireReadX(ref m_DataParams, (ushort)wOption, (byte)Crypto, Data, (byte)(Data == null ? 0 : Data.Length), ref ppRxBuffer, ref wRxLength);          
+                status = (Status_t)phhalHw_SamAV2_Cmd_DESFireReadX(ref m_DataParams, wOption, (byte)Crypto, Data, (byte)(Data == null ? 0 : Data.Length), ref ppRxBuffer, ref wRxLength);          
                 ReceiveBuffer = MarshalCopy(status, ppRxBuffer, wRxLength);
                 return status;
             }

@@ -296,10 +296,10 @@ namespace BraviNor.alMfp
 
             // The value is split little-endian, lowest byte first. 0x12345678 becomes 78 56 34 12,
             // and -1 becomes FF FF FF FF.
-            bValue[0x00] = (byte)(((int)dwValue) & 0xFF);
-            bValue[0x01] = (byte)((((int)dwValue) & 0xFF00) >> 8);
-            bValue[0x02] = (byte)((((int)dwValue) & 0xFF0000) >> 16);
-            bValue[0x03] = (byte)((((int)dwValue) & 0xFF000000) >> 24);
+            bValue[0x00] = (byte)(dwValue & 0xFF);
+            bValue[0x01] = (byte)((dwValue & 0xFF00) >> 8);
+            bValue[0x02] = (byte)((dwValue & 0xFF0000) >> 16);
+            bValue[0x03] = (byte)((dwValue & 0xFF000000) >> 24);
             return bValue;
         }
 
@@ -323,7 +323,7 @@ namespace BraviNor.alMfp
                 // The pinned array's element 0 is the DataParams_t struct, so this is the address
                 // the native library reads and writes as its context. It is valid only while the
                 // handle is allocated, and each subclass allocates it in its constructor.
-                return (IntPtr)m_pDataParamsInt.AddrOfPinnedObject();
+                return m_pDataParamsInt.AddrOfPinnedObject();
             }
         }
     }

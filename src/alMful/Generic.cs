@@ -148,7 +148,7 @@ namespace BraviNor.alMful
         {
             // The buffer is preallocated at 16 bytes because the native call writes a full read
             // block into it.
-            aData = new byte[(byte)Generic.READ_BLOCK_LENGTH];
+            aData = new byte[Generic.READ_BLOCK_LENGTH];
             Status_t status = (Status_t)phalMful_Read(m_pDataParams,bAddress,aData);
             // On any non-success status the output is replaced with an empty array, never null, so
             // callers can read Length without a null check.
@@ -216,7 +216,7 @@ namespace BraviNor.alMful
         public Status_t ReadCnt(byte bCntNum, out byte[] aCntValue)
         {
             // Counter values are 3 bytes long. On failure the output becomes an empty array.
-            aCntValue = new byte[(byte)Generic.COUNTER_VALUE_LENGTH];
+            aCntValue = new byte[Generic.COUNTER_VALUE_LENGTH];
             Status_t status = (Status_t)phalMful_ReadCnt(m_pDataParams, bCntNum, aCntValue);
             if (!status.Equals(Error_Gen.SUCCESS))
             {
@@ -236,7 +236,7 @@ namespace BraviNor.alMful
         {
             // The PACK reply is 2 bytes. Option, key number, key version and diversification are
             // all zero here, so only the plain password is used.
-            aPack = new byte[(byte)Generic.PACK_LENGTH];
+            aPack = new byte[Generic.PACK_LENGTH];
             Status_t status = (Status_t)phalMful_PwdAuth(m_pDataParams,0x00,0x00,0x00,null,0x00,aPwd,aPack);
             if (!status.Equals(Error_Gen.SUCCESS))
             {
@@ -254,7 +254,7 @@ namespace BraviNor.alMful
                     OtherInfo = "To access a protected memory area configured in AUTH0 configuration. Support diversification.")]
         public Status_t PwdAuth(byte bOption, byte bKeyNo, byte bKeyVer,byte[] aDivInput, byte[] aPwd,out byte[] aPack)
         {
-            aPack = new byte[(byte)Generic.PACK_LENGTH];
+            aPack = new byte[Generic.PACK_LENGTH];
             // A null diversification input is sent with length 0. On failure aPack becomes an
             // empty array rather than holding partial data.
             Status_t status = (Status_t)phalMful_PwdAuth(m_pDataParams,bOption,bKeyNo,bKeyVer, aDivInput, (Byte)((aDivInput == null) ? 0 : aDivInput.Length), aPwd, aPack);
@@ -275,7 +275,7 @@ namespace BraviNor.alMful
         public Status_t GetVersion(out byte[] aVersion)
         {
             // The version reply is 8 bytes. On failure it becomes an empty array.
-            aVersion = new byte[(byte)Generic.VERSION_LENGTH];
+            aVersion = new byte[Generic.VERSION_LENGTH];
             Status_t status = (Status_t)phalMful_GetVersion(m_pDataParams,aVersion);
             if (!status.Equals(Error_Gen.SUCCESS))
             {
@@ -420,7 +420,7 @@ namespace BraviNor.alMful
         public Status_t ReadTTStatus(byte bAddr,out byte[] aData)
         {
             // The tag tamper status reply is 5 bytes. On failure it becomes an empty array.
-            aData = new byte[(byte)Generic.TT_STATUS_LENGTH];
+            aData = new byte[Generic.TT_STATUS_LENGTH];
             Status_t status = (Status_t)phalMful_ReadTTStatus(m_pDataParams,bAddr,aData);
             if (!status.Equals(Error_Gen.SUCCESS))
             {

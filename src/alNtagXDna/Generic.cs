@@ -706,9 +706,9 @@ namespace BraviNor.alNtagXDna
             // The lengths are read after the call because the native side updates them to the
             // number of bytes it wrote. MarshalCopy returns null for a failed status or a zero
             // length.
-            aDeviceCert_EndLeaf = MarshalCopy(status, (IntPtr)stDeviceCert.pEndLeaf, (int)stDeviceCert.wEndLeaf_Len);
-            aDeviceCert_Parent = MarshalCopy(status, (IntPtr)stDeviceCert.pParent, (int)stDeviceCert.wParent_Len);
-            aDeviceCert_GrandParent = MarshalCopy(status, (IntPtr)stDeviceCert.pGrandParent, (int)stDeviceCert.wGrandParent_Len);
+            aDeviceCert_EndLeaf = MarshalCopy(status, stDeviceCert.pEndLeaf, stDeviceCert.wEndLeaf_Len);
+            aDeviceCert_Parent = MarshalCopy(status, stDeviceCert.pParent, stDeviceCert.wParent_Len);
+            aDeviceCert_GrandParent = MarshalCopy(status, stDeviceCert.pGrandParent, stDeviceCert.wGrandParent_Len);
 
             foreach (GCHandle handle in aPinnedHandles)
                 handle.Free();
