@@ -67,8 +67,7 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_PKI_GenerateSignature(byte bHashingAlg, byte bPKI_KeyNo_Sign, byte[] bHash)
         {
-            Status_t wStatus = phhalHw_SamAV3_Cmd_PKI_GenerateSignature(ref m_DataParamsInt[0], bHashingAlg, bPKI_KeyNo_Sign, bHash, (byte)(bHash == null ? 0 : bHash.Length));
-            return wStatus;
+            return phhalHw_SamAV3_Cmd_PKI_GenerateSignature(ref m_DataParamsInt[0], bHashingAlg, bPKI_KeyNo_Sign, bHash, (byte)(bHash == null ? 0 : bHash.Length));
         }
 
         /// <summary>
@@ -89,8 +88,7 @@ namespace BraviNor.Hal
         {
             // The hash length is sent as a byte and the signature length as a ushort, so a hash
             // over 255 bytes wraps while a signature does not until 65536.
-            Status_t wStatus = phhalHw_SamAV3_Cmd_PKI_VerifySignature(ref m_DataParamsInt[0], bPKI_KeyNo_Verif, bHashingAlg, aHashData, (byte)(aHashData == null ? 0 : aHashData.Length), aSignature, (ushort)(aSignature == null ? 0 : aSignature.Length));
-            return wStatus;
+            return phhalHw_SamAV3_Cmd_PKI_VerifySignature(ref m_DataParamsInt[0], bPKI_KeyNo_Verif, bHashingAlg, aHashData, (byte)(aHashData == null ? 0 : aHashData.Length), aSignature, (ushort)(aSignature == null ? 0 : aSignature.Length));
         }
 
         public Status_t Cmd_PKI_EncipherData(byte bHashingAlg, byte bPKI_KeyNo_Enc, byte[] aPlainData, out byte[] aEncData)
@@ -136,9 +134,8 @@ namespace BraviNor.Hal
         {
             // The curve arrays are passed without lengths, so their sizes must match what bECC_N
             // and bECC_M describe to the native side.
-            Status_t wStatus = phhalHw_SamAV3_Cmd_PKI_ImportEccCurve(ref m_DataParamsInt[0], bOption, bECC_CurveNo, bECC_KeyNoCCK,
+            return phhalHw_SamAV3_Cmd_PKI_ImportEccCurve(ref m_DataParamsInt[0], bOption, bECC_CurveNo, bECC_KeyNoCCK,
                 bECC_KeyVCCK, bECC_N, bECC_M, aECC_Prime, aECC_ParamA, aECC_ParamB, aECC_Px, aECC_Py, aECC_Order);
-            return wStatus;
         }
 
         public Status_t Cmd_PKI_ExportEccPublicKey(byte bECC_KeyNo, out ushort wECC_Set, out byte bECC_KeyNoCEK, out byte bECC_KeyVCEK,
@@ -172,9 +169,8 @@ namespace BraviNor.Hal
         {
             // Only the signature length is derived here. The message length is the caller's bLen,
             // which must match aMessage.
-            Status_t wStatus = phhalHw_SamAV3_Cmd_PKI_VerifyEccSignature(ref m_DataParamsInt[0], bECC_KeyNo, bECC_CurveNo, bLen,
+            return phhalHw_SamAV3_Cmd_PKI_VerifyEccSignature(ref m_DataParamsInt[0], bECC_KeyNo, bECC_CurveNo, bLen,
                 aMessage, aSignature, (ushort)(aSignature == null ? 0 : aSignature.Length));
-            return wStatus;
         }
 
         /// <summary>
@@ -182,8 +178,7 @@ namespace BraviNor.Hal
         /// </summary>
         public Status_t Cmd_PKI_ImportCaPk(byte bOption, byte[] aCaPkData, byte bCaPkDataLen)
         {
-            Status_t wStatus = phhalHw_SamAV3_Cmd_PKI_ImportCaPk(ref m_DataParamsInt[0], bOption, aCaPkData, bCaPkDataLen);
-            return wStatus;
+            return phhalHw_SamAV3_Cmd_PKI_ImportCaPk(ref m_DataParamsInt[0], bOption, aCaPkData, bCaPkDataLen);
         }
 
         /// <summary>
@@ -206,8 +201,7 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_PKI_RemoveCaPk(byte[] aRID, byte bPkID)
         {
-            Status_t wStatus = phhalHw_SamAV3_Cmd_PKI_RemoveCaPk(ref m_DataParamsInt[0], aRID, bPkID);
-            return wStatus;
+            return phhalHw_SamAV3_Cmd_PKI_RemoveCaPk(ref m_DataParamsInt[0], aRID, bPkID);
         }
 
         public Status_t Cmd_PKI_RemoveCaPkOffline(byte bReceiveOfflineAck, byte[] aOfflineCryptogram, byte bEncCaPkRefLen, byte bOfflineCryptogramLen, out byte[] aOfflineAck)
@@ -514,8 +508,7 @@ namespace BraviNor.Hal
 
         public Status_t Cmd_SAM_IsoAuthenticatePICC_Part2(byte[] aCardResponse)
         {
-            Status_t wStatus = phhalHw_SamAV3_Cmd_SAM_IsoAuthenticatePICC_Part2(ref m_DataParamsInt[0], aCardResponse, (byte)(aCardResponse == null ? 0 : aCardResponse.Length));
-            return wStatus;
+            return phhalHw_SamAV3_Cmd_SAM_IsoAuthenticatePICC_Part2(ref m_DataParamsInt[0], aCardResponse, (byte)(aCardResponse == null ? 0 : aCardResponse.Length));
         }
 
         /// <summary>

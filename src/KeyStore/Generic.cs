@@ -127,8 +127,7 @@ namespace BraviNor.KeyStore
 		{
              // Int32 arguments are cast to UInt16 without a check, so values outside 0..65535
              // wrap, for example 65536 becomes key 0.
-             Status_t retCode = (Status_t)phKeyStore_FormatKeyEntry(m_pDataParams, (UInt16)wKeyNo, wNewKeyType);
-            return retCode;
+             return (Status_t)phKeyStore_FormatKeyEntry(m_pDataParams, (UInt16)wKeyNo, wNewKeyType);
 		}
 
 		/// <summary>
@@ -142,8 +141,7 @@ namespace BraviNor.KeyStore
 			Int32 wRefNoKUC
 		)
 		{
-			Status_t retCode = (Status_t)phKeyStore_SetKUC(m_pDataParams, (UInt16)wKeyNo, (UInt16)wRefNoKUC);
-            return retCode;
+			return (Status_t)phKeyStore_SetKUC(m_pDataParams, (UInt16)wKeyNo, (UInt16)wRefNoKUC);
 		}
 
 		/// <summary>
@@ -204,8 +202,7 @@ namespace BraviNor.KeyStore
 		)
 		{
             // Both values are cut to 16 bits; a negative wValue such as -1 arrives as 0xFFFF.
-            Status_t retCode = (Status_t)phKeyStore_SetConfig(m_pDataParams, (UInt16)wConfig, (UInt16)wValue);
-            return retCode;
+            return (Status_t)phKeyStore_SetConfig(m_pDataParams, (UInt16)wConfig, (UInt16)wValue);
 		}
 
 		/// <summary>
@@ -221,8 +218,7 @@ namespace BraviNor.KeyStore
 		{
             // A null buffer is sent with length 0. An array longer than 65535 bytes has its length
             // cut to 16 bits.
-            Status_t retCode = (Status_t)phKeyStore_SetConfigStr(m_pDataParams, (UInt16)wConfig, pBuffer, (ushort)((pBuffer != null ? pBuffer.Length : 0)));
-            return retCode;
+            return (Status_t)phKeyStore_SetConfigStr(m_pDataParams, (UInt16)wConfig, pBuffer, (ushort)((pBuffer != null ? pBuffer.Length : 0)));
         }
 
 		/// <summary>
@@ -240,8 +236,7 @@ namespace BraviNor.KeyStore
 		{
             // bBuffLen is not checked against pBuffer.Length, so the caller must keep it within
             // the array.
-            Status_t retCode = (Status_t)phKeyStore_SetConfigStr(m_pDataParams, (UInt16)wConfig, pBuffer, bBuffLen);
-            return retCode;
+            return (Status_t)phKeyStore_SetConfigStr(m_pDataParams, (UInt16)wConfig, pBuffer, bBuffLen);
 		}
 
 		/// <summary>
@@ -314,8 +309,7 @@ namespace BraviNor.KeyStore
 		{
 			// The key length is not sent; the native side takes it from wKeyType, so pNewKey must
 			// hold at least that many bytes.
-			Status_t retCode = (Status_t)phKeyStore_SetKey(m_pDataParams, (UInt16)wKeyNo, (UInt16)wKeyVersion, wKeyType, pNewKey, (UInt16)wNewKeyVersion);
-            return retCode;
+			return (Status_t)phKeyStore_SetKey(m_pDataParams, (UInt16)wKeyNo, (UInt16)wKeyVersion, wKeyType, pNewKey, (UInt16)wNewKeyVersion);
 		}
 
 		/// <summary>
@@ -334,8 +328,7 @@ namespace BraviNor.KeyStore
 			byte[] pNewKey,
 			Int32 wNewKeyVersion)
 		{
-			Status_t retCode = (Status_t)phKeyStore_SetKeyAtPos(m_pDataParams, (UInt16)wKeyNo, (UInt16)wPos, wKeyType, pNewKey, (UInt16)wNewKeyVersion);
-            return retCode;
+			return (Status_t)phKeyStore_SetKeyAtPos(m_pDataParams, (UInt16)wKeyNo, (UInt16)wPos, wKeyType, pNewKey, (UInt16)wNewKeyVersion);
 		}
 
 		/// <summary>
@@ -364,8 +357,7 @@ namespace BraviNor.KeyStore
             for (int i = 0; i < wNewKeyVersion.Length; ++i)
                 wNewKeyVersion[i] = (ushort)pNewKeyVersionList[i];
 			
-			Status_t retCode = (Status_t)phKeyStore_SetFullKeyEntry(m_pDataParams, (UInt16)wNoOfKeys, (UInt16)wKeyNo, (UInt16)wNewRefNoKUC, wNewKeyType, pNewKeys, wNewKeyVersion);
-            return retCode;
+			return (Status_t)phKeyStore_SetFullKeyEntry(m_pDataParams, (UInt16)wNoOfKeys, (UInt16)wKeyNo, (UInt16)wNewRefNoKUC, wNewKeyType, pNewKeys, wNewKeyVersion);
 		}
 
 		/// <summary>
@@ -553,8 +545,7 @@ namespace BraviNor.KeyStore
            // byte, so it fills only the low 8 bits, and the pair value must avoid those bits.
            UInt16 keyInfo  = (UInt16)((UInt16)eKeyPair | (byte)eCurveID);
 
-		   Status_t retCode = (Status_t)phKeyStore_SetKeyASym(m_pDataParams, wKeyNo, wPos, eKeyType, keyInfo, aKey, (UInt16)((aKey != null ? aKey.Length : 0)));
-           return retCode;
+		   return (Status_t)phKeyStore_SetKeyASym(m_pDataParams, wKeyNo, wPos, eKeyType, keyInfo, aKey, (UInt16)((aKey != null ? aKey.Length : 0)));
         }
 
 		/// <summary>

@@ -369,8 +369,7 @@ namespace BraviNor.alICode
     {
       ushort pRespLen = 0;
       IntPtr ppResponse = IntPtr.Zero;
-      Status_t status = (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, (byte) 0, bKeyNo, bKeyVer, bKeyID, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, null, (ushort) 0, ref ppResponse, ref pRespLen);
-      return status;
+      return (Status_t) Generic.phalICode_AuthenticateTAM(this.m_pDataParams, wOption, (byte) 0, bKeyNo, bKeyVer, bKeyID, aDivInput, aDivInput == null ? (byte) 0 : (byte) aDivInput.Length, aChallenge, aChallenge == null ? (ushort) 0 : (ushort) aChallenge.Length, null, (ushort) 0, ref ppResponse, ref pRespLen);
     }
     
     /// <summary>

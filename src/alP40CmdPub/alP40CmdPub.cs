@@ -436,14 +436,13 @@ namespace BraviNor.alP40CmdPub
         /// </summary>
         public Status_t ExternalAuthenticate(int bLcCurrent, int bCryptoMethod, int bKeyId, byte[] pEdata)
         {
-            Status_t Status = (Status_t)phalP40CmdPub_ExternalAuthenticate(
+            return (Status_t)phalP40CmdPub_ExternalAuthenticate(
                                         m_pDataParams,
                                         (byte)(bLcCurrent - AppMgmtLifecycle),
                                         (byte)bCryptoMethod,
                                         (byte)bKeyId,
                                         pEdata,
                                         (byte)pEdata.Length);
-            return Status;
         }
 
         /// <summary>

@@ -574,9 +574,8 @@ public class ISO3SoftScope : Generic
         // buffer at least that large, for example through ref buffer[0], or memory beyond it is
         // overwritten. When the waveform header is enabled, pbHeaderOffset tells where the sample
         // data starts inside the buffer.
-        var bRetVal = (Status_t) phdlOsci_ISO3SoftScope_Cmd_GetWaveFormBlocking(m_pDataParams, bChannel,
+        return (Status_t) phdlOsci_ISO3SoftScope_Cmd_GetWaveFormBlocking(m_pDataParams, bChannel,
             dwWaveFormBufferSize, ref pdwWaveFormLength, ref pWaveFormBuffer, ref pbHeaderOffset);
-        return bRetVal;
     }
 
     /// <summary>

@@ -92,8 +92,7 @@ namespace BraviNor.dlSPA
         /// </summary>
         public Status_t GetMeasurement(ushort wMeasureSourceType, ref double fValue)
         {
-            Status_t statusTmp = (Status_t)phdlSPA_GetMeasurement(m_pDataParams, wMeasureSourceType, ref fValue);
-            return statusTmp;
+            return (Status_t)phdlSPA_GetMeasurement(m_pDataParams, wMeasureSourceType, ref fValue);
         }
 
         /// <summary>

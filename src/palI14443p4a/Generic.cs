@@ -30,8 +30,7 @@ namespace BraviNor.palI14443p4a
         }
         public Status_t Pps(byte bDri, byte bDsi)
         {
-            Status_t rStatus = (Status_t)phpalI14443p4a_Pps(m_pDataParams, bDri, bDsi);
-            return rStatus;
+            return (Status_t)phpalI14443p4a_Pps(m_pDataParams, bDri, bDsi);
         }
         public Status_t ActivateCard(byte bFsdi, byte bCid, byte bDri, byte bDsi, out byte[] pAts)
         {
@@ -52,8 +51,7 @@ namespace BraviNor.palI14443p4a
             pFwi = 0;
             pFsdi = 0;
             pFsci = 0;
-            Status_t rStatus = (Status_t)phpalI14443p4a_GetProtocolParams(m_pDataParams, ref pCidEnabled, ref pCid, ref pNadSupported, ref pFwi, ref pFsdi, ref pFsci);
-            return rStatus;
+            return (Status_t)phpalI14443p4a_GetProtocolParams(m_pDataParams, ref pCidEnabled, ref pCid, ref pNadSupported, ref pFwi, ref pFsdi, ref pFsci);
         }
         public IntPtr m_pDataParams
         {

@@ -154,8 +154,7 @@ namespace BraviNor.palI18000p3m3
         }
         public Status_t SetConfig(ushort wConfig, ushort wValue)
         {
-            Status_t rStatus = (Status_t)phpalI18000p3m3_SetConfig(this.m_pDataParams, wConfig, wValue);
-            return rStatus;
+            return (Status_t)phpalI18000p3m3_SetConfig(this.m_pDataParams, wConfig, wValue);
         }
         public IntPtr m_pDataParams
         {
