@@ -2291,8 +2291,7 @@ namespace BraviNor
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
                 status = (Status_t)phhalHw_SamAV2_Cmd_PKI_ExportPrivateKey(ref m_DataParams, wOption, PKI_KeyNo, ref ppRxBuffer, ref wRxLength);
-                byte[] b = MarshalCopy(status, ppRxBuffer, wRxLength);
-                KeyEntry = b;
+                KeyEntry = MarshalCopy(status, ppRxBuffer, wRxLength);
                 return status;
             }
             public Status_t Cmd_PKI_ExportPublicKey(SamAV2.Buffering_Option Option, byte PKI_KeyNo, out byte[] KeyEntry)
@@ -2303,8 +2302,7 @@ namespace BraviNor
                 ushort wOption = (ushort)Option;
                 ref DataParams_t m_DataParams = ref m_DataParamsInt[0];
                 status = (Status_t)phhalHw_SamAV2_Cmd_PKI_ExportPublicKey(ref m_DataParams, wOption, PKI_KeyNo, ref ppRxBuffer, ref wRxLength);
-                byte[] b = MarshalCopy(status, ppRxBuffer, wRxLength);
-                KeyEntry = b;
+                KeyEntry = MarshalCopy(status, ppRxBuffer, wRxLength);
                 return status;
             }
             public Status_t Cmd_PKI_SendSignature(out byte[] Signature)

@@ -296,8 +296,7 @@ namespace BraviNor.Hal
 
             // The encrypted token returned here is the input expected by
             // Cmd_SAM_AuthenticateMIFARE_Part2.
-            byte[] Data = MarshalCopy(status, RspPtr, Length);
-            aEncToken = Data;
+            aEncToken = MarshalCopy(status, RspPtr, Length);
 
             return status;
         }
@@ -336,8 +335,7 @@ namespace BraviNor.Hal
                 ref RspPtr,
                 ref Length);
 
-            byte[] Data = MarshalCopy(status, RspPtr, Length);
-            aProtData = Data;
+            aProtData = MarshalCopy(status, RspPtr, Length);
 
             return status;
         }
@@ -362,8 +360,7 @@ namespace BraviNor.Hal
                 ref RspPtr,
                 ref Length);
 
-            byte[] Data = MarshalCopy(status, RspPtr, Length);
-            aSecretKey = Data;
+            aSecretKey = MarshalCopy(status, RspPtr, Length);
 
             return status;
         }
@@ -429,8 +426,7 @@ namespace BraviNor.Hal
             // none were returned.
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aTMData = Data;
+                aTMData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -454,8 +450,7 @@ namespace BraviNor.Hal
 
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aTMData = Data;
+                aTMData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -479,8 +474,7 @@ namespace BraviNor.Hal
 
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aTMData = Data;
+                aTMData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -504,8 +498,7 @@ namespace BraviNor.Hal
 
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aTMData = Data;
+                aTMData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -529,8 +522,7 @@ namespace BraviNor.Hal
 
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aTMData = Data;
+                aTMData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -561,8 +553,7 @@ namespace BraviNor.Hal
             // aData stays null when no bytes come back, even if the status is success.
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aData = Data;
+                aData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -593,8 +584,7 @@ namespace BraviNor.Hal
 
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aTMData = Data;
+                aTMData = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
@@ -635,8 +625,7 @@ namespace BraviNor.Hal
             // aPwd is left null when the driver reports no password bytes.
             if (!Length.Equals(0))
             {
-                byte[] Data = MarshalCopy(status, RspPtr, Length);
-                aPwd = Data;
+                aPwd = MarshalCopy(status, RspPtr, Length);
             }
             return status;
         }
