@@ -245,7 +245,7 @@ namespace BraviNor.Hal
 		} //public Status_t Cmd_PKI_ImportEccCurve
 
 
-		public Status_t Cmd_PKI_ExportEccPrivateKey(byte bECC_KeyNo, out ushort wECC_Set, out byte bECC_KeyNoCEK, out byte bECC_KeyVCEK, out byte bECC_RefNoKUC, out byte bECC_KeyNoAEK, out byte bECC_KeyVAEK, out ushort wECC_Len, byte bECC_RefNoCurve, out byte[] aECC_Priv)
+		public Status_t Cmd_PKI_ExportEccPrivateKey(byte bECC_KeyNo, out ushort wECC_Set, out byte bECC_KeyNoCEK, out byte bECC_KeyVCEK, out byte bECC_RefNoKUC, out byte bECC_KeyNoAEK, out byte bECC_KeyVAEK, out ushort wECC_Len, out byte bECC_RefNoCurve, out byte[] aECC_Priv)
 		{
 			aECC_Priv = null;
 			IntPtr aECC_Priv_ = IntPtr.Zero;
