@@ -269,7 +269,7 @@ namespace BraviNor.Hal
 
         /// <summary>
         /// The byte after the cryptogram is its length. The wrapper Cmd_PKI_RemoveCaPkOffline
-        /// passes its bEncCaPkRefLen argument here.
+        /// passes its bOfflineCryptogramLen argument here.
         /// </summary>
         [DllImport("ObsariaRdLib.dll")]
         private static extern ushort phhalHw_SamAV3_Cmd_PKI_RemoveCaPkOffline(ref DataParams_t pDataParams, byte bReceiveOfflineAck, byte[] aOfflineCryptogram,

@@ -210,7 +210,7 @@ namespace BraviNor.Hal
             IntPtr pOfflineAck = IntPtr.Zero;
             ushort bOfflineAckLen = 0;
 
-            wStatus = phhalHw_SamAV3_Cmd_PKI_RemoveCaPkOffline(ref m_DataParamsInt[0], bReceiveOfflineAck, aOfflineCryptogram, bEncCaPkRefLen, ref pOfflineAck, ref bOfflineAckLen);
+            wStatus = phhalHw_SamAV3_Cmd_PKI_RemoveCaPkOffline(ref m_DataParamsInt[0], bReceiveOfflineAck, aOfflineCryptogram, bOfflineCryptogramLen, ref pOfflineAck, ref bOfflineAckLen);
 
             aOfflineAck = null;
             aOfflineAck = MarshalCopy(wStatus, pOfflineAck, bOfflineAckLen);
