@@ -303,6 +303,14 @@ namespace BraviNor.Tests
             oPlus.CommandType = Sam.MFP_PayloadType.RESPONSE;
             oPlus.CommandType = Sam.MFP_PayloadType.COMMAND;
             Assert.Equal(0x02, (byte)oPlus);
+
+            // New-key and current-key diversification are separate bits, as on AV2 and AV3.
+            Sam.DESFire_ChangeKeyCompilationOption oChangeKey = (byte)0;
+            oChangeKey.DiversifyNewKey = true;
+            oChangeKey.UseNewKeyDiversificationOneRound = true;
+            Assert.False(oChangeKey.DiversifyCurrentKey);
+            Assert.False(oChangeKey.UseCurrentKeyDiversificationOneRound);
+            Assert.Equal(0x0A, (byte)oChangeKey);
         }
 }
 }

@@ -784,12 +784,12 @@ namespace BraviNor.Hal {
 			/// (ISO AID and systemcode).
 			/// </summary>
 			public bool DiversifyNewKey {
-				get => (dwOption & 0x04) != 0;
+				get => (dwOption & 0x02) != 0;
 				set {
 					if (value) {
-						dwOption |= 0x04;
+						dwOption |= 0x02;
 					} else {
-						dwOption &= ~0x04;
+						dwOption &= ~0x02;
 					}
 				}
 			}
@@ -815,12 +815,12 @@ namespace BraviNor.Hal {
 			/// diversification algorithm.
 			/// </summary>
 			public bool UseNewKeyDiversificationOneRound {
-				get => (dwOption & 0x10) != 0;
+				get => (dwOption & 0x08) != 0;
 				set {
 					if (value) {
-						dwOption |= 0x10;
+						dwOption |= 0x08;
 					} else {
-						dwOption &= ~0x10;
+						dwOption &= ~0x08;
 					}
 				}
 			}
